@@ -1,0 +1,10 @@
+using Belmera.Game.LevelObject.Components.Input;
+using UnityEngine;
+
+public class CollectorObject : MonoBehaviour
+{
+    private void Awake()
+    {
+        gameObject.SetActive(true);
+    }
+}

@@ -1,0 +1,32 @@
+using Belmera.Common.Events;
+using Belmera.Game.Resources;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+public class SwordResourceIcon : MonoBehaviour
+{
+    [SerializeField] private Resource resouce;
+
+    private void Start()
+    {
+        SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceChanded);
+        OnResourceChanded();
+    }
+
+    private void OnResourceChanded(ResourceValueEvent obj = null)
+    {
+        if (obj != null)
+        {
+            if (obj.EventSubtype != ResourceValueEventType.ValueChanged) return;
+            if(obj.Target.Resource != resouce) return;
+        }
+        
+        var haveResource = ResourceMarket.HaveResource(resouce, 1);
+        gameObject.SetActive(haveResource);
+    }
+
+    private void OnDestroy()
+    {
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceChanded);
+    }
+}

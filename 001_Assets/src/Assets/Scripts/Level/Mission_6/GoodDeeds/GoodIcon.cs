@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GoodIcon : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        Destroy(gameObject, 1f);
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Level.Bonuses
+{
+    public class BonusManualActivator : MonoBehaviour
+    {
+        [SerializeField]
+        private List<GameObject> heroes;
+        private CountryHeroesLevel _countryHeroes;
+
+        void Start()
+        {
+            StartCoroutine(CheckStartLvl());
+        }
+
+        private IEnumerator CheckStartLvl()
+        {
+            yield return new WaitUntil(() => Belmera.Utils.Singleton.SceneSingleton<Belmera.Game.Level.Level>.Instance.Started);
+            BonusesContainer bs = FindObjectOfType<BonusesContainer>();
+            foreach(var hero in heroes)
+            {
+                bs.ShowBonus(hero);
+            }
+        }
+    }
+}

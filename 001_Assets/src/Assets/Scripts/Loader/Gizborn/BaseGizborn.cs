@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using Level.Tutorial;
+using Belmera.Common.Events;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.NavGraph;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+namespace Level.Gizborn
+{
+    public class BaseGizborn : MonoBehaviour
+    {
+        public static Action GizbornShootHandler;
+        public static Action OnUpdateTargets;
+        [SerializeField][StatesListSelector]
+        protected string stateFireHeroes;
+        [SerializeField][StatesListSelector]
+        protected string stateCheckTarget;
+        [SerializeField][StatesListSelector]
+        private string stateReturn;
+        [SerializeField][StatesListSelector]
+        private LevelObjectStatesList stateClosedDanger;
+        [SerializeField] protected GameObject dangerSigh;
+            
+        protected BaseGizbornTarget[] _arrayHeroes;
+        protected List<BaseGizbornTarget> _listTrabushetTarget;
+        
+        private LevelObject _levelObject;
+        
+        protected virtual void Start()
+        {
+            EventManager.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelObject);
+            OnUpdateTargets += UpgradeTarget;
+            
+            _levelObject = GetComponent<LevelObject>();
+            _listTrabushetTarget = new List<BaseGizbornTarget>();
+            
+            FindTarget<BaseGizbornTarget>();
+        }
+
+        protected virtual void OnDestroy()
+        {
+            EventManager.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelObject);
+            OnUpdateTargets -= UpgradeTarget;
+        }
+        
+        protected virtual void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
+        {
+            if (levelObjectEvent.Target != _levelObject) return;
+            if (stateClosedDanger.Contains(levelObjectEvent.Target.CurrentStateName))
+            {
+                dangerSigh.SetActive(false);
+            }
+        }
+        
+        protected virtual void FindTarget<T>() where T : BaseGizbornTarget
+        {
+            var tempT = FindObjectsOfType<T>();
+            _arrayHeroes = new BaseGizbornTarget[tempT.Length];
+            
+            for (var i = 0; i < _arrayHeroes.Length; i++)
+            {
+                _arrayHeroes[i] = tempT[i];
+            }
+        }
+
+        protected void ReturnStateGizborn()
+        {
+            _levelObject.CurrentStateName = stateReturn;
+        }
+
+        protected void CalculateListTargets()
+        {
+            _listTrabushetTarget.Clear();
+            _listTrabushetTarget.AddRange(_arrayHeroes);
+            for (var i = _listTrabushetTarget.Count - 1; i >= 0; i--)
+            {
+                if (_listTrabushetTarget[i].IsCalculateBusy())
+                {
+                    _listTrabushetTarget.RemoveAt(i);
+                }
+            }
+        }
+        
+        private void UpgradeTarget()
+        {
+            FindTarget<BaseGizbornTarget>();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using Belmera.Game.LevelObject;
+using UnityEngine;
+
+namespace Level.Gizborn
+{
+    public class GizbornBallista : BaseGizborn
+    {
+        protected override void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
+        {
+            base.CurrentLevelObject(levelObjectEvent);
+            if (levelObjectEvent.Target.CurrentStateName == stateCheckTarget)
+            {
+                CalculateListTargets();
+                if (_listTrabushetTarget.Count != 0)
+                {
+                    dangerSigh.SetActive(true);
+                    return;
+                }
+                else
+                {
+                    ReturnStateGizborn();
+                }
+            }
+            if (levelObjectEvent.Target.CurrentStateName == stateFireHeroes && levelObjectEvent.EventSubtype == LevelObjectEventType.OnTrigger3)
+            {
+                _listTrabushetTarget[Random.Range(0, _listTrabushetTarget.Count)].SelectStateCatched();
+                GizbornShootHandler?.Invoke();
+            }
+        }
+
+        protected override void FindTarget<T>()
+        {
+            base.FindTarget<GenerationTarget>();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Belmera.Common.Events;
+using Belmera.Common.Profiles;
+using Belmera.Common.Resource;
+using Belmera.Game.Environment;
+using Belmera.Utils;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MetaMenuUI : MonoBehaviour
+{
+    public void LoadMapScene()
+    {
+        SceneManager.LoadScene("Map");
+    }
+}

@@ -1,0 +1,3 @@
+public enum HobNum {
+    A, B, C
+}

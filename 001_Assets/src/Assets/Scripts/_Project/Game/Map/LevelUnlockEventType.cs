@@ -1,0 +1,11 @@
+using Belmera.Common.Profiles;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+namespace Map
+{
+    public enum LevelUnlockEventType
+    {   
+        Unlocked
+    }
+}

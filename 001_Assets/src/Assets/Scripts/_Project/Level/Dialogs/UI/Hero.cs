@@ -1,0 +1,7 @@
+namespace Main
+{
+	public enum Heroes
+	{
+		Robin, John, Will, Tuck, Mary, Ivanhoe
+	}
+}

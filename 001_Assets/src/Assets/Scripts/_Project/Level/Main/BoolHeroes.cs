@@ -1,0 +1,7 @@
+namespace Main
+{
+    [System.Serializable]
+	public struct BoolHeroes {
+        public bool isRobin, isJohn, isWill, isTuck, isMary, isIvanhoe;
+    }
+}

@@ -1,0 +1,11 @@
+using Belmera.Common.Events;
+using UnityEngine;
+
+namespace Level.Tutorial
+{
+    public enum TutorialEventType
+    {
+        Show,
+        Hide
+    }
+}

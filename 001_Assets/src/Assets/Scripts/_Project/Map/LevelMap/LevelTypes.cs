@@ -1,0 +1,6 @@
+public enum LevelTypes
+{
+    level,
+    bonus,
+    looting
+}

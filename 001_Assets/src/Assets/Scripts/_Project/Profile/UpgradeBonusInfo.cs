@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct UpgradeBonusInfo
+{
+    public float Multiplier;
+    public float Duration;
+    public float Cooldown;
+}

@@ -1,0 +1,107 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Belmera.Common.Events;
+using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.UIElementsPositions;
+using Belmera.Game.TaskManagement;
+using Belmera.Utils.Cache;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+namespace Level
+{
+	public class UpgradeIndicatorDrawer : MonoBehaviour
+	{
+		[SerializeField]
+		private GameObject _icon;
+		private CachablePrefab _iconCachable;
+
+		[SerializeField]
+		private Task[] _tasks;
+
+		private Dictionary<LevelObject, GameObject> _existingIndocators;
+
+		private void Start()
+		{
+			_iconCachable = _icon.GetComponent<CachablePrefab>();
+			_existingIndocators = new Dictionary<LevelObject, GameObject>();
+
+			SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+		}
+
+		private void OnDestroy()
+		{
+			SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
+		}
+
+
+
+		private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
+		{
+			if (levelObjectEvent.EventSubtype != LevelObjectEventType.CurrentStateChanged)
+				return;
+
+			IEnumerable<Task> currentTasks = levelObjectEvent.Target.CurrentState.Tasks;
+
+			if (currentTasks.Intersect(_tasks)
+				.Any(t => !SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig.RestrictedTasks.Contains(t)))
+			{
+				StartCoroutine(ShowIndicator(levelObjectEvent.Target));
+			}
+			else
+			{
+				HideIndicator(levelObjectEvent.Target);
+			}
+		}
+
+		private IEnumerator ShowIndicator(LevelObject levelObject)
+		{
+			if (_existingIndocators.ContainsKey(levelObject))
+				yield break;
+
+			// Wait for UNSHOW animation of previous task to finish
+			yield return new WaitForEndOfFrame();
+
+			GameObject gameObject = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(_iconCachable);
+			UpgradeIndicator upgradeIndicator = gameObject.GetComponent<UpgradeIndicator>();
+			upgradeIndicator.SetLevelObject(levelObject);
+
+			gameObject.transform.SetParent(transform, false);
+
+			UIElementPosition elementPosition = null;
+
+			UIElementsPositionsComponent uiElementsPositionsComponent = levelObject.GetComponent<UIElementsPositionsComponent>();
+			Transform objectTransform = levelObject.transform;
+			if (uiElementsPositionsComponent != null)
+			{
+				elementPosition = uiElementsPositionsComponent.GetUIElementPositionFor(_icon);
+			}
+
+			if (elementPosition == null)
+			{
+				gameObject.transform.position = Camera.main.WorldToScreenPoint(objectTransform.position + Vector3.up + Vector3.right);
+				gameObject.transform.localScale = Vector3.one;
+			}
+			else
+			{
+				gameObject.transform.position = Camera.main.WorldToScreenPoint(objectTransform.rotation * elementPosition.ElementPosition * objectTransform.localScale.x + objectTransform.position);
+				gameObject.transform.localScale = elementPosition.ElementScale;
+			}
+
+			_existingIndocators.Add(levelObject, gameObject);
+		}
+
+		private void HideIndicator(LevelObject levelObject)
+		{
+			if (!_existingIndocators.ContainsKey(levelObject))
+				return;
+
+			SceneSingleton<PrefabsCache>.Instance?
+				.FreeCachedInstance(_existingIndocators[levelObject].GetComponent<CachablePrefab>());
+
+			_existingIndocators.Remove(levelObject);
+		}
+	}
+}

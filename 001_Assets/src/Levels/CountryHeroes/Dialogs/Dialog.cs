@@ -1,0 +1,22 @@
+using Belmera.Common.Localization;
+using Belmera.Game.Level;
+using UnityEngine;
+
+namespace Level.Dialogs
+{
+	[System.Serializable]
+	public class Dialog : LevelCondition
+	{
+		[SerializeField, LocalizationKey] private string _text;
+		[SerializeField] private Sprite _image;
+		/// <summary>
+		/// Dialog window text
+		/// </summary>
+		public string Text => _text;
+		
+		/// <summary>
+		/// Dialog window image
+		/// </summary>
+		public Sprite Image => _image;
+	}
+}

@@ -1,0 +1,87 @@
+using UnityEngine;
+using Belmera.Common.Bases;
+using Belmera.Utils.Singleton;
+using Belmera.Common.Events;
+
+using Belmera.Game.Bonuses;
+using Belmera.Game.LevelObject.Components.Input;
+using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.LevelObject.Components.Work;
+
+public class BonusParticles : MonoBehaviour 
+{
+
+    [SerializeField] private GameObject robinParticles;
+    [SerializeField] private GameObject johnParticles;
+
+    private WorkerComponent workerComponent;
+    private bool isWorkBonus;
+
+    private void OnEnable()
+    {
+        Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Events.EventManager>.Instance.AddEventListener<Belmera.Game.Bonuses.BonusEvent>(OnBonusEvent);
+        Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Events.EventManager>.Instance.AddEventListener<Belmera.Game.LevelObject.Components.Worker.WorkerComponentEvent>(OnWorkerEvent);
+
+        workerComponent = GetComponent<WorkerComponent>();
+    }
+
+    private void OnWorkerEvent(Belmera.Game.LevelObject.Components.Worker.WorkerComponentEvent obj)
+    {
+        if (obj.Target != this.workerComponent)
+            return;
+
+        if (this.isWorkBonus && obj.EventSubtype == WorkerComponentEventType.WorkerBusy)
+        {
+            this.johnParticles.SetActive(true);
+        }
+
+        if (obj.EventSubtype == WorkerComponentEventType.WorkerFree)
+        {
+            this.johnParticles.SetActive(false);
+        }
+    }
+
+    private void OnBonusEvent(BonusEvent obj)
+    {
+        if (obj.EventSubtype == BonusEventType.Begin)
+            return;
+
+        if (obj.EventSubtype == BonusEventType.Start && obj.Target.name.Contains("Robin"))
+        {
+            robinParticles.SetActive(true);
+        }
+
+        if (obj.EventSubtype == BonusEventType.Finish && obj.Target.name.Contains("Robin"))
+        {
+            robinParticles.SetActive(false);
+        }
+
+        if (obj.EventSubtype == BonusEventType.Start && obj.Target.name.Contains("John"))
+        {
+            this.isWorkBonus = true;
+            var task = workerComponent.CurrentTask;
+            if(task != null)
+            {
+                if (task.Initiator.GetComponent<WorkComponent>().WorkProgress > 0.01f) 
+                {
+                    this.johnParticles.SetActive(true);
+                }
+            }
+        }
+
+        if (obj.EventSubtype == BonusEventType.Finish && obj.Target.name.Contains("John"))
+        {
+            this.isWorkBonus = false;
+            this.johnParticles.SetActive(false);
+        }
+
+
+    }
+
+    private void OnDisable()
+    {
+        Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Events.EventManager>.Instance?.RemoveEventListener<Belmera.Game.Bonuses.BonusEvent>(OnBonusEvent);
+        Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Events.EventManager>.Instance?.RemoveEventListener<Belmera.Game.LevelObject.Components.Worker.WorkerComponentEvent>(OnWorkerEvent);
+    }
+
+}

@@ -1,0 +1,33 @@
+using Profile;
+using Belmera.Common.Localization;
+using Belmera.Common.Profiles;
+using Belmera.Utils.Singleton;
+using TMPro;
+using UnityEngine;
+
+namespace Main
+{
+    public class PlayerName : SceneSingleton<PlayerName>
+    {
+        [SerializeField, LocalizationKey]
+        private string _helloTextKey;
+
+        private string _helloText;
+
+        private TextMeshProUGUI _text;
+
+        protected override void Init()
+        {
+            _text = GetComponent<TextMeshProUGUI>();
+            _helloText = SceneSingleton<LocalizationManager>.Instance.GetString(_helloTextKey);
+
+            UpdatePlayerName();
+        }
+
+        public void UpdatePlayerName()
+        {
+            string playerName = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().PlayerName;
+            _text.text = string.IsNullOrEmpty(playerName) ? "" : _helloText.Replace("%PLAYER_NAME%", playerName);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Belmera.Utils.Singleton;
+using UnityEngine;
+
+namespace Belmera.Common.Events
+{
+    public class EventManager : ApplicationSingleton<EventManager>, IEventManager
+    {
+        private Dictionary<Delegate, Action<BaseEvent>> _actions;
+        private Dictionary<Type, Action<BaseEvent>> _delegates;
+        private Coroutine _eventsCoroutine;
+        private Queue<BaseEvent> _eventsStack;
+
+        protected override void Init()
+        {
+            _actions = new Dictionary<Delegate, Action<BaseEvent>>();
+            _delegates = new Dictionary<Type, Action<BaseEvent>>();
+            _eventsStack = new Queue<BaseEvent>();
+        }
+
+        /// <summary>
+        /// Adds an event delegate.
+        /// </summary>
+        /// <param name="eventDelegate">The method to call when the event is dispatched.</param>
+        /// <typeparam name="T">The <see cref="T:Belmera.Common.Events.BaseEvent" /> type for the event to listen for.</typeparam>
+        public void AddEventListener<T>(Action<T> eventDelegate) where T : BaseEvent
+        {
+            Type typeFromHandle = typeof(T);
+            if (!_delegates.ContainsKey(typeFromHandle))
+            {
+                _delegates.Add(typeFromHandle, null);
+            }
+
+            _actions[eventDelegate] = delegate (BaseEvent y)
+            {
+                eventDelegate.Invoke(y as T);
+            };
+
+            Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
+            Type key = typeFromHandle;
+            dictionary[key] = (Action<BaseEvent>)Delegate.Combine(dictionary[key], _actions[eventDelegate]);
+        }
+
+        /// <summary>
+        /// Removes an event delegate.
+        /// </summary>
+        /// <param name="eventDelegate">The method that was subscribed when adding the event listener.</param>
+        /// <typeparam name="T">The <see cref="T:Belmera.Common.Events.BaseEvent" /> type for the event to listen for.</typeparam>
+        public void RemoveEventListener<T>(Action<T> eventDelegate) where T : BaseEvent
+        {
+            Type typeFromHandle = typeof(T);
+            if (!_delegates.ContainsKey(typeFromHandle) || !_actions.ContainsKey(eventDelegate))
+            {
+                return;
+            }
+
+            Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
+            Type key = typeFromHandle;
+            dictionary[key] = (Action<BaseEvent>)Delegate.Remove(dictionary[key], _actions[eventDelegate]);
+        }
+
+        /// <summary>
+        /// Dispatches a <see cref="T:Belmera.Common.Events.BaseEvent" />.
+        /// </summary>
+        /// <param name="baseEvent">Event to dispatch.</param>
+        public void DispatchEvent(BaseEvent baseEvent)
+        {
+            var type = baseEvent.GetType();
+            if (_delegates.ContainsKey(type) && _delegates[type] != null)
+                _eventsStack.Enqueue(baseEvent);
+            if (_eventsStack.Count != 1)
+                return;
+
+            while (_eventsStack.Count > 0)
+            {
+                var evt = _eventsStack.Dequeue();
+                _delegates[evt.GetType()](evt);
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Belmera.Game.LevelObject.Components.Producer.ObjectProducer
+{
+    using UnityEngine;
+
+    [CreateAssetMenu(menuName = "Belmera/Trigger/Object producer trigger", fileName = "ObjectProducerTrigger")]
+    public class ObjectProducerTrigger : TriggerWithLevelObject<ObjectProducerEvent, ObjectProducerEventType, ObjectProducerComponent>
+    {
+        protected override LevelObject GetEventLevelObject(ObjectProducerEvent triggerEvent)
+        {
+            return triggerEvent.Target.LevelObject;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belmera.Game.LevelObject.Components.TaskCostModifier
+{
+    using System;
+
+    [Serializable]
+    public class TaskCostModifierComponentState : BaseComponentState<TaskCostModifierComponentStateType>
+    {
+    }
+}
