@@ -1,0 +1,1 @@
+namespace DG.Tweening { } namespace DG.Tweening.Core { }
