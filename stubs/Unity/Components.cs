@@ -1,0 +1,319 @@
+// Stand-in for Unity (UnityEngine): camera, 2D colliders and Physics2D, rendering, audio, animation and WWW — they keep their values.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+        public bool orthographic = true;
+
+        public static Camera main => World.Objects.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
+            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+
+        float UnitsPerPixel => 2f * orthographicSize / Screen.height;
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+        }
+    }
+
+    #region Physics 2D
+
+    public abstract class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
+        internal Vector2 Center => transform.TransformPoint(offset);
+        public abstract Bounds bounds { get; }
+        public virtual bool OverlapPoint(Vector2 p) => bounds.Contains(new Vector3(p.x, p.y, bounds.center.z));
+        internal virtual bool OverlapsCircle(Vector2 c, float r)
+        {
+            Bounds b = bounds;
+            float dx = Math.Max(b.min.x - c.x, Math.Max(0, c.x - b.max.x)), dy = Math.Max(b.min.y - c.y, Math.Max(0, c.y - b.max.y));
+            return dx * dx + dy * dy <= r * r;
+        }
+        internal bool Overlaps(Collider2D o) => o is CircleCollider2D c ? OverlapsCircle(c.Center, c.WorldRadius) : this is CircleCollider2D ? o.Overlaps(this) : bounds.Intersects2D(o.bounds);
+    }
+
+    static class BoundsExt
+    {
+        internal static bool Intersects2D(this Bounds a, Bounds b) => a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
+    }
+
+    public sealed class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+        internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); } }
+        public override Bounds bounds { get { float r = WorldRadius; return new Bounds(Center, new Vector3(2 * r, 2 * r, 0)); } }
+        public override bool OverlapPoint(Vector2 p) => (p - Center).sqrMagnitude <= WorldRadius * WorldRadius;
+        internal override bool OverlapsCircle(Vector2 c, float r) => (c - Center).magnitude <= r + WorldRadius;
+    }
+
+    public sealed class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(Center, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0)); } }
+    }
+
+    public sealed class PolygonCollider2D : Collider2D
+    {
+        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+        public override Bounds bounds
+        {
+            get
+            {
+                var w = points.Select(p => (Vector2)transform.TransformPoint(p + offset)).ToList();
+                if (w.Count == 0) return new Bounds(Center, Vector3.zero);
+                float x0 = w.Min(p => p.x), x1 = w.Max(p => p.x), y0 = w.Min(p => p.y), y1 = w.Max(p => p.y);
+                return new Bounds(new Vector3((x0 + x1) / 2, (y0 + y1) / 2), new Vector3(x1 - x0, y1 - y0));
+            }
+        }
+    }
+
+    public sealed class Rigidbody2D : Component
+    {
+        public bool isKinematic;
+        public Vector2 velocity;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Vector2 point { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform => collider?.transform;
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public static class Physics2D
+    {
+        static IEnumerable<Collider2D> Active() => World.Objects.Where(g => g.activeInHierarchy)
+            .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => Active().Where(c => c.OverlapsCircle(point, radius)).ToArray();
+        public static Collider2D OverlapPoint(Vector2 point) => Active().FirstOrDefault(c => c.OverlapPoint(point));
+
+        // Hits along the ray (sampled), nearest first; a zero direction or distance tests the origin point only.
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
+        {
+            var hits = new List<RaycastHit2D>();
+            Vector2 dir = direction.normalized;
+            float max = dir == Vector2.zero ? 0f : Math.Min(distance, 10000f);
+            foreach (Collider2D c in Active())
+            {
+                Bounds b = c.bounds;
+                float step = Math.Max(0.01f, Math.Min(b.size.x, b.size.y) / 4f);
+                for (float d = 0f; d <= max; d += step)
+                {
+                    Vector2 p = origin + dir * d;
+                    if (c.OverlapPoint(p)) { hits.Add(new RaycastHit2D { collider = c, point = p, distance = d }); break; }
+                    if (max == 0f) break;
+                }
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+    }
+
+    #endregion
+
+    #region Rendering
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public sealed class Texture2D : Texture
+    {
+        internal byte[] Bytes;
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+
+        public bool LoadImage(byte[] data)
+        {
+            Bytes = data;
+            if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
+            {
+                width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            }
+            return data != null;
+        }
+        public byte[] EncodeToPNG() => Bytes ?? new byte[0];
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+            => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+    }
+
+    public sealed class Shader : Object
+    {
+        static readonly Dictionary<string, int> _ids = new Dictionary<string, int>();
+        public static Shader Find(string name) => new Shader { name = name };
+        public static int PropertyToID(string name) => _ids.TryGetValue(name, out int id) ? id : _ids[name] = _ids.Count + 1;
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<int, object> _values = new Dictionary<int, object>();
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; foreach (var p in source._values) _values[p.Key] = p.Value; }
+        public void SetFloat(int id, float value) => _values[id] = value;
+        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
+        public float GetFloat(int id) => _values.TryGetValue(id, out var v) && v is float f ? f : 0f;
+        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
+        public void SetColor(int id, Color value) => _values[id] = value;
+        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+        public Material sharedMaterial;
+        [NonSerialized] Material _instance;
+        public Material material
+        {
+            get { if (_instance == null && sharedMaterial != null) _instance = sharedMaterial = new Material(sharedMaterial); return sharedMaterial; }
+            set { sharedMaterial = _instance = value; }
+        }
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX, flipY;
+        public override Bounds bounds
+        {
+            get
+            {
+                if (sprite == null) return base.bounds;
+                Vector3 s = transform.lossyScale;
+                return new Bounds(transform.position, new Vector3(sprite.rect.width / sprite.pixelsPerUnit * Math.Abs(s.x), sprite.rect.height / sprite.pixelsPerUnit * Math.Abs(s.y), 0));
+            }
+        }
+    }
+
+    public sealed class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    #endregion
+
+    #region Audio and animation
+
+    public sealed class AudioClip : Object
+    {
+        public float length { get; set; }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f, pitch = 1f, spatialBlend;
+        public bool loop, mute, ignoreListenerPause, playOnAwake = true;
+        [NonSerialized] bool _playing;
+        public bool isPlaying => _playing;
+        public void Play() => _playing = clip != null;
+        public void Stop() => _playing = false;
+        public void Pause() => _playing = false;
+        public void PlayOneShot(AudioClip c) { }
+    }
+
+    public static class AudioListener
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public int fullPathHash { get; internal set; }
+        public int shortNameHash { get; internal set; }
+        public float normalizedTime { get; internal set; }
+        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        [NonSerialized] readonly Dictionary<int, object> _params = new Dictionary<int, object>();
+        public float speed = 1f;
+        public string CurrentState { get; private set; }
+        public static int StringToHash(string name) { unchecked { int h = 17; foreach (char c in name ?? "") h = h * 31 + c; return h; } }
+        public void SetFloat(string name, float v) => _params[StringToHash(name)] = v;
+        public void SetFloat(int id, float v) => _params[id] = v;
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public float GetFloat(int id) => _params.TryGetValue(id, out var v) && v is float f ? f : 0f;
+        public void SetBool(string name, bool v) => _params[StringToHash(name)] = v;
+        public void SetBool(int id, bool v) => _params[id] = v;
+        public bool GetBool(string name) => _params.TryGetValue(StringToHash(name), out var v) && v is bool b && b;
+        public void SetInteger(string name, int v) => _params[StringToHash(name)] = v;
+        public int GetInteger(string name) => _params.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
+        public void SetTrigger(string name) => _params[StringToHash(name)] = true;
+        public void ResetTrigger(string name) => _params.Remove(StringToHash(name));
+        public void Play(string stateName) => CurrentState = stateName;
+        public void Play(string stateName, int layer, float normalizedTime = 0f) => CurrentState = stateName;
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { }
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    #endregion
+
+    // Reads a local file path or file:// URL at once; done when yielded.
+    public sealed class WWW : CustomYieldInstruction, IDisposable
+    {
+        public string url { get; }
+        public byte[] bytes { get; }
+        public string error { get; }
+        public bool isDone => true;
+        public override bool keepWaiting => false;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            string path = url.StartsWith("file://") ? url.Substring(7) : url;
+            try { bytes = File.ReadAllBytes(path); }
+            catch (Exception e) { error = e.Message; bytes = new byte[0]; }
+        }
+        public string text => System.Text.Encoding.UTF8.GetString(bytes);
+        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
+        public void Dispose() { }
+    }
+}

@@ -1,7 +1,0 @@
-namespace UnityEngine { }
-namespace UnityEngine.UI { }
-namespace UnityEngine.EventSystems { }
-namespace UnityEngine.SceneManagement { }
-namespace UnityEngine.Events { }
-namespace UnityEngine.Serialization { }
-namespace TMPro { }

@@ -1,0 +1,265 @@
+// Stand-in for Unity (UnityEngine): Time, Input, Screen, Application, Debug, Cursor, scenes and the host entry point UnityHost.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale { get; set; } = 1f;
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float timeSinceLevelLoad => time - LevelLoadTime;
+        public static int frameCount { get; internal set; }
+        internal static float LevelLoadTime;
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>(), Down = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> NextDown = new HashSet<KeyCode>(), NextUp = new HashSet<KeyCode>();
+        public static Vector3 mousePosition { get; internal set; }
+        public static bool GetKey(KeyCode key) => Held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
+        public static bool GetMouseButton(int button) => Held.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => Down.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => Up.Contains(KeyCode.Mouse0 + button);
+        public static bool anyKeyDown => Down.Count > 0;
+
+        internal static void BeginFrame()
+        {
+            Down.Clear(); Up.Clear();
+            Down.UnionWith(NextDown); Up.UnionWith(NextUp);
+            NextDown.Clear(); NextUp.Clear();
+        }
+        internal static void Clear() { Held.Clear(); Down.Clear(); Up.Clear(); NextDown.Clear(); NextUp.Clear(); mousePosition = Vector3.zero; }
+    }
+
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+
+    public struct Resolution
+    {
+        public int width, height, refreshRate;
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static bool fullScreen { get; set; }
+        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
+        public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+    }
+
+    public static class Application
+    {
+        internal static string StreamingAssets;
+        public static string streamingAssetsPath => StreamingAssets ??= FindStreamingAssets();
+        public static string persistentDataPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), companyName, productName);
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string companyName => "Belmera";
+        public static string productName => "Robin Hood: Hail to the King";
+        public static string version => "1.0";
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        internal static bool QuitRequested;
+        public static void Quit() => QuitRequested = true;
+
+        // StreamingAssets next to the program, else the repository's 001_Assets/StreamingAssets above it.
+        static string FindStreamingAssets()
+        {
+            string local = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            if (Directory.Exists(local)) return local;
+            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            {
+                string p = Path.Combine(d.FullName, "001_Assets", "StreamingAssets");
+                if (Directory.Exists(p)) return p;
+            }
+            return local;
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Console.Error.WriteLine(message);
+        public static void Log(object message, Object context) => Console.Error.WriteLine(message);
+        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
+    }
+
+    public enum CursorMode { Auto, ForceSoftware }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        internal static Texture2D Texture;
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => Texture = texture;
+    }
+
+    public static class GUILayout
+    {
+        public static bool Button(string text, params object[] options) => false;
+    }
+
+    // The host's side of the stand-in (not Unity API): scenes, load-time methods, frames and input.
+    public static class UnityHost
+    {
+        static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
+        internal static bool InFrame;
+
+        public static float FrameTime { get; set; } = 0.02f;
+        public static int FrameCount => Time.frameCount;
+        public static event Action Frame;
+        public static bool QuitRequested => Application.QuitRequested;
+        public static IEnumerable<GameObject> AllObjects => World.Objects.Where(g => !g._destroyed).ToList();
+
+        public static void Reset()
+        {
+            World.Reset();
+            PointerInput.Reset();
+            _scenes.Clear();
+            SceneManager.Clear();
+            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.LevelLoadTime = 0f;
+            Time.frameCount = 0;
+            Time.timeScale = 1f;
+            Input.Clear();
+            Application.QuitRequested = false;
+            Random.Reset();
+            Frame = null;
+            InFrame = false;
+        }
+
+        public static void RegisterScene(string name, Action build) => _scenes[name] = build;
+        internal static Action Builder(string name) => _scenes.TryGetValue(name, out var b) ? b : null;
+
+        public static void RunLoadMethods(params Assembly[] assemblies)
+        {
+            var methods = assemblies.SelectMany(a => a.GetTypes()).SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(x => x.a != null)
+                .OrderBy(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad ? 1 : 0).ToList();
+            foreach (var (m, _) in methods)
+            {
+                try { m.Invoke(null, null); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            }
+        }
+
+        public static void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Time.frameCount++;
+                Time.unscaledDeltaTime = FrameTime;
+                Time.unscaledTime += FrameTime;
+                Time.deltaTime = FrameTime * Time.timeScale;
+                Time.time += Time.deltaTime;
+                Input.BeginFrame();
+                InFrame = true;
+                try { World.Frame(); }
+                finally { InFrame = false; }
+            }
+        }
+
+        public static void Wait(float seconds)
+        {
+            float end = Time.unscaledTime + seconds - 1e-5f;
+            while (Time.unscaledTime < end) Step();
+        }
+
+        internal static void RaiseFrame() => Frame?.Invoke();
+
+        public static void KeyDown(KeyCode key) { Input.Held.Add(key); Input.NextDown.Add(key); }
+        public static void KeyUp(KeyCode key) { Input.Held.Remove(key); Input.NextUp.Add(key); }
+        public static Vector3 MousePosition { set => Input.mousePosition = value; }
+        public static void MouseButtonDown(int button) => KeyDown(KeyCode.Mouse0 + button);
+        public static void MouseButtonUp(int button) => KeyUp(KeyCode.Mouse0 + button);
+
+        public static void Click(GameObject go) => PointerInput.Click(go);
+        public static void Enter(GameObject go) => PointerInput.Enter(go);
+        public static void Exit(GameObject go) => PointerInput.Exit(go);
+        public static void Drag(GameObject from, GameObject to) => PointerInput.Drag(from, to);
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal string _name;
+        internal int _index;
+        public string name => _name;
+        public int buildIndex => _index;
+        public bool IsValid() => _name != null;
+        public bool isLoaded => _name != null;
+    }
+
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        static Scene _active;
+        static string _pending;
+        static readonly List<string> _order = new List<string>();
+
+        public static Scene GetActiveScene() => _active;
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (UnityHost.Builder(sceneName) == null) { Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been registered."); return; }
+            _pending = sceneName;
+            if (!UnityHost.InFrame) ApplyPending();
+        }
+        public static void LoadScene(int index) => LoadScene(_order[index]);
+
+        internal static void Clear() { _active = default; _pending = null; _order.Clear(); }
+
+        internal static void ApplyPending()
+        {
+            if (_pending == null) return;
+            string name = _pending;
+            _pending = null;
+            foreach (GameObject go in World.Objects.Where(g => g.transform.parent == null && !g._dontDestroy).ToList()) World.DestroyNow(go);
+            if (!_order.Contains(name)) _order.Add(name);
+            _active = new Scene { _name = name, _index = _order.IndexOf(name) };
+            Time.LevelLoadTime = Time.time;
+            using (World.Defer()) UnityHost.Builder(name)();
+        }
+    }
+}
