@@ -146,12 +146,28 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             Bytes = data;
-            if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
+            if (data == null || data.Length < 24) return false;
+            if (data[0] == 0x89 && data[1] == (byte)'P')
             {
                 width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
                 height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+                return true;
             }
-            return data != null;
+            if (data[0] != 0xFF || data[1] != 0xD8) return false;
+            // JPEG: walk the segments to a start-of-frame marker.
+            for (int i = 2; i + 9 < data.Length;)
+            {
+                if (data[i] != 0xFF) { i++; continue; }
+                byte m = data[i + 1];
+                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                {
+                    height = data[i + 5] << 8 | data[i + 6];
+                    width = data[i + 7] << 8 | data[i + 8];
+                    return true;
+                }
+                i += 2 + (data[i + 2] << 8 | data[i + 3]);
+            }
+            return false;
         }
         public byte[] EncodeToPNG() => Bytes ?? new byte[0];
         public void ReadPixels(Rect source, int destX, int destY) { }
@@ -234,7 +250,12 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length => frequency == 0 ? 0f : (float)samples / frequency;
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
     }
 
     public sealed class AudioSource : Behaviour

@@ -91,6 +91,7 @@ namespace UnityEngine
                     continue;
                 }
                 var nc = (Component)Copier.NewInstance(c.GetType());
+                nc._pending = true;
                 go.Attach(nc);
                 map[c] = nc;
             }

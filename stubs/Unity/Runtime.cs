@@ -85,19 +85,29 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static string StreamingAssets;
-        public static string streamingAssetsPath => StreamingAssets ??= FindStreamingAssets();
-        public static string persistentDataPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), companyName, productName);
+        static string _streamingAssets;
+        public static string streamingAssetsPath { get => _streamingAssets ??= FindStreamingAssets(); set => _streamingAssets = value; }
+        static string _persistent;
+        public static string persistentDataPath
+        {
+            get => _persistent ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), companyName, productName);
+            set => _persistent = value;
+        }
         public static string dataPath => AppContext.BaseDirectory;
-        public static string companyName => "Belmera";
-        public static string productName => "Robin Hood: Hail to the King";
-        public static string version => "1.0";
-        public static bool isEditor => false;
+        public static string companyName { get; set; } = "Belmera";
+        public static string productName { get; set; } = "Robin Hood: Hail to the King";
+        public static string version { get; set; } = "1.0";
+        public static bool isEditor { get; set; }
         public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static event Action quitting;
         internal static bool QuitRequested;
-        public static void Quit() => QuitRequested = true;
+        public static void Quit()
+        {
+            QuitRequested = true;
+            quitting?.Invoke();
+        }
 
         // StreamingAssets next to the program, else the repository's 001_Assets/StreamingAssets above it.
         static string FindStreamingAssets()
@@ -148,6 +158,7 @@ namespace UnityEngine
         public static int FrameCount => Time.frameCount;
         public static event Action Frame;
         public static bool QuitRequested => Application.QuitRequested;
+        public static Texture2D CursorTexture => Cursor.Texture;
         public static IEnumerable<GameObject> AllObjects => World.Objects.Where(g => !g._destroyed).ToList();
 
         public static void Reset()
@@ -244,15 +255,24 @@ namespace UnityEngine.SceneManagement
         {
             if (UnityHost.Builder(sceneName) == null) { Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been registered."); return; }
             _pending = sceneName;
-            if (!UnityHost.InFrame) ApplyPending();
+            if (!UnityHost.InFrame && !_loading) ApplyPending();
         }
         public static void LoadScene(int index) => LoadScene(_order[index]);
 
-        internal static void Clear() { _active = default; _pending = null; _order.Clear(); }
+        internal static void Clear() { _active = default; _pending = null; _loading = false; _order.Clear(); }
+
+        static bool _loading;
 
         internal static void ApplyPending()
         {
-            if (_pending == null) return;
+            if (_loading) return;
+            _loading = true;
+            try { while (_pending != null) Load(); }
+            finally { _loading = false; }
+        }
+
+        static void Load()
+        {
             string name = _pending;
             _pending = null;
             foreach (GameObject go in World.Objects.Where(g => g.transform.parent == null && !g._dontDestroy).ToList()) World.DestroyNow(go);

@@ -74,6 +74,7 @@ namespace UnityEngine
         internal static void Created(Component c)
         {
             if (_deferDepth > 0) { c._pending = true; _deferred.Add(c); return; }
+            c._pending = false;
             Sync(c);
         }
 
