@@ -1,0 +1,9 @@
+namespace Belmera.Common.Localization
+{
+    public enum LocalizationEventType
+    {
+        StringsLoaded,
+        ImageLoaded,
+        CHANGED
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace Belmera.Common.Profiles
+{
+    /// <summary>A resource count kept in the profile between levels.</summary>
+    [Serializable]
+    public class PeristentResource
+    {
+        private string _name;
+        private float _count;
+
+        public PeristentResource(string name, float count)
+        {
+            _name = name;
+            _count = count;
+        }
+
+        public string Name => _name;
+
+        public float Count
+        {
+            get => _count;
+            set => _count = value;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belmera.Common.SceneManagement
+{
+    public enum SceneSwitcherEventType
+    {
+        Start,
+        Progress,
+        FadeIn
+    }
+}

@@ -1,0 +1,13 @@
+namespace Belmera.Common.Triggers
+{
+    public interface ITriggerHandler
+    {
+        int NeededCount { get; }
+
+        int CurrentCount { get; }
+
+        void Start();
+
+        void Stop();
+    }
+}
