@@ -1,0 +1,8 @@
+namespace Belmera.Game.Level
+{
+    public enum LevelConditionEventType
+    {
+        CountChanged,
+        Completed
+    }
+}
