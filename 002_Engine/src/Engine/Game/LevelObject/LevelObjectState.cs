@@ -12,7 +12,7 @@ namespace Belmera.Game.LevelObject
 
         [SerializeField] string _name;
         [SerializeField] List<Task> _tasks = new List<Task>();
-        [Tooltip("State the object takes when the task of the same index is done")]
+        // state taken when the task of the same index is done
         [SerializeField] List<string> _statesAfterTasks = new List<string>();
 
         #endregion

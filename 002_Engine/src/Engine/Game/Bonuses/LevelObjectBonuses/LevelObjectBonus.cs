@@ -10,7 +10,7 @@ namespace Belmera.Game.Bonuses.LevelObjectBonuses
         #region [ Inspector properties ]
 
         [SerializeField] TagCollection _affectedTags = new TagCollection();
-        [Tooltip("States of an object that switch the bonus on (for sentinels watching objects)")]
+        // states of a watched object that switch the bonus on (sentinels)
         [SerializeField] [StatesListSelector] LevelObjectStatesList _activationStates = new LevelObjectStatesList();
 
         #endregion

@@ -1,0 +1,9 @@
+namespace Belmera.Game.LevelObject
+{
+    public class LevelObjectStateTriggerHandler : TriggerWithLevelObjectHandler<LevelObjectEvent, LevelObjectEventType, LevelObject>
+    {
+        public LevelObjectStateTriggerHandler(int neededCount, LevelObjectEventType eventType, LevelObjectStateTrigger trigger) : base(neededCount, eventType, trigger)
+        {
+        }
+    }
+}
