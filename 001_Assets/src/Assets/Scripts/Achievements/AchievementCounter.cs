@@ -79,7 +79,7 @@ public class AchievementCounter : MonoBehaviour
 
     private void OnLevelEvent(LevelEvent obj)
     {
-        int lvl = levelConfig.LevelNum;
+        string lvl = levelConfig.LevelNum;
     }
 
     private void OnLevelCompleted(int starsCount)
@@ -89,7 +89,7 @@ public class AchievementCounter : MonoBehaviour
             starsCount = 3;
 
         var gameMode = profile.GameMode;
-        int lvl = levelConfig.LevelNum;
+        string lvl = levelConfig.LevelNum;
         string currentScene = SceneManager.GetActiveScene().name;
 
         bool isBonus = levelConfig.IsBonus;

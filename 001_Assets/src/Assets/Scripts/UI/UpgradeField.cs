@@ -89,7 +89,7 @@ public class UpgradeField : MonoBehaviour {
     }
 
     private void Upgrade() {
-        ResourceMarket.Convert(moneyResource, costs[bonusLevel], upgradeResource);
+        ResourceMarket.Convert(moneyResource, costs[bonusLevel], upgradeResource, 1);
         UpdateView();
 
         UpradeHandler?.Invoke();

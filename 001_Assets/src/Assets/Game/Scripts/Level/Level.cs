@@ -78,7 +78,7 @@ namespace Level
 
             if (_levelCondition.IsComplete)
             {
-                SceneSingleton<AudioManager>.Instance?.PlaySound(gameLevelController: null, _completeSound);
+                SceneSingleton<AudioManager>.Instance?.PlaySound(audioComponent: null, _completeSound);
             }
 
             UpdateGoal();

@@ -1,5 +1,5 @@
 using System.Collections;
-using Game.LevelObject.Components.Work;
+using Belmera.Game.LevelObject.Components.Work;
 using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
 using Belmera.Utils.Singleton;
