@@ -1,4 +1,3 @@
-using Effects;
 using Profile;
 using Belmera.Common.Events;
 using Belmera.Common.Profiles;

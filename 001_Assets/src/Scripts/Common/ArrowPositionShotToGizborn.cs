@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belmera.Common.Bases;
 using Belmera.Utils.Singleton;
 
 public class ArrowPositionShotToGizborn : SceneSingleton<ArrowPositionShotToGizborn>

@@ -6,9 +6,7 @@ using Belmera.Game.TaskManagement;
 using Belmera.Game.Resources;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
-using Belmera.Camera;
 using Belmera.Common.Events;
-using Belmera.Utils.UnityExtensions;
 using Belmera.Utils.Singleton;
 using UnityEngine.SceneManagement;
 using Belmera.Common.Profiles;
@@ -18,7 +16,6 @@ using System.Linq;
 
 using Profile;
 using Level;
-using Level.Unit.Tag;
 using GoodDeeds;
 
 public enum Achievements: int

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Level.Unit;
-using Level.Unit.Tag;
 using TMPro;
 
 using Belmera.Utils.Singleton;

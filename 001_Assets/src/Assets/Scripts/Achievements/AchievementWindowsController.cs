@@ -6,9 +6,7 @@ using Belmera.Game.TaskManagement;
 using Belmera.Game.Resources;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
-using Belmera.Camera;
 using Belmera.Common.Events;
-using Belmera.Utils.UnityExtensions;
 using Belmera.Utils.Singleton;
 using UnityEngine.SceneManagement;
 using Belmera.Common.Profiles;
@@ -17,7 +15,6 @@ using UnityEngine.Events;
 
 using Profile;
 using Level.Bonuses;
-using Level.Unit.Tag;
 
 public class AchievementWindowsController : MonoBehaviour
 {

@@ -7,7 +7,6 @@ using Belmera.Utils.Singleton;
 using UnityEngine;
 
 using UnityEngine.SceneManagement;
-using Level.Unit.Tag;
 using Level.Bonuses;
 using Belmera.Game.Resources;
 

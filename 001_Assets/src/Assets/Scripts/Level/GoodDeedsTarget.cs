@@ -7,7 +7,6 @@ using Belmera.Game.Bonuses;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
 using Belmera.Game.LevelObject.Components;
-using Belmera.Game.LevelObject.ObjectPicker;
 using Belmera.Game.TaskManagement;
 using Belmera.Utils.Singleton;
 using TMPro;

@@ -7,7 +7,6 @@ using Belmera.Game.LevelObject.Components;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
 using Belmera.Utils.Singleton;
-using Unity.VisualScripting;
 using UnityEngine;
 
 public class Villager : MonoBehaviour

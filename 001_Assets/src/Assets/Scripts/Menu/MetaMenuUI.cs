@@ -1,7 +1,5 @@
 using Belmera.Common.Events;
 using Belmera.Common.Profiles;
-using Belmera.Common.Resource;
-using Belmera.Game.Environment;
 using Belmera.Utils;
 using Belmera.Utils.Singleton;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Level.Configs;
 using UnityEngine;
 
 namespace Profile {

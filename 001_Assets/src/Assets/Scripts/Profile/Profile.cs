@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Level.Bonuses;
-using Level.Configs;
 using Belmera.Common.Audio;
 using Belmera.Common.Profiles;
-using Belmera.Utils.Extensions;
-using Unity.VisualScripting;
 using UnityEngine;
 
 namespace  Profile {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
-using Belmera.Game.LevelObject.Condition;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Belmera.Common.Localization;
 using Belmera.Common.Triggers;
 using Belmera.Game.Bonuses;
-using Belmera.Game.Challenges;
 using Belmera.Game.Level;
 using Belmera.Game.Resources;
 using UnityEngine;

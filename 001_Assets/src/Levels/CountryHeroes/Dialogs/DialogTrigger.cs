@@ -1,5 +1,4 @@
 using Belmera.Common.Triggers;
-using Belmera.Common.Utils;
 using Belmera.Game.Level;
 using UnityEngine;
 

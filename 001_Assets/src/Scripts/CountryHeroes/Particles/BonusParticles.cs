@@ -1,10 +1,8 @@
 using UnityEngine;
-using Belmera.Common.Bases;
 using Belmera.Utils.Singleton;
 using Belmera.Common.Events;
 
 using Belmera.Game.Bonuses;
-using Belmera.Game.LevelObject.Components.Input;
 using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.LevelObject.Components.Work;
 

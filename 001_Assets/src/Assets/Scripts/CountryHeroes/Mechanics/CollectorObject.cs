@@ -1,4 +1,3 @@
-using Belmera.Game.LevelObject.Components.Input;
 using UnityEngine;
 
 public class CollectorObject : MonoBehaviour

@@ -1,5 +1,4 @@
 using Belmera.Common.Events;
-using Belmera.Game.LevelObject.Components.MovementComponent;
 using UnityEngine;
 
 namespace Level.Gizborn

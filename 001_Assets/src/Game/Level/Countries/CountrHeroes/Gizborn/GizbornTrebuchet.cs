@@ -1,7 +1,6 @@
 using Level.Gizborn;
 using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
-using Belmera.Game.LevelObject.Components.GOTooltip;
 using Belmera.Utils.Singleton;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using DefaultNamespace.InputManaging;
 using Belmera.Common.Events;
 using Belmera.Game.LevelObject;
 using Belmera.Game.LevelObject.Components.Work;

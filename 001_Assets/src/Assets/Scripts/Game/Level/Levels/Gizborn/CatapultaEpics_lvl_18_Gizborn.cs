@@ -1,4 +1,3 @@
-using Game.LevelObject.Components.Attack;
 using Level.Gizborn;
 using Belmera.Game.LevelObject;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Profile;
 using Belmera.Common.Audio;
-using Belmera.Common.FadeEffects;
-using Belmera.Common.FadeEffects.BaseFadeEffects;
 using Belmera.Common.Localization;
 using Belmera.Common.Profiles;
 using Belmera.Common.SceneManagement;
