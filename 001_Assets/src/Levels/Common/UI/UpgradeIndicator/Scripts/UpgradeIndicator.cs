@@ -64,7 +64,7 @@ namespace Level
 
 			bool isTaskAvailable = task.IsTaskAvailable(_levelObject);
 			(Belmera.Game.NavGraph.NavGraphPoint, float) nearestFreeWaypoint = _workComponent
-				.GetNearestFreeWaypointWithDistance(SceneSingleton<ContextMenu>.Instance.BasePoint.AffectedEdges, false);
+				.GetNearestFreeWaypointWithDistance(SceneSingleton<ContextMenu.ContextMenu>.Instance.BasePoint.AffectedEdges, false);
 
 			if (!isTaskAvailable || nearestFreeWaypoint.Item1 == null)
 			{
