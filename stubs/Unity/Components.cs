@@ -258,17 +258,21 @@ namespace UnityEngine
             => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
     }
 
+    // Playing while its clip would still sound (clip length at pitch, real time) or when looping.
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, spatialBlend;
         public bool loop, mute, ignoreListenerPause, playOnAwake = true;
         [NonSerialized] bool _playing;
-        public bool isPlaying => _playing;
-        public void Play() => _playing = clip != null;
+        [NonSerialized] float _start;
+        public bool isPlaying => _playing && clip != null && (loop || (Time.unscaledTime - _start) * Math.Abs(pitch) < clip.length);
+        public void Play() { _playing = clip != null; _start = Time.unscaledTime; }
         public void Stop() => _playing = false;
         public void Pause() => _playing = false;
         public void PlayOneShot(AudioClip c) { }
+        void OnEnable() { if (playOnAwake && clip != null) Play(); }
+        void OnDisable() => _playing = false;
     }
 
     public static class AudioListener

@@ -51,6 +51,7 @@ namespace UnityEngine
                 var copy = (Object)Copier.NewInstance(original.GetType());
                 Copier.CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
                 copy._name = original._name + "(Clone)";
+                if (copy is ScriptableObject) { World.Send(copy, "Awake"); World.Send(copy, "OnEnable"); }
                 return copy;
             }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -222,6 +222,14 @@ namespace UnityEngine
         public static void MouseButtonDown(int button) => KeyDown(KeyCode.Mouse0 + button);
         public static void MouseButtonUp(int button) => KeyUp(KeyCode.Mouse0 + button);
 
+        // OnApplicationFocus(hasFocus) to every active behaviour, as Unity sends it when the window gains or loses focus.
+        public static void Focus(bool hasFocus)
+        {
+            foreach (GameObject go in World.Objects.ToList())
+                if (go.activeInHierarchy)
+                    foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) if (b.isActiveAndEnabled) World.Send(b, "OnApplicationFocus", hasFocus);
+        }
+
         public static void Click(GameObject go) => PointerInput.Click(go);
         public static void Enter(GameObject go) => PointerInput.Enter(go);
         public static void Exit(GameObject go) => PointerInput.Exit(go);
