@@ -142,6 +142,7 @@ namespace DG.Tweening
 
         static void Update()
         {
+            if (Time.frameCount < _lastFrame) _tweens.Clear();
             _lastFrame = Time.frameCount;
             foreach (Tween t in _tweens.ToList())
             {

@@ -63,12 +63,9 @@ namespace UnityEngine
                         Copier.CopyFields(sc, pair.Value, map, 0);
                 root.name = srcGo.name + "(Clone)";
                 Transform rt = root.transform;
-                if (pose != null) { rt.SetParent(parent, false); rt.position = pose.Value.Item1; rt.rotation = pose.Value.Item2; }
-                else if (parent != null)
-                {
-                    if (worldStays) { rt.SetParent(parent, true); }
-                    else rt.SetParent(parent, false);
-                }
+                if (pose == null && (parent == null || worldStays)) pose = (srcGo.transform.position, srcGo.transform.rotation);
+                rt.SetParent(parent, false);
+                if (pose != null) { rt.position = pose.Value.Item1; rt.rotation = pose.Value.Item2; }
                 foreach (var pair in map)
                     if (pair.Value is Component c && !(c is Transform)) World.Created(c);
             }
@@ -174,8 +171,9 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-            if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract && !t.IsSealed || t.IsGenericType || t == typeof(object)) return false;
+            if (typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.Assembly == _self) return true;
+            if (t.IsInterface || t.IsAbstract && !t.IsSealed || t.IsGenericType || t == typeof(object)) return false;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
             return t.IsSerializable;
         }

@@ -173,7 +173,6 @@ namespace UnityEngine
             Input.Clear();
             Application.QuitRequested = false;
             Random.Reset();
-            Frame = null;
             InFrame = false;
         }
 
@@ -242,9 +241,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string _name;
-        internal int _index;
         public string name => _name;
-        public int buildIndex => _index;
         public bool IsValid() => _name != null;
         public bool isLoaded => _name != null;
     }
@@ -255,7 +252,6 @@ namespace UnityEngine.SceneManagement
     {
         static Scene _active;
         static string _pending;
-        static readonly List<string> _order = new List<string>();
 
         public static Scene GetActiveScene() => _active;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -265,9 +261,8 @@ namespace UnityEngine.SceneManagement
             _pending = sceneName;
             if (!UnityHost.InFrame && !_loading) ApplyPending();
         }
-        public static void LoadScene(int index) => LoadScene(_order[index]);
 
-        internal static void Clear() { _active = default; _pending = null; _loading = false; _order.Clear(); }
+        internal static void Clear() { _active = default; _pending = null; _loading = false; }
 
         static bool _loading;
 
@@ -284,8 +279,7 @@ namespace UnityEngine.SceneManagement
             string name = _pending;
             _pending = null;
             foreach (GameObject go in World.Objects.Where(g => g.transform.parent == null && !g._dontDestroy).ToList()) World.DestroyNow(go);
-            if (!_order.Contains(name)) _order.Add(name);
-            _active = new Scene { _name = name, _index = _order.IndexOf(name) };
+            _active = new Scene { _name = name };
             Time.LevelLoadTime = Time.time;
             using (World.Defer()) UnityHost.Builder(name)();
         }

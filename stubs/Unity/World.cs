@@ -264,17 +264,16 @@ namespace UnityEngine
             SceneManagement.SceneManager.ApplyPending();
         }
 
-        // OnTriggerEnter2D/Exit2D for overlapping active colliders where one side is a trigger.
+        // OnTriggerEnter2D/Exit2D for overlapping active colliders where one side is a trigger and one side listens.
         static void Triggers()
         {
             var cols = Live<Collider2D>().ToList();
+            var listening = cols.Where(c => c.gameObject.GetComponents<MonoBehaviour>().Any(b => Has(b, "OnTriggerEnter2D", 1) || Has(b, "OnTriggerExit2D", 1))).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
-            for (int i = 0; i < cols.Count; i++)
-                for (int j = i + 1; j < cols.Count; j++)
-                {
-                    Collider2D a = cols[i], b = cols[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && a.Overlaps(b)) now.Add((a, b));
-                }
+            foreach (Collider2D a in listening)
+                foreach (Collider2D b in cols)
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && a.Overlaps(b))
+                        now.Add(a._id < b._id ? (a, b) : (b, a));
             foreach (var p in now) if (!_touching.Contains(p)) { Notify(p.Item1, p.Item2, "OnTriggerEnter2D"); Notify(p.Item2, p.Item1, "OnTriggerEnter2D"); }
             foreach (var p in _touching) if (!now.Contains(p)) { Notify(p.Item1, p.Item2, "OnTriggerExit2D"); Notify(p.Item2, p.Item1, "OnTriggerExit2D"); }
             _touching.Clear();
