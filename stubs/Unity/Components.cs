@@ -43,6 +43,19 @@ namespace UnityEngine
             float dx = Math.Max(b.min.x - c.x, Math.Max(0, c.x - b.max.x)), dy = Math.Max(b.min.y - c.y, Math.Max(0, c.y - b.max.y));
             return dx * dx + dy * dy <= r * r;
         }
+        internal virtual float? RayDistance(Vector2 o, Vector2 d)
+        {
+            Bounds b = bounds;
+            float t0 = 0f, t1 = float.PositiveInfinity;
+            for (int i = 0; i < 2; i++)
+            {
+                float oi = o[i], di = d[i], lo = b.min[i], hi = b.max[i];
+                if (Math.Abs(di) < 1e-9f) { if (oi < lo || oi > hi) return null; continue; }
+                float a = (lo - oi) / di, c = (hi - oi) / di;
+                t0 = Math.Max(t0, Math.Min(a, c)); t1 = Math.Min(t1, Math.Max(a, c));
+            }
+            return t0 <= t1 ? t0 : (float?)null;
+        }
         internal bool Overlaps(Collider2D o) => o is CircleCollider2D c ? OverlapsCircle(c.Center, c.WorldRadius) : this is CircleCollider2D ? o.Overlaps(this) : bounds.Intersects2D(o.bounds);
     }
 
@@ -58,6 +71,14 @@ namespace UnityEngine
         public override Bounds bounds { get { float r = WorldRadius; return new Bounds(Center, new Vector3(2 * r, 2 * r, 0)); } }
         public override bool OverlapPoint(Vector2 p) => (p - Center).sqrMagnitude <= WorldRadius * WorldRadius;
         internal override bool OverlapsCircle(Vector2 c, float r) => (c - Center).magnitude <= r + WorldRadius;
+        internal override float? RayDistance(Vector2 o, Vector2 d)
+        {
+            Vector2 m = o - Center;
+            float b = Vector2.Dot(m, d), c = m.sqrMagnitude - WorldRadius * WorldRadius;
+            if (c <= 0f) return 0f;
+            float disc = b * b - c;
+            return b > 0f || disc < 0f ? (float?)null : -b - (float)Math.Sqrt(disc);
+        }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -104,22 +125,15 @@ namespace UnityEngine
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => Active().Where(c => c.OverlapsCircle(point, radius)).ToArray();
         public static Collider2D OverlapPoint(Vector2 point) => Active().FirstOrDefault(c => c.OverlapPoint(point));
 
-        // Hits along the ray (sampled), nearest first; a zero direction or distance tests the origin point only.
+        // Hits along the ray, nearest first; a zero direction tests the origin point only.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
         {
             var hits = new List<RaycastHit2D>();
             Vector2 dir = direction.normalized;
-            float max = dir == Vector2.zero ? 0f : Math.Min(distance, 10000f);
             foreach (Collider2D c in Active())
             {
-                Bounds b = c.bounds;
-                float step = Math.Max(0.01f, Math.Min(b.size.x, b.size.y) / 4f);
-                for (float d = 0f; d <= max; d += step)
-                {
-                    Vector2 p = origin + dir * d;
-                    if (c.OverlapPoint(p)) { hits.Add(new RaycastHit2D { collider = c, point = p, distance = d }); break; }
-                    if (max == 0f) break;
-                }
+                float? d = dir == Vector2.zero ? (c.OverlapPoint(origin) ? 0f : (float?)null) : c.RayDistance(origin, dir);
+                if (d != null && d.Value <= distance) hits.Add(new RaycastHit2D { collider = c, point = origin + dir * d.Value, distance = d.Value });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

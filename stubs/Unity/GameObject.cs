@@ -64,7 +64,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform)) return ReplaceTransform();
+            if (type == typeof(RectTransform)) return _transform as RectTransform ?? ReplaceTransform();
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             World.Created(c);
