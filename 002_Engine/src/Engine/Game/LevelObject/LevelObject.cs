@@ -16,7 +16,7 @@ namespace Belmera.Game.LevelObject
 
         [SerializeField] List<LevelObjectState> _states = new List<LevelObjectState>();
         [SerializeField] [StatesListSelector] string _currentStateName;
-        [SerializeField] TagCollection _tagCollection;
+        [SerializeField] TagCollection _tagCollection = new TagCollection();
 
         #endregion
 
