@@ -1,0 +1,7 @@
+namespace Belmera.Game.LevelObject.Components.Work
+{
+    public enum WorkComponentStateType
+    {
+        Work
+    }
+}
