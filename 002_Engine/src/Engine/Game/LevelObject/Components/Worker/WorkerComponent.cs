@@ -63,7 +63,7 @@ namespace Belmera.Game.LevelObject.Components.Worker
 
         private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
         {
-            if (levelObjectEvent.Target == _levelObject)
+            if (levelObjectEvent.Target == _levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.StateChanged)
             {
                 Refresh();
             }
@@ -82,7 +82,8 @@ namespace Belmera.Game.LevelObject.Components.Worker
             {
                 SetFree(false);
             }
-            if (_inService && stateName != _runStateName && stateName != _workStateName && stateName != _returnStateName)
+            if (_inService && stateName != _freeStateName && stateName != _runStateName && stateName != _workStateName
+                && stateName != _returnStateName)
             {
                 // caught, sent away...: no longer one of the heroes at work
                 SetInService(false);
