@@ -6,9 +6,7 @@ using Belmera.Game.TaskManagement;
 using Belmera.Game.Resources;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
-using Belmera.Camera;
 using Belmera.Common.Events;
-using Belmera.Utils.UnityExtensions;
 using Belmera.Utils.Singleton;
 using UnityEngine.SceneManagement;
 using Belmera.Common.Profiles;
@@ -18,7 +16,6 @@ using System.Linq;
 
 using Profile;
 using Level;
-using Level.Unit.Tag;
 using GoodDeeds;
 
 public enum Achievements: int
@@ -79,7 +76,7 @@ public class AchievementCounter : MonoBehaviour
 
     private void OnLevelEvent(LevelEvent obj)
     {
-        int lvl = levelConfig.LevelNum;
+        string lvl = levelConfig.LevelNum;
     }
 
     private void OnLevelCompleted(int starsCount)
@@ -89,7 +86,7 @@ public class AchievementCounter : MonoBehaviour
             starsCount = 3;
 
         var gameMode = profile.GameMode;
-        int lvl = levelConfig.LevelNum;
+        string lvl = levelConfig.LevelNum;
         string currentScene = SceneManager.GetActiveScene().name;
 
         bool isBonus = levelConfig.IsBonus;
