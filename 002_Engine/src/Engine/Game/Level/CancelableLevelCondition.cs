@@ -44,6 +44,11 @@ namespace Belmera.Game.Level
                 return;
             }
             SetCount(CurrentCount - 1);
+            if (Handler.CurrentCount >= Handler.NeededCount)
+            {
+                // the trigger had finished counting: let it count again
+                Handler.Start();
+            }
             _cancelHandler.Stop();
             _cancelHandler = _cancelTrigger.GetHandler();
             _cancelHandler.Start();

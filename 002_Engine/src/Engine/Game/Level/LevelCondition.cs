@@ -68,11 +68,11 @@ namespace Belmera.Game.Level
 
         private void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
         {
-            if (triggerHandlerEvent.Target != _handler)
+            if (triggerHandlerEvent.Target != _handler || triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.CountChanged)
             {
                 return;
             }
-            SetCount(_handler.CurrentCount);
+            SetCount(_currentCount + 1);
         }
 
         private void Dispatch(LevelConditionEventType eventType)
