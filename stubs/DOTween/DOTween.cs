@@ -146,7 +146,8 @@ namespace DG.Tweening
             _lastFrame = Time.frameCount;
             foreach (Tween t in _tweens.ToList())
             {
-                if (!t.killed && t.playing) t.Goto(t.position + (t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime));
+                try { if (!t.killed && t.playing) t.Goto(t.position + (t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime)); }
+                catch (Exception e) { Debug.LogException(e); t.Kill(); }
                 if (t.killed) _tweens.Remove(t);
             }
         }

@@ -89,6 +89,13 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
+        // Unity's EventSystem logs a handler's exception and goes on.
+        static void Safe(Action call)
+        {
+            try { call(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
         static void Mouse(GameObject go, string message)
         {
             if (go.activeInHierarchy && go.GetComponent<Collider2D>() != null)
@@ -117,13 +124,13 @@ namespace UnityEngine.EventSystems
             if (go == null || !go.activeInHierarchy) return;
             PointerEventData data = Data(go);
             GameObject down = HandlerObject<IPointerDownHandler>(go);
-            foreach (var h in Handlers<IPointerDownHandler>(down)) h.OnPointerDown(data);
+            foreach (var h in Handlers<IPointerDownHandler>(down)) Safe(() => h.OnPointerDown(data));
             Mouse(go, "OnMouseDown");
             GameObject press = HandlerObject<IPointerClickHandler>(go);
             data.pointerPress = press;
-            foreach (var h in Handlers<IPointerUpHandler>(HandlerObject<IPointerUpHandler>(go))) h.OnPointerUp(data);
+            foreach (var h in Handlers<IPointerUpHandler>(HandlerObject<IPointerUpHandler>(go))) Safe(() => h.OnPointerUp(data));
             Mouse(go, "OnMouseUp");
-            foreach (var h in Handlers<IPointerClickHandler>(press)) h.OnPointerClick(data);
+            foreach (var h in Handlers<IPointerClickHandler>(press)) Safe(() => h.OnPointerClick(data));
             Mouse(go, "OnMouseUpAsButton");
         }
 
@@ -133,7 +140,7 @@ namespace UnityEngine.EventSystems
             PointerEventData data = Data(go);
             for (Transform t = go.transform; t != null; t = t.parent)
                 if (_hovered.Add(t.gameObject))
-                    foreach (var h in Handlers<IPointerEnterHandler>(t.gameObject)) h.OnPointerEnter(data);
+                    foreach (var h in Handlers<IPointerEnterHandler>(t.gameObject)) Safe(() => h.OnPointerEnter(data));
             World.Hovered = go;
             Mouse(go, "OnMouseEnter");
         }
@@ -144,7 +151,7 @@ namespace UnityEngine.EventSystems
             var data = new PointerEventData { position = Input.mousePosition, pointerEnter = go };
             for (Transform t = go.transform; t != null; t = t.parent)
                 if (_hovered.Remove(t.gameObject))
-                    foreach (var h in Handlers<IPointerExitHandler>(t.gameObject)) h.OnPointerExit(data);
+                    foreach (var h in Handlers<IPointerExitHandler>(t.gameObject)) Safe(() => h.OnPointerExit(data));
             if (World.Hovered == go) World.Hovered = null;
             Mouse(go, "OnMouseExit");
         }
@@ -155,7 +162,7 @@ namespace UnityEngine.EventSystems
             PointerEventData data = Data(from);
             GameObject dragged = HandlerObject<IDragHandler>(from);
             data.pointerDrag = dragged;
-            foreach (var h in Handlers<IBeginDragHandler>(dragged)) h.OnBeginDrag(data);
+            foreach (var h in Handlers<IBeginDragHandler>(dragged)) Safe(() => h.OnBeginDrag(data));
             if (to != null)
             {
                 Vector2 end = Aim(to);
@@ -164,9 +171,9 @@ namespace UnityEngine.EventSystems
                 data.pointerEnter = to;
                 UnityHost.MousePosition = end;
             }
-            foreach (var h in Handlers<IDragHandler>(dragged)) h.OnDrag(data);
-            if (to != null) foreach (var h in Handlers<IDropHandler>(HandlerObject<IDropHandler>(to))) h.OnDrop(data);
-            foreach (var h in Handlers<IEndDragHandler>(dragged)) h.OnEndDrag(data);
+            foreach (var h in Handlers<IDragHandler>(dragged)) Safe(() => h.OnDrag(data));
+            if (to != null) foreach (var h in Handlers<IDropHandler>(HandlerObject<IDropHandler>(to))) Safe(() => h.OnDrop(data));
+            foreach (var h in Handlers<IEndDragHandler>(dragged)) Safe(() => h.OnEndDrag(data));
         }
 
         internal static void Reset() => _hovered.Clear();
@@ -278,7 +285,7 @@ namespace UnityEngine.UI
         void Set(bool value, bool notify)
         {
             if (_isOn == value) return;
-            if (!value && group != null && !group.allowSwitchOff && isActiveAndEnabled && !group.ActiveToggles().Any(t => t != this)) return;
+            if (!value && group != null && !group.allowSwitchOff && isActiveAndEnabled && group.isActiveAndEnabled && !group.ActiveToggles().Any(t => t != this)) return;
             _isOn = value;
             if (value && group != null) foreach (Toggle other in group.ActiveToggles().Where(t => t != this).ToList()) other.Set(false, notify);
             if (notify) onValueChanged.Invoke(_isOn);
