@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+#pragma warning disable SYSLIB0050 // IsNotSerialized/IsSerializable read the [NonSerialized]/[Serializable] marks the copy follows
 
 namespace UnityEngine
 {

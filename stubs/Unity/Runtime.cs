@@ -241,7 +241,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string _name;
-        public string name => _name;
+        public string name => _name ?? "";
         public bool IsValid() => _name != null;
         public bool isLoaded => _name != null;
     }
