@@ -18,31 +18,29 @@ namespace DG.Tweening
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack, OutBounce }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum LogBehaviour { Default, Verbose, ErrorsOnly }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public abstract class Tween
     {
-        public TweenCallback onComplete, onUpdate, onKill;
+        public TweenCallback onComplete;
         public object target;
-        internal float delay, duration, position;
+        internal float duration, position;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool relative, unscaled, playing = true, killed, completed, started;
+        internal bool relative, killed, completed, started;
         internal Sequence parent;
 
-        internal float FullDuration => loops < 0 ? float.PositiveInfinity : delay + duration * loops;
+        internal float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
         internal bool TargetGone => target is UnityEngine.Object o && o == null;
 
-        // Moves the tween to a time position (delay included) and applies it.
+        // Moves the tween to a time position and applies it.
         internal void Goto(float p)
         {
             if (killed) return;
             if (TargetGone) { Kill(); return; }
             position = p;
-            if (p < delay) return;
             if (!started) { started = true; Startup(); }
-            float local = p - delay, t;
+            float local = p, t;
             int loop;
             bool end = loops >= 0 && local >= duration * loops;
             if (duration <= 0f) { t = 1f; loop = Math.Max(0, loops - 1); }
@@ -50,7 +48,6 @@ namespace DG.Tweening
             else { loop = (int)(local / duration); t = local / duration - loop; }
             if (loopType == LoopType.Yoyo && loop % 2 == 1) t = 1f - t;
             Apply(Easing.Evaluate(ease, t), t);
-            onUpdate?.Invoke();
             if (end && !completed)
             {
                 completed = true;
@@ -67,13 +64,8 @@ namespace DG.Tweening
             if (killed) return;
             if (complete && loops >= 0) Goto(FullDuration);
             killed = true;
-            onKill?.Invoke();
         }
-        public void Play() => playing = true;
-        public void Pause() => playing = false;
-        public void Complete() { if (loops >= 0) Goto(FullDuration); }
-        public bool IsActive() => !killed;
-        public bool IsPlaying() => !killed && playing && !completed;
+        public void Play() { }
         public float Duration(bool includeLoops = true) => includeLoops ? (loops < 0 ? float.PositiveInfinity : duration * loops) : duration;
     }
 
@@ -111,9 +103,7 @@ namespace DG.Tweening
         public Sequence Append(Tween t) => Add(duration, t);
         public Sequence Join(Tween t) => Add(_lastStart, t);
         public Sequence Insert(float atPosition, Tween t) => Add(atPosition, t);
-        public Sequence AppendInterval(float interval) { duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) { _callbacks.Add((duration, callback)); return this; }
-        public Sequence InsertCallback(float atPosition, TweenCallback callback) { _callbacks.Add((atPosition, callback)); duration = Math.Max(duration, atPosition); return this; }
 
         internal override void Apply(float eased, float linear)
         {
@@ -146,7 +136,7 @@ namespace DG.Tweening
             _lastFrame = Time.frameCount;
             foreach (Tween t in _tweens.ToList())
             {
-                try { if (!t.killed && t.playing) t.Goto(t.position + (t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime)); }
+                try { if (!t.killed) t.Goto(t.position + Time.deltaTime); }
                 catch (Exception e) { Debug.LogException(e); t.Kill(); }
                 if (t.killed) _tweens.Remove(t);
             }
@@ -211,12 +201,6 @@ namespace DG.Tweening
             return t;
         }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.relative = isRelative; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class ShortcutExtensions
@@ -234,8 +218,8 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, float endValue, float duration) => DOScale(t, new Vector3(endValue, endValue, endValue), duration);
         public static Tweener DOScaleY(this Transform t, float endValue, float duration) => F(t, () => t.localScale.y, v => { Vector3 s = t.localScale; s.y = v; t.localScale = s; }, endValue, duration);
 
-        // Euler angles, each axis along the shortest way (RotateMode.Fast).
-        public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // Euler angles, each axis along the shortest way (DOTween's RotateMode.Fast).
+        public static Tweener DORotate(this Transform t, Vector3 endValue, float duration)
             => DOTween.Make(() => t.eulerAngles, v => t.eulerAngles = v, endValue, duration,
                 (a, b, k) => a + new Vector3(Delta(a.x, b.x), Delta(a.y, b.y), Delta(a.z, b.z)) * k, (a, b) => a + b, t);
         static float Delta(float from, float to) { float d = (to - from) % 360f; if (d > 180f) d -= 360f; if (d < -180f) d += 360f; return d; }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public static Camera main => World.Objects.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
@@ -33,7 +32,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
         internal Vector2 Center => transform.TransformPoint(offset);
         public abstract Bounds bounds { get; }
         public virtual bool OverlapPoint(Vector2 p) => bounds.Contains(new Vector3(p.x, p.y, bounds.center.z));
@@ -102,12 +100,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Rigidbody2D : Component
-    {
-        public bool isKinematic;
-        public Vector2 velocity;
-    }
-
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
@@ -123,7 +115,6 @@ namespace UnityEngine
             .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => Active().Where(c => c.OverlapsCircle(point, radius)).ToArray();
-        public static Collider2D OverlapPoint(Vector2 point) => Active().FirstOrDefault(c => c.OverlapPoint(point));
 
         // Hits along the ray, nearest first; a zero direction tests the origin point only.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
@@ -208,10 +199,8 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<int, object> _values = new Dictionary<int, object>();
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; foreach (var p in source._values) _values[p.Key] = p.Value; }
+        public Material(Shader shader) { }
+        public Material(Material source) { foreach (var p in source._values) _values[p.Key] = p.Value; }
         public void SetFloat(int id, float value) => _values[id] = value;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int id) => _values.TryGetValue(id, out var v) && v is float f ? f : 0f;
@@ -225,12 +214,12 @@ namespace UnityEngine
         public bool enabled = true;
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public Material sharedMaterial;
+        Material _shared;
         [NonSerialized] Material _instance;
         public Material material
         {
-            get { if (_instance == null && sharedMaterial != null) _instance = sharedMaterial = new Material(sharedMaterial); return sharedMaterial; }
-            set { sharedMaterial = _instance = value; }
+            get { if (_instance == null && _shared != null) _instance = _shared = new Material(_shared); return _shared; }
+            set { _shared = _instance = value; }
         }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -239,7 +228,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public override Bounds bounds
         {
             get
@@ -264,12 +252,10 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length => frequency == 0 ? 0f : (float)samples / frequency;
+        int _samples, _frequency;
+        public float length => _frequency == 0 ? 0f : (float)_samples / _frequency;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
     }
 
     // Playing while its clip would still sound (clip length at pitch, real time) or when looping.
@@ -283,8 +269,6 @@ namespace UnityEngine
         public bool isPlaying => _playing && clip != null && (loop || (Time.unscaledTime - _start) * Math.Abs(pitch) < clip.length);
         public void Play() { _playing = clip != null; _start = Time.unscaledTime; }
         public void Stop() => _playing = false;
-        public void Pause() => _playing = false;
-        public void PlayOneShot(AudioClip c) { }
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() => _playing = false;
     }
@@ -292,15 +276,11 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public struct AnimatorStateInfo
     {
         public int fullPathHash { get; internal set; }
-        public int shortNameHash { get; internal set; }
-        public float normalizedTime { get; internal set; }
-        public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash;
     }
 
     public sealed class Animator : Behaviour
@@ -315,11 +295,7 @@ namespace UnityEngine
         public float GetFloat(int id) => _params.TryGetValue(id, out var v) && v is float f ? f : 0f;
         public void SetBool(string name, bool v) => _params[StringToHash(name)] = v;
         public void SetBool(int id, bool v) => _params[id] = v;
-        public bool GetBool(string name) => _params.TryGetValue(StringToHash(name), out var v) && v is bool b && b;
         public void SetInteger(string name, int v) => _params[StringToHash(name)] = v;
-        public int GetInteger(string name) => _params.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
-        public void SetTrigger(string name) => _params[StringToHash(name)] = true;
-        public void ResetTrigger(string name) => _params.Remove(StringToHash(name));
         public void Play(string stateName) => CurrentState = stateName;
         public void Play(string stateName, int layer, float normalizedTime = 0f) => CurrentState = stateName;
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { }
@@ -327,25 +303,20 @@ namespace UnityEngine
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     #endregion
 
     // Reads a local file path or file:// URL at once; done when yielded.
-    public sealed class WWW : CustomYieldInstruction, IDisposable
+    public sealed class WWW : CustomYieldInstruction
     {
-        public string url { get; }
         public byte[] bytes { get; }
         public string error { get; }
-        public bool isDone => true;
         public override bool keepWaiting => false;
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
             try { bytes = File.ReadAllBytes(path); }
             catch (Exception e) { error = e.Message; bytes = new byte[0]; }
@@ -353,6 +324,5 @@ namespace UnityEngine
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
-        public void Dispose() { }
     }
 }

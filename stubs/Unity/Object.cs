@@ -78,7 +78,6 @@ namespace UnityEngine
             var go = new GameObject(src.name, false);
             map[src] = go;
             go.tag = src.tag;
-            go.layer = src.layer;
             go._activeSelf = src._activeSelf;
             foreach (Component c in src._components)
             {

@@ -17,9 +17,7 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - LevelLoadTime;
         public static int frameCount { get; internal set; }
-        internal static float LevelLoadTime;
     }
 
     public enum KeyCode
@@ -40,10 +38,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
-        public static bool GetMouseButton(int button) => Held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => Down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => Up.Contains(KeyCode.Mouse0 + button);
-        public static bool anyKeyDown => Down.Count > 0;
 
         internal static void BeginFrame()
         {
@@ -58,19 +53,17 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+        public int width, height;
     }
 
     public static class Screen
     {
         public static int width { get; internal set; } = 1920;
         public static int height { get; internal set; } = 1080;
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080 };
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
-        public static void SetResolution(int w, int h, bool full) => SetResolution(w, h, full ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -90,11 +83,9 @@ namespace UnityEngine
         static string _persistent;
         public static string persistentDataPath
         {
-            get => _persistent ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), companyName, productName);
+            get => _persistent ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Belmera", productName);
             set => _persistent = value;
         }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string companyName { get; set; } = "Belmera";
         public static string productName { get; set; } = "Robin Hood: Hail to the King";
         public static string version { get; set; } = "1.0";
         public static bool isEditor { get; set; }
@@ -138,7 +129,6 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
         internal static Texture2D Texture;
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => Texture = texture;
     }
@@ -167,7 +157,7 @@ namespace UnityEngine
             PointerInput.Reset();
             _scenes.Clear();
             SceneManager.Clear();
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.LevelLoadTime = 0f;
+            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             Input.Clear();
@@ -182,9 +172,8 @@ namespace UnityEngine
         public static void RunLoadMethods(params Assembly[] assemblies)
         {
             var methods = assemblies.SelectMany(a => a.GetTypes()).SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(x => x.a != null)
-                .OrderBy(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad ? 1 : 0).ToList();
-            foreach (var (m, _) in methods)
+                .Where(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null).ToList();
+            foreach (MethodInfo m in methods)
             {
                 try { m.Invoke(null, null); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
@@ -242,11 +231,7 @@ namespace UnityEngine.SceneManagement
     {
         internal string _name;
         public string name => _name ?? "";
-        public bool IsValid() => _name != null;
-        public bool isLoaded => _name != null;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -254,8 +239,7 @@ namespace UnityEngine.SceneManagement
         static string _pending;
 
         public static Scene GetActiveScene() => _active;
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
             if (UnityHost.Builder(sceneName) == null) { Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been registered."); return; }
             _pending = sceneName;
@@ -280,7 +264,6 @@ namespace UnityEngine.SceneManagement
             _pending = null;
             foreach (GameObject go in World.Objects.Where(g => g.transform.parent == null && !g._dontDestroy).ToList()) World.DestroyNow(go);
             _active = new Scene { _name = name };
-            Time.LevelLoadTime = Time.time;
             using (World.Defer()) UnityHost.Builder(name)();
         }
     }

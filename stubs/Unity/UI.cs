@@ -17,7 +17,6 @@ namespace UnityEngine.Events
         List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => _listeners.Add(call);
         public void RemoveListener(UnityAction call) => _listeners.Remove(call);
-        public void RemoveAllListeners() => _listeners.Clear();
         public void Invoke() { foreach (UnityAction a in _listeners.ToList()) a(); }
     }
 
@@ -27,7 +26,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
         public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-        public void RemoveAllListeners() => _listeners.Clear();
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in _listeners.ToList()) a(arg0); }
     }
 
@@ -37,7 +35,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
         public void AddListener(UnityAction<T0, T1> call) => _listeners.Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => _listeners.Remove(call);
-        public void RemoveAllListeners() => _listeners.Clear();
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in _listeners.ToList()) a(arg0, arg1); }
     }
 }
@@ -55,22 +52,11 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
-    public class BaseEventData
-    {
-        public bool used { get; private set; }
-        public void Use() => used = true;
-    }
+    public class BaseEventData { }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; } = 1;
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
     }
 
@@ -116,7 +102,7 @@ namespace UnityEngine.EventSystems
         {
             Vector2 pos = Aim(go);
             UnityHost.MousePosition = pos;
-            return new PointerEventData { position = pos, pressPosition = pos, pointerEnter = go };
+            return new PointerEventData { position = pos };
         }
 
         internal static void Click(GameObject go)
@@ -127,7 +113,6 @@ namespace UnityEngine.EventSystems
             foreach (var h in Handlers<IPointerDownHandler>(down)) Safe(() => h.OnPointerDown(data));
             Mouse(go, "OnMouseDown");
             GameObject press = HandlerObject<IPointerClickHandler>(go);
-            data.pointerPress = press;
             foreach (var h in Handlers<IPointerUpHandler>(HandlerObject<IPointerUpHandler>(go))) Safe(() => h.OnPointerUp(data));
             Mouse(go, "OnMouseUp");
             foreach (var h in Handlers<IPointerClickHandler>(press)) Safe(() => h.OnPointerClick(data));
@@ -148,7 +133,7 @@ namespace UnityEngine.EventSystems
         internal static void Exit(GameObject go)
         {
             if (go == null) return;
-            var data = new PointerEventData { position = Input.mousePosition, pointerEnter = go };
+            var data = new PointerEventData { position = Input.mousePosition };
             for (Transform t = go.transform; t != null; t = t.parent)
                 if (_hovered.Remove(t.gameObject))
                     foreach (var h in Handlers<IPointerExitHandler>(t.gameObject)) Safe(() => h.OnPointerExit(data));
@@ -166,9 +151,7 @@ namespace UnityEngine.EventSystems
             if (to != null)
             {
                 Vector2 end = Aim(to);
-                data.delta = end - data.position;
                 data.position = end;
-                data.pointerEnter = to;
                 UnityHost.MousePosition = end;
             }
             foreach (var h in Handlers<IDragHandler>(dragged)) Safe(() => h.OnDrag(data));
@@ -182,20 +165,15 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
         public int sortingOrder;
-        public bool overrideSorting;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true, ignoreParentGroups;
     }
 }
 
@@ -206,7 +184,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public Material material;
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
@@ -223,7 +200,6 @@ namespace UnityEngine.UI
         public bool preserveAspect;
         float _fillAmount = 1f;
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
-        public float preferredWidth => sprite == null ? 0f : sprite.rect.width;
         public float preferredHeight => sprite == null ? 0f : sprite.rect.height;
         public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
@@ -231,7 +207,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     [Serializable]
@@ -280,7 +255,6 @@ namespace UnityEngine.UI
         bool _isOn;
 
         public bool isOn { get => _isOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         void Set(bool value, bool notify)
         {
@@ -302,8 +276,6 @@ namespace UnityEngine.UI
         public bool allowSwitchOff;
         public IEnumerable<Toggle> ActiveToggles() => World.Objects.Where(g => g.activeInHierarchy)
             .SelectMany(g => g.GetComponents<Toggle>()).Where(t => t.group == this && t.isOn && t.enabled).ToList();
-        public bool AnyTogglesOn() => ActiveToggles().Any();
-        public void SetAllTogglesOff() { foreach (Toggle t in ActiveToggles().ToList()) { bool a = allowSwitchOff; allowSwitchOff = true; t.isOn = false; allowSwitchOff = a; } }
     }
 
     public class Slider : Selectable
@@ -311,17 +283,13 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue = 0f, maxValue = 1f;
-        public bool wholeNumbers;
         float _value;
 
         public float value { get => _value; set => Set(value, true); }
-        public float normalizedValue { get => maxValue == minValue ? 0f : (_value - minValue) / (maxValue - minValue); set => this.value = minValue + value * (maxValue - minValue); }
-        public void SetValueWithoutNotify(float v) => Set(v, false);
 
         void Set(float v, bool notify)
         {
             v = Mathf.Clamp(v, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
-            if (wholeNumbers) v = Mathf.Round(v);
             if (_value == v) return;
             _value = v;
             if (notify) onValueChanged.Invoke(v);
@@ -345,11 +313,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public RectTransform content, viewport;
-        public bool horizontal = true, vertical = true;
+        public RectTransform content;
         public float scrollSensitivity = 1f;
-        public Vector2 velocity;
-        public Scrollbar horizontalScrollbar, verticalScrollbar;
         Vector2 _position;
 
         public Vector2 normalizedPosition
@@ -360,14 +325,10 @@ namespace UnityEngine.UI
                 Vector2 v = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
                 if (v == _position) return;
                 _position = v;
-                if (horizontalScrollbar != null) horizontalScrollbar.value = v.x;
-                if (verticalScrollbar != null) verticalScrollbar.value = v.y;
                 onValueChanged.Invoke(v);
             }
         }
-        public float horizontalNormalizedPosition { get => _position.x; set => normalizedPosition = new Vector2(value, _position.y); }
         public float verticalNormalizedPosition { get => _position.y; set => normalizedPosition = new Vector2(_position.x, value); }
-        public void StopMovement() => velocity = Vector2.zero;
     }
 }
 
@@ -377,17 +338,11 @@ namespace TMPro
     using UnityEngine.Events;
     using UnityEngine.UI;
 
-    public enum TextAlignmentOptions { TopLeft = 257, Top = 258, Center = 514, Left = 513, Right = 516 }
-
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] string m_text = "";
-        public float fontSize = 36f;
-        public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
         public void SetText(string value) => text = value;
-        public float preferredHeight => string.IsNullOrEmpty(m_text) ? 0f : fontSize * (m_text.Count(c => c == '\n') + 1);
-        public float preferredWidth => fontSize * 0.5f * m_text.Split('\n').Max(l => l.Length);
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -397,11 +352,8 @@ namespace TMPro
     public class TMP_InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public TMP_Text textComponent;
-        public int characterLimit;
         string _text = "";
 
         public string text
@@ -410,14 +362,11 @@ namespace TMPro
             set
             {
                 string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == _text) return;
                 _text = v;
                 if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public void SetTextWithoutNotify(string v) { _text = v ?? ""; if (textComponent != null) textComponent.text = _text; }
-        public void ActivateInputField() { }
     }
 }
