@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace RobinHood.Player.Scenes
+{
+    /// <summary>One builder per scene, as the build settings list the scenes.</summary>
+    public static class GameScenes
+    {
+        public static void Register()
+        {
+            UnityHost.RegisterScene("Boot", BootScene.Build);
+            UnityHost.RegisterScene("Splash", SplashScene.Build);
+            UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
+            UnityHost.RegisterScene("Examples", ExamplesScene.Build);
+        }
+    }
+}
