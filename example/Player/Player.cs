@@ -316,9 +316,9 @@ namespace RobinHood.Player
             {
                 parts.Append(" slider ").Append(Number(slider.value));
             }
-            else if (!isLabel)
+            else
             {
-                if (label != null && !string.IsNullOrEmpty(label.text))
+                if (label != null && !isLabel && !string.IsNullOrEmpty(label.text))
                 {
                     parts.Append(" \"").Append(OneLine(label.text)).Append('"');
                 }

@@ -38,9 +38,9 @@ namespace RobinHood.Player.Scenes
 
             var difficulty = Window<Difficulty>("Difficulty", windows, out GameObject panel);
             Text("Title", panel, "UI_difficulty_title");
-            var modes = Child("Modes", panel).AddComponent<ToggleGroup>();
-            Set(difficulty, "_easyTogggle", Toggle("Easy", modes.gameObject, "UI_easy", modes));
-            Set(difficulty, "_normalTogggle", Toggle("Normal", modes.gameObject, "UI_normal", modes));
+            var modes = panel.AddComponent<ToggleGroup>();
+            Set(difficulty, "_easyTogggle", Toggle("Easy", panel, "UI_easy", modes));
+            Set(difficulty, "_normalTogggle", Toggle("Normal", panel, "UI_normal", modes));
             Button("Ok", panel, "UI_ok", difficulty.Apply);
 
             var newPlayer = Window<NewPlayerWindow>("NewPlayer", windows, out panel);
@@ -51,11 +51,11 @@ namespace RobinHood.Player.Scenes
             Set(newPlayer, "_difficultWIndow", difficulty);
 
             var profiles = Window<Profiles>("Players", windows, out panel);
-            var list = Child("List", panel).AddComponent<ToggleGroup>();
+            var list = panel.AddComponent<ToggleGroup>();
             var rows = new GameObject[5];
             for (int i = 0; i < rows.Length; i++)
             {
-                rows[i] = Toggle("Player" + (i + 1), list.gameObject, null, list).gameObject;
+                rows[i] = Toggle("Player" + (i + 1), panel, null, list).gameObject;
                 Text("Name", rows[i]);
             }
             Set(profiles, "_playerStrings", rows);
@@ -152,7 +152,7 @@ namespace RobinHood.Player.Scenes
         private static Walkthrough BuildWalkthrough(GameObject windows)
         {
             var walkthrough = Window<Walkthrough>("Walkthrough", windows, out GameObject panel);
-            var levels = Child("Levels", panel).AddComponent<ToggleGroup>();
+            var levels = panel.AddComponent<ToggleGroup>();
             levels.allowSwitchOff = true;
 
             var level1 = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
@@ -162,7 +162,7 @@ namespace RobinHood.Player.Scenes
             Set(level1, "_numForHobs", 1);
             level1.LevelType = LevelTypes.level;
 
-            Toggle toggle = Toggle("Level1", levels.gameObject, null, levels, _ => walkthrough.ShowSelectedLevel());
+            Toggle toggle = Toggle("Level1", panel, null, levels, _ => walkthrough.ShowSelectedLevel());
             Text("Label", toggle.gameObject);
             var guide = toggle.gameObject.AddComponent<WalkthroughLevel>();
             Set(guide, "_levelConfig", level1);
