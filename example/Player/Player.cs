@@ -236,7 +236,7 @@ namespace RobinHood.Player
             }
             else if (toggle != null)
             {
-                toggle.isOn = value == "on" || bool.Parse(value);
+                toggle.isOn = value == "on" || (value != "off" && bool.Parse(value));
             }
             else
             {
