@@ -160,7 +160,7 @@ namespace Belmera.Game.Level
             }
         }
 
-        public void RemoveBonus(Bonus bonus)
+        internal void RemoveBonus(Bonus bonus)
         {
             _bonuses.Remove(bonus);
         }
@@ -175,7 +175,7 @@ namespace Belmera.Game.Level
 
         #region [ Level objects ]
 
-        public void AddLevelObject(LevelObject levelObject)
+        internal void AddLevelObject(LevelObject levelObject)
         {
             if (!_levelObjects.Contains(levelObject))
             {
@@ -183,7 +183,7 @@ namespace Belmera.Game.Level
             }
         }
 
-        public void RemoveLevelObject(LevelObject levelObject)
+        internal void RemoveLevelObject(LevelObject levelObject)
         {
             _levelObjects.Remove(levelObject);
         }

@@ -29,7 +29,6 @@ namespace Belmera.Game.LevelObject
 
         #region [ Properties ]
 
-        public IReadOnlyList<LevelObjectState> States => _states;
         public LevelObjectState CurrentState => _currentState;
         public TagCollection TagCollection => _tagCollection;
 
@@ -78,7 +77,7 @@ namespace Belmera.Game.LevelObject
             return _currentState?.GetStateNameAfterTask(task);
         }
 
-        public LevelObjectState GetState(string stateName)
+        private LevelObjectState GetState(string stateName)
         {
             return _states.Find(state => state.Name == stateName);
         }
