@@ -198,7 +198,7 @@ namespace Belmera.Game.TaskManagement
             foreach (TaskInQueue taskInQueue in _queue.ToList())
             {
                 _freeWorkers.RemoveAll(worker => worker == null);
-                if (_freeWorkers.Count < taskInQueue.NeededWorkers)
+                if (!_queue.Contains(taskInQueue) || _freeWorkers.Count < taskInQueue.NeededWorkers)
                 {
                     continue;
                 }

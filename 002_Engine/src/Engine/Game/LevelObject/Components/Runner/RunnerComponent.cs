@@ -85,7 +85,7 @@ namespace Belmera.Game.LevelObject.Components.Runner
 
         private void Update()
         {
-            if (!_running)
+            if (!_running || (SceneSingleton<Level.Level>.Instance?.Paused ?? false))
             {
                 return;
             }

@@ -88,7 +88,9 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         public IEnumerable<ResourceValue> GetResourcesForWorker(string stateName)
         {
-            WorkComponentState state = States.FirstOrDefault(componentState => componentState.StateName == stateName);
+            WorkComponentState state = string.IsNullOrEmpty(stateName)
+                ? null
+                : States.FirstOrDefault(componentState => componentState.StateName == stateName);
             return state?.ResourcesForWorker ?? Enumerable.Empty<ResourceValue>();
         }
 
@@ -159,7 +161,7 @@ namespace Belmera.Game.LevelObject.Components.Work
 
         private void Update()
         {
-            if (!_workStarted || _currentTask == null)
+            if (!_workStarted || _currentTask == null || (SceneSingleton<Level.Level>.Instance?.Paused ?? false))
             {
                 return;
             }
