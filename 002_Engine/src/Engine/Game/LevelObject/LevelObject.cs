@@ -47,7 +47,7 @@ namespace Belmera.Game.LevelObject
 
         private void Start()
         {
-            if (!_stateApplied)
+            if (!_stateApplied && !string.IsNullOrEmpty(_currentStateName))
             {
                 SetState(_currentStateName);
             }
