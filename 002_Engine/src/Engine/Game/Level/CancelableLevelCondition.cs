@@ -25,7 +25,9 @@ namespace Belmera.Game.Level
             {
                 return;
             }
+            _cancelHandler?.Stop();
             _cancelHandler = _cancelTrigger.GetHandler();
+            SceneSingleton<EventManager>.Instance.RemoveEventListener<TriggerHandlerEvent>(OnCancelTriggerEvent);
             SceneSingleton<EventManager>.Instance.AddEventListener<TriggerHandlerEvent>(OnCancelTriggerEvent);
             _cancelHandler.Start();
         }
@@ -35,6 +37,16 @@ namespace Belmera.Game.Level
             base.StopListen();
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<TriggerHandlerEvent>(OnCancelTriggerEvent);
             _cancelHandler?.Stop();
+        }
+
+        protected override void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
+        {
+            base.OnTriggerHandlerEvent(triggerHandlerEvent);
+            if (triggerHandlerEvent.Target == Handler && triggerHandlerEvent.EventSubtype == TriggerHandlerEventType.TriggerFullFilled && !IsComplete)
+            {
+                // counts were cancelled meanwhile: the trigger goes on counting
+                Handler.Start();
+            }
         }
 
         private void OnCancelTriggerEvent(TriggerHandlerEvent triggerHandlerEvent)
@@ -49,8 +61,6 @@ namespace Belmera.Game.Level
                 // the trigger had finished counting: let it count again
                 Handler.Start();
             }
-            _cancelHandler.Stop();
-            _cancelHandler = _cancelTrigger.GetHandler();
             _cancelHandler.Start();
         }
     }

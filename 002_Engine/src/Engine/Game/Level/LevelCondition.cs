@@ -45,6 +45,8 @@ namespace Belmera.Game.Level
                 Dispatch(LevelConditionEventType.Completed);
                 return;
             }
+            // a condition of a config may be listened to again on the next load of its level
+            SceneSingleton<EventManager>.Instance.RemoveEventListener<TriggerHandlerEvent>(OnTriggerHandlerEvent);
             SceneSingleton<EventManager>.Instance.AddEventListener<TriggerHandlerEvent>(OnTriggerHandlerEvent);
             Handler.Start();
         }
@@ -66,7 +68,7 @@ namespace Belmera.Game.Level
             Dispatch(IsComplete ? LevelConditionEventType.Completed : LevelConditionEventType.CountChanged);
         }
 
-        private void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
+        protected virtual void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
         {
             if (triggerHandlerEvent.Target != _handler || triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.CountChanged)
             {
