@@ -25,6 +25,7 @@ namespace Belmera.Game.TaskManagement
         private readonly List<TaskInQueue> _queue = new List<TaskInQueue>();
         private readonly List<TaskInQueue> _tasks = new List<TaskInQueue>();
         private readonly List<WorkerComponent> _freeWorkers = new List<WorkerComponent>();
+        private int _workersInService;
         #endregion
 
         protected override void Init()
@@ -60,10 +61,16 @@ namespace Belmera.Game.TaskManagement
 
             foreach (TaskCost cost in costs)
             {
+                if (cost.Resource is WorkerResource workerResource)
+                {
+                    _workerResource = _workerResource != null ? _workerResource : workerResource;
+                    continue;
+                }
                 ModifyResource(cost.Resource, -cost.ResourceCount);
             }
             levelObject.TaskInQueue = taskInQueue;
             _tasks.Add(taskInQueue);
+            SyncWorkerResource();
             if (workComponent != null)
             {
                 workComponent.CurrentTask = taskInQueue;
@@ -95,11 +102,12 @@ namespace Belmera.Game.TaskManagement
 
             foreach (TaskCost cost in taskInQueue.PaidCosts)
             {
-                if (!taskInQueue.IsStartedWork || cost.Resource is WorkerResource)
+                if (!taskInQueue.IsStartedWork && !(cost.Resource is WorkerResource))
                 {
                     ModifyResource(cost.Resource, cost.ResourceCount);
                 }
             }
+            SyncWorkerResource();
             if (taskInQueue.Initiator != null && taskInQueue.Initiator.TaskInQueue == taskInQueue)
             {
                 taskInQueue.Initiator.TaskInQueue = null;
@@ -158,13 +166,7 @@ namespace Belmera.Game.TaskManagement
                 worker.FinishTask(backpack);
                 backpack = null;
             }
-            foreach (TaskCost cost in taskInQueue.PaidCosts)
-            {
-                if (cost.Resource is WorkerResource)
-                {
-                    ModifyResource(cost.Resource, cost.ResourceCount);
-                }
-            }
+            SyncWorkerResource();
             Dispatch(TaskManagerEventType.TaskFinished, taskInQueue);
             AssignWorkers();
         }
@@ -185,7 +187,22 @@ namespace Belmera.Game.TaskManagement
         /// <summary>A hero joins (+1) or leaves (-1) the heroes the level can count on.</summary>
         internal void ModifyWorkers(int count)
         {
-            ModifyResource(_workerResource, count);
+            _workersInService += count;
+            SyncWorkerResource();
+        }
+
+        /// <summary>The level's worker resource: heroes at work or free, less those the tasks under way cost.</summary>
+        private void SyncWorkerResource()
+        {
+            Level.Level level = SceneSingleton<Level.Level>.Instance;
+            if (_workerResource == null || level == null)
+            {
+                return;
+            }
+            float reserved = _tasks.SelectMany(task => task.PaidCosts)
+                .Where(cost => cost.Resource is WorkerResource)
+                .Sum(cost => cost.ResourceCount);
+            ModifyResource(_workerResource, Mathf.Max(0f, _workersInService - reserved) - level.GetResourceCount(_workerResource));
         }
 
         internal void ReleaseWorker(TaskInQueue taskInQueue, WorkerComponent worker)
