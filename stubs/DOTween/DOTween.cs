@@ -142,10 +142,12 @@ namespace DG.Tweening
 
         static void Update()
         {
+            if (Time.frameCount < _lastFrame) _tweens.Clear();
             _lastFrame = Time.frameCount;
             foreach (Tween t in _tweens.ToList())
             {
-                if (!t.killed && t.playing) t.Goto(t.position + (t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime));
+                try { if (!t.killed && t.playing) t.Goto(t.position + (t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime)); }
+                catch (Exception e) { Debug.LogException(e); t.Kill(); }
                 if (t.killed) _tweens.Remove(t);
             }
         }

@@ -16,7 +16,7 @@ namespace Belmera.Game.LevelObject
 
         [SerializeField] List<LevelObjectState> _states = new List<LevelObjectState>();
         [SerializeField] [StatesListSelector] string _currentStateName;
-        [SerializeField] TagCollection _tagCollection;
+        [SerializeField] TagCollection _tagCollection = new TagCollection();
 
         #endregion
 
@@ -29,7 +29,6 @@ namespace Belmera.Game.LevelObject
 
         #region [ Properties ]
 
-        public IReadOnlyList<LevelObjectState> States => _states;
         public LevelObjectState CurrentState => _currentState;
         public TagCollection TagCollection => _tagCollection;
 
@@ -78,7 +77,7 @@ namespace Belmera.Game.LevelObject
             return _currentState?.GetStateNameAfterTask(task);
         }
 
-        public LevelObjectState GetState(string stateName)
+        private LevelObjectState GetState(string stateName)
         {
             return _states.Find(state => state.Name == stateName);
         }
