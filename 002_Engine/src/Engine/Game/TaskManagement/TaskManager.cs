@@ -13,7 +13,7 @@ namespace Belmera.Game.TaskManagement
 
     /// <summary>
     /// Takes the tasks asked for objects: pays their costs, queues them, sends free heroes to do them and ends them.
-    /// It keeps the level's count of its worker resource equal to the heroes not taken by a task.
+    /// It keeps the level's count of its worker resource: the heroes in service less those the tasks under way cost.
     /// </summary>
     public class TaskManager : SceneSingleton<TaskManager>
     {
@@ -205,11 +205,6 @@ namespace Belmera.Game.TaskManagement
             ModifyResource(_workerResource, Mathf.Max(0f, _workersInService - reserved) - level.GetResourceCount(_workerResource));
         }
 
-        internal void ReleaseWorker(TaskInQueue taskInQueue, WorkerComponent worker)
-        {
-            taskInQueue.Workers.Remove(worker);
-        }
-
         private void AssignWorkers()
         {
             foreach (TaskInQueue taskInQueue in _queue.ToList())
@@ -219,7 +214,12 @@ namespace Belmera.Game.TaskManagement
                 {
                     continue;
                 }
-                WorkComponent workComponent = taskInQueue.Initiator.GetComponent<WorkComponent>();
+                WorkComponent workComponent = taskInQueue.Initiator == null ? null : taskInQueue.Initiator.GetComponent<WorkComponent>();
+                if (workComponent == null)
+                {
+                    CancelTask(taskInQueue);
+                    continue;
+                }
                 var assignments = new List<(WorkerComponent, NavGraphPoint)>();
                 foreach (WorkerComponent worker in _freeWorkers.ToList())
                 {
