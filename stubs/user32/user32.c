@@ -41,3 +41,23 @@ int SetWindowText(intptr_t hwnd, const uint16_t *text)
 {
     return SetWindowTextW(hwnd, text);
 }
+
+/* Read back by the player, whose `show` prints the window that the game set up. */
+int GetWindowTextW(intptr_t hwnd, uint16_t *buffer, int max)
+{
+    int i = 0;
+    if (hwnd != window || !buffer || max <= 0)
+        return 0;
+    for (; title[i] && i < max - 1; i++)
+        buffer[i] = (unsigned char)title[i];
+    buffer[i] = 0;
+    return i;
+}
+
+int GetWindowRect(intptr_t hwnd, int *rect)
+{
+    if (hwnd != window || !rect)
+        return 0;
+    rect[0] = pos_x; rect[1] = pos_y; rect[2] = pos_x + width; rect[3] = pos_y + height;
+    return 1;
+}
