@@ -18,10 +18,14 @@ intptr_t FindWindow(const char *className, const char *windowName)
 
 int SetWindowPos(intptr_t hwnd, intptr_t hwndInsertAfter, int x, int y, int cx, int cy, unsigned int flags)
 {
-    (void)hwndInsertAfter; (void)flags;
+    (void)hwndInsertAfter;
     if (hwnd != window)
         return 0;
-    pos_x = x; pos_y = y; width = cx; height = cy;
+    pos_x = x; pos_y = y;
+    if (!(flags & 1)) /* SWP_NOSIZE */
+    {
+        width = cx; height = cy;
+    }
     return 1;
 }
 
