@@ -102,7 +102,8 @@ namespace Belmera.Game.LevelObject
 
             _stateApplied = true;
             _currentStateName = stateName;
-            _currentState = GetState(stateName);
+            // a state the object does not list offers no tasks
+            _currentState = GetState(stateName) ?? new LevelObjectState();
             DispatchEvent(LevelObjectEventType.State_Enter);
 
             foreach (BaseComponent component in components)
