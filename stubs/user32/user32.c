@@ -18,10 +18,14 @@ intptr_t FindWindow(const char *className, const char *windowName)
 
 int SetWindowPos(intptr_t hwnd, intptr_t hwndInsertAfter, int x, int y, int cx, int cy, unsigned int flags)
 {
-    (void)hwndInsertAfter; (void)flags;
+    (void)hwndInsertAfter;
     if (hwnd != window)
         return 0;
-    pos_x = x; pos_y = y; width = cx; height = cy;
+    pos_x = x; pos_y = y;
+    if (!(flags & 1)) /* SWP_NOSIZE */
+    {
+        width = cx; height = cy;
+    }
     return 1;
 }
 
@@ -40,4 +44,24 @@ int SetWindowTextW(intptr_t hwnd, const uint16_t *text)
 int SetWindowText(intptr_t hwnd, const uint16_t *text)
 {
     return SetWindowTextW(hwnd, text);
+}
+
+/* Read back by the player, whose `show` prints the window that the game set up. */
+int GetWindowTextW(intptr_t hwnd, uint16_t *buffer, int max)
+{
+    int i = 0;
+    if (hwnd != window || !buffer || max <= 0)
+        return 0;
+    for (; title[i] && i < max - 1; i++)
+        buffer[i] = (unsigned char)title[i];
+    buffer[i] = 0;
+    return i;
+}
+
+int GetWindowRect(intptr_t hwnd, int *rect)
+{
+    if (hwnd != window || !rect)
+        return 0;
+    rect[0] = pos_x; rect[1] = pos_y; rect[2] = pos_x + width; rect[3] = pos_y + height;
+    return 1;
 }

@@ -29,7 +29,6 @@ namespace Belmera.Game.LevelObject
 
         #region [ Properties ]
 
-        public IReadOnlyList<LevelObjectState> States => _states;
         public LevelObjectState CurrentState => _currentState;
         public TagCollection TagCollection => _tagCollection;
 
@@ -48,7 +47,7 @@ namespace Belmera.Game.LevelObject
 
         private void Start()
         {
-            if (!_stateApplied)
+            if (!_stateApplied && !string.IsNullOrEmpty(_currentStateName))
             {
                 SetState(_currentStateName);
             }
@@ -78,7 +77,7 @@ namespace Belmera.Game.LevelObject
             return _currentState?.GetStateNameAfterTask(task);
         }
 
-        public LevelObjectState GetState(string stateName)
+        private LevelObjectState GetState(string stateName)
         {
             return _states.Find(state => state.Name == stateName);
         }
@@ -103,7 +102,8 @@ namespace Belmera.Game.LevelObject
 
             _stateApplied = true;
             _currentStateName = stateName;
-            _currentState = GetState(stateName);
+            // a state the object does not list offers no tasks
+            _currentState = GetState(stateName) ?? new LevelObjectState();
             DispatchEvent(LevelObjectEventType.State_Enter);
 
             foreach (BaseComponent component in components)
