@@ -20,8 +20,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in Objects.ToList()) go._dontDestroy = false;
-            foreach (GameObject go in Objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+            // Objects made by OnDestroy handlers while destroying are destroyed too (a few rounds at most).
+            for (int round = 0; round < 10 && Objects.Count > 0; round++)
+                foreach (GameObject go in Objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             Objects.Clear();
             PendingDestroy.Clear();
             _coroutines.Clear();
