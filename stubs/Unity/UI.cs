@@ -233,7 +233,6 @@ namespace UnityEngine.UI
                 }
             return true;
         }
-        public virtual void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -298,36 +297,15 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged = new ScrollEvent();
-        float _value, _size = 0.2f;
-        public float size { get => _size; set => _size = Mathf.Clamp01(value); }
-        public float value
-        {
-            get => _value;
-            set { float v = Mathf.Clamp01(value); if (v == _value) return; _value = v; onValueChanged.Invoke(v); }
-        }
+        float _value;
+        public float value { get => _value; set => _value = Mathf.Clamp01(value); }
     }
 
     public class ScrollRect : Behaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public RectTransform content;
         public float scrollSensitivity = 1f;
         Vector2 _position;
-
-        public Vector2 normalizedPosition
-        {
-            get => _position;
-            set
-            {
-                Vector2 v = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
-                if (v == _position) return;
-                _position = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public Vector2 normalizedPosition { get => _position; set => _position = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); }
         public float verticalNormalizedPosition { get => _position.y; set => normalizedPosition = new Vector2(_position.x, value); }
     }
 }
