@@ -253,7 +253,7 @@ namespace UnityEngine
             RunCoroutines(false);
             Triggers();
             if (Hovered != null && Hovered.activeInHierarchy && Hovered.GetComponent<Collider2D>() != null)
-                foreach (MonoBehaviour b in Hovered.GetComponents<MonoBehaviour>()) Send(b, "OnMouseOver");
+                foreach (MonoBehaviour b in Hovered.GetComponents<MonoBehaviour>()) if (b._onEnabled) Send(b, "OnMouseOver");
             foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b._started && b._onEnabled) Send(b, "LateUpdate");
             foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b._onEnabled) Send(b, "OnGUI");
             RunCoroutines(true);
