@@ -16,7 +16,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack, OutBounce }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
     public enum LogBehaviour { Default, Verbose, ErrorsOnly }
 
     public abstract class Tween
