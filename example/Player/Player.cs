@@ -4,9 +4,14 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using Belmera.Common;
 using Belmera.Common.Profiles;
+using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
+using Belmera.Game.Resources;
+using Belmera.Utils.Singleton;
 using Profile;
 using RobinHood.Player.Scenes;
 using TMPro;
@@ -251,7 +256,18 @@ namespace RobinHood.Player
         {
             var text = new StringBuilder();
             text.Append("scene ").Append(SceneManager.GetActiveScene().name).Append('\n');
-            text.Append("screen ").Append(Screen.width).Append('x').Append(Screen.height).Append(Screen.fullScreen ? " full screen" : " windowed").Append('\n');
+            text.Append("window \"").Append(WindowTitle()).Append("\" ").Append(Screen.width).Append('x').Append(Screen.height)
+                .Append(Screen.fullScreen ? " full screen" : " windowed" + WindowPosition()).Append('\n');
+            Belmera.Game.Level.Level level = SceneSingleton<Belmera.Game.Level.Level>.Instance;
+            if (level != null)
+            {
+                text.Append("level time ").Append(Number(level.CurrentLevelTime)).Append(level.Stopped ? " stopped" : level.Paused ? " paused" : level.Started ? " running" : " not started");
+                foreach (ResourceValue resource in level.OnLevelResources)
+                {
+                    text.Append(", ").Append(resource.Resource != null ? resource.Resource.name : "?").Append(' ').Append(Number(resource.Count));
+                }
+                text.Append('\n');
+            }
             List<GameObject> active = UnityHost.AllObjects.Where(go => go != null && go.activeInHierarchy).ToList();
             foreach (GameObject go in active)
             {
@@ -332,6 +348,15 @@ namespace RobinHood.Player
                 }
             }
 
+            var levelObject = go.GetComponent<LevelObject>();
+            if (levelObject != null)
+            {
+                parts.Append(" state ").Append(levelObject.CurrentStateName ?? "none");
+                if (levelObject.TaskInQueue != null)
+                {
+                    parts.Append(" (task queued)");
+                }
+            }
             var sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null)
             {
@@ -349,6 +374,29 @@ namespace RobinHood.Player
                 }
             }
             return parts.ToString();
+        }
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr FindWindow(string className, string windowName);
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        private static extern int GetWindowTextW(IntPtr hwnd, [Out] char[] text, int max);
+
+        /// <summary>The window's title as the game set it (through the user32 stand-in).</summary>
+        private static string WindowTitle()
+        {
+            var title = new char[512];
+            int length = GetWindowTextW(FindWindow(null, null), title, title.Length);
+            return new string(title, 0, Math.Max(length, 0));
+        }
+
+        [DllImport("user32.dll")]
+        private static extern bool GetWindowRect(IntPtr hwnd, [Out] int[] rect);
+
+        private static string WindowPosition()
+        {
+            var rect = new int[4];
+            return GetWindowRect(FindWindow(null, null), rect) ? " at (" + rect[0] + ", " + rect[1] + ")" : "";
         }
 
         private static string NameOf(Sprite sprite)

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.InteropServices;
 using Belmera.Common.Profiles;
 using Profile;
 using UnityEngine;
@@ -10,17 +9,14 @@ namespace Program.Tests
     /// <summary>Jobs 1-8 of the start and the main menu, and the rules they rest on.</summary>
     public class MainMenuTests : PlayerTest
     {
-        [DllImport("user32.dll")]
-        private static extern System.IntPtr FindWindow(string className, string windowName);
-
         [Fact]
         public void StartUp_LocksTitlesShowsEachSplashThenTheMenuWithItsMusic()
         {
             Start();
             Assert.True(File.Exists(Path.Combine(Profiles, "unique.tmp")));
-            Assert.NotEqual(System.IntPtr.Zero, FindWindow(null, "Robin Hood: Hail to the King"));
-            Assert.Equal(System.IntPtr.Zero, FindWindow(null, "Unity"));
-            Assert.Contains("Splash/Logo: image 1x1", Play("wait 1"));
+            string first = Play("wait 1");
+            Assert.Contains("window \"Robin Hood: Hail to the King\" 1920x1080 full screen", first);
+            Assert.Contains("Splash/Logo: image 1x1", first);
             Assert.Contains("Splash/Logo: image 2x1", Play("click Splash", "wait 0.5"));
             string menu = Play("wait 4");
             Assert.Contains("scene MainMenu", menu);
@@ -107,7 +103,7 @@ namespace Program.Tests
             StartAs("Robin");
             string set = Play("click Menu/Options", "set Options/Music 0.4", "set Options/Fullscreen off", "set Options/Cursor off", "click Options/Ok", "wait 1");
             Assert.Contains("AudioManager: playing main_theme volume 0.4", set);
-            Assert.Contains("windowed", set);
+            Assert.Contains("1564x880 windowed at (178, 100)", set);
             Restart();
             string kept = Play("wait 9", "click Menu/Options");
             Assert.Contains("Options/Music: slider 0.4", kept);
