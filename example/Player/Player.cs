@@ -181,6 +181,12 @@ namespace RobinHood.Player
             {
                 return "error: " + e.Message + "\n";
             }
+            catch (Exception e)
+            {
+                // As Unity does with a script's exception: log it and go on.
+                Debug.LogException(e);
+                return "error: " + e.GetType().Name + ": " + e.Message + "\n";
+            }
         }
 
         /// <summary>Steps frames; a game that asked to quit gets no more.</summary>
