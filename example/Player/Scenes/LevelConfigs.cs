@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using Belmera.Common.Triggers;
+using Belmera.Game.Level;
+using Belmera.Game.LevelObject;
+using Belmera.Game.Resources;
+using Belmera.Utils.Tags;
+using Level;
+using Level.Dialogs;
+using Level.Tutorial;
+using UnityEngine;
+using static RobinHood.Player.Scenes.SceneBuilder;
+
+namespace RobinHood.Player.Scenes
+{
+    /// <summary>The level assets (configs, resources, triggers) the level scenes and the map share, made once per world.</summary>
+    public static class LevelConfigs
+    {
+        private static GameObject _world;
+        private static CountryHeroesLevelConfig _level1;
+        private static readonly Dictionary<string, Resource> _resources = new Dictionary<string, Resource>();
+
+        /// <summary>The config of level_1: the bridge to mend with wood from the tree.</summary>
+        public static CountryHeroesLevelConfig Level1
+        {
+            get
+            {
+                Fresh();
+                return _level1 != null ? _level1 : _level1 = BuildLevel1();
+            }
+        }
+
+        /// <summary>A level resource by its name (Heroes, Wood, Food, Hob), the same object the configs use.</summary>
+        public static Resource Resource(string name)
+        {
+            Fresh();
+            if (!_resources.TryGetValue(name, out Resource resource))
+            {
+                resource = ScriptableObject.CreateInstance<Resource>();
+                resource.name = name;
+                Set(resource, "_sprite", new[] { Sprite(name), Sprite(name + "_empty") });
+                _resources[name] = resource;
+            }
+            return resource;
+        }
+
+        /// <summary>Tags of an object, as set in its inspector.</summary>
+        public static TagCollection Tags(params string[] tags)
+        {
+            var collection = new TagCollection();
+            Set(collection, "_tags", new List<string>(tags));
+            return collection;
+        }
+
+        /// <summary>A trigger counting state changes of the tagged objects into one of the states.</summary>
+        public static LevelObjectStateTrigger StateTrigger(string name, string tag, params string[] states)
+        {
+            var trigger = ScriptableObject.CreateInstance<LevelObjectStateTrigger>();
+            trigger.name = name;
+            Set(trigger, "_eventType", LevelObjectEventType.StateChanged);
+            Set(trigger, "_levelObjectTags", Tags(tag));
+            var list = new LevelObjectStatesList();
+            Set(list, "_states", new List<string>(states));
+            Set(trigger, "_states", list);
+            return trigger;
+        }
+
+        /// <summary>Reset makes a new world: the assets of the old one (listeners, counts) are not carried over.</summary>
+        private static void Fresh()
+        {
+            if (_world != null)
+            {
+                return;
+            }
+            _world = new GameObject("LevelConfigs");
+            Object.DontDestroyOnLoad(_world);
+            _level1 = null;
+            _resources.Clear();
+        }
+
+        private static CountryHeroesLevelConfig BuildLevel1()
+        {
+            var config = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
+            config.name = "level_1";
+            Set(config, "_resources", new List<ResourceValue>
+            {
+                new ResourceValue { Resource = Resource("Heroes"), Count = 0f },
+                new ResourceValue { Resource = Resource("Wood"), Count = 0f },
+                new ResourceValue { Resource = Resource("Food"), Count = 0f }
+            });
+            Set(config, "_heroTimeOfArrival", new[] { 0f, 3f });
+            Set(config, "_restrictedHeroes", new GameObject[0]);
+            Set(config, "_levelPrefixKey", "UI_level");
+            Set(config, "_levelNum", "1");
+            Set(config, "_threeStarsTime", 60f);
+            Set(config, "_twoStarsTime", 90f);
+            Set(config, "_oneStarTime", 120f);
+            Set(config, "_bestScore", 3000);
+            Set(config, "maxValueGoodDeeds", 10f);
+            Set(config, "_numForHobs", 1);
+            config.Chapter = 1;
+            config.LevelType = LevelTypes.level;
+            config.SettingType = SettingTypes.sherwood;
+            config.HobResource = Resource("Hob");
+
+            var goal = new LevelGoal();
+            Set(goal, "_trigger", StateTrigger("BridgeRepaired", "Bridge", "Repaired"));
+            Set(goal, "_goalDescription", "level_1_goal");
+            Set(config, "_winConditions", new List<LevelGoal> { goal });
+            // the level ends when its bridge is mended, as the goal does
+            Set(config, "_levelEndTrigger", StateTrigger("BridgeRepairedEnd", "Bridge", "Repaired"));
+
+            var dialog = new Dialog();
+            Set(dialog, "_text", "Walkthrough_1");
+            Set(dialog, "_image", Sprite("Robin"));
+            Set(config, "_dialogs", new List<Dialog> { dialog });
+
+            // the tutorial shows the tree once the first dialog is closed
+            var dialogClosed = ScriptableObject.CreateInstance<DialogTrigger>();
+            dialogClosed.name = "Dialog0Hidden";
+            Set(dialogClosed, "_eventType", DialogEventType.Hide);
+            var tutorial = new Tutorial();
+            Set(tutorial, "_trigger", dialogClosed);
+            Set(tutorial, "_text", "level_1_tutorial");
+            Set(tutorial, "_tagCollection", Tags("Tree"));
+            Set(config, "_tutorials", new List<Tutorial> { tutorial });
+            return config;
+        }
+    }
+}
