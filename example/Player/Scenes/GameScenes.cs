@@ -11,6 +11,7 @@ namespace RobinHood.Player.Scenes
             UnityHost.RegisterScene("Splash", SplashScene.Build);
             UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
             UnityHost.RegisterScene("Examples", ExamplesScene.Build);
+            UnityHost.RegisterScene("level_1", LevelScene.Build);
         }
     }
 }

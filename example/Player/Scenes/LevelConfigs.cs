@@ -29,13 +29,14 @@ namespace RobinHood.Player.Scenes
             }
         }
 
-        /// <summary>A level resource by its name (Heroes, Wood, Food, Hob), the same object the configs use.</summary>
+        /// <summary>A resource by its name (Heroes, Wood, Food, Hob, the heroes' upgrades), the same object wherever it is used.</summary>
         public static Resource Resource(string name)
         {
             Fresh();
             if (!_resources.TryGetValue(name, out Resource resource))
             {
-                resource = ScriptableObject.CreateInstance<Resource>();
+                // the heroes are the workers the tasks cost
+                resource = name == "Heroes" ? ScriptableObject.CreateInstance<WorkerResource>() : ScriptableObject.CreateInstance<Resource>();
                 resource.name = name;
                 Set(resource, "_sprite", new[] { Sprite(name), Sprite(name + "_empty") });
                 _resources[name] = resource;
