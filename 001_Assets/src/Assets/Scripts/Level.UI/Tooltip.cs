@@ -35,9 +35,9 @@ namespace Level
 
 		protected override void Init()
 		{
-			gameObject.SetActive(false);
 			_text = GetComponentInChildren<TextMeshProUGUI>();
 			_image = GetComponent<Image>();
+			gameObject.SetActive(false);
 
 			SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceValueEvent);
 			SceneSingleton<EventManager>.Instance.AddEventListener<LevelMouseEvent>(OnLevelMouseEvent);
