@@ -329,6 +329,10 @@ namespace RobinHood.Player
                 {
                     parts.Append(" icon ").Append(NameOf(image.sprite));
                 }
+                if (image != null && image.type == Image.Type.Filled)
+                {
+                    parts.Append(" fill ").Append(Number(image.fillAmount));
+                }
                 if (!(button != null ? button.interactable : toggle.interactable))
                 {
                     parts.Append(" (disabled)");
@@ -364,7 +368,7 @@ namespace RobinHood.Player
                 }
             }
             var sprite = go.GetComponent<SpriteRenderer>();
-            if (sprite != null)
+            if (sprite != null && sprite.enabled)
             {
                 Transform t = go.transform;
                 parts.Append(" sprite ").Append(NameOf(sprite.sprite))

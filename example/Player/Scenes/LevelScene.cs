@@ -307,6 +307,8 @@ namespace RobinHood.Player.Scenes
             var bonusButton = go.AddComponent<BonusButton>();
             Set(bonusButton, "_backgroundImage", Image("Background", go));
             Button button = Button("Button", go, null, bonusButton.Activate);
+            // the editor sets a button's target graphic to the image of its object
+            button.targetGraphic = button.GetComponent<Image>();
             button.image.type = UnityEngine.UI.Image.Type.Filled;
             Set(bonusButton, "_levelText", Text("Level", go));
             Set(bonusButton, "frame", Image("Frame", go));
