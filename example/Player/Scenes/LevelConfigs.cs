@@ -29,7 +29,7 @@ namespace RobinHood.Player.Scenes
             }
         }
 
-        /// <summary>A resource by its name (Heroes, Wood, Food, Hob, the heroes' upgrades), the same object wherever it is used.</summary>
+        /// <summary>A resource by its name (Heroes, Wood, Food, Gold, Hob, Robin_upgrade...), the same object wherever it is used.</summary>
         public static Resource Resource(string name)
         {
             Fresh();
@@ -39,6 +39,8 @@ namespace RobinHood.Player.Scenes
                 resource = name == "Heroes" ? ScriptableObject.CreateInstance<WorkerResource>() : ScriptableObject.CreateInstance<Resource>();
                 resource.name = name;
                 Set(resource, "_sprite", new[] { Sprite(name), Sprite(name + "_empty") });
+                // the profile keeps the heroes' upgrades (bought on Meta) and the gold
+                Set(resource, "_persistent", name.EndsWith("_upgrade") || name.StartsWith("Persistent_"));
                 _resources[name] = resource;
             }
             return resource;
@@ -52,11 +54,12 @@ namespace RobinHood.Player.Scenes
             return collection;
         }
 
-        /// <summary>A trigger counting state changes of the tagged objects into one of the states.</summary>
-        public static LevelObjectStateTrigger StateTrigger(string name, string tag, params string[] states)
+        /// <summary>A trigger counting state changes of the tagged objects into one of the states, fulfilled at <paramref name="count"/>.</summary>
+        public static LevelObjectStateTrigger StateTrigger(string name, string tag, int count, params string[] states)
         {
             var trigger = ScriptableObject.CreateInstance<LevelObjectStateTrigger>();
             trigger.name = name;
+            Set(trigger, "_neededCount", count);
             Set(trigger, "_eventType", LevelObjectEventType.StateChanged);
             Set(trigger, "_levelObjectTags", Tags(tag));
             var list = new LevelObjectStatesList();
@@ -86,7 +89,8 @@ namespace RobinHood.Player.Scenes
             {
                 new ResourceValue { Resource = Resource("Heroes"), Count = 0f },
                 new ResourceValue { Resource = Resource("Wood"), Count = 0f },
-                new ResourceValue { Resource = Resource("Food"), Count = 0f }
+                new ResourceValue { Resource = Resource("Food"), Count = 0f },
+                new ResourceValue { Resource = Resource("Gold"), Count = 0f }
             });
             Set(config, "_heroTimeOfArrival", new[] { 0f, 3f });
             Set(config, "_restrictedHeroes", new GameObject[0]);
@@ -104,11 +108,11 @@ namespace RobinHood.Player.Scenes
             config.HobResource = Resource("Hob");
 
             var goal = new LevelGoal();
-            Set(goal, "_trigger", StateTrigger("BridgeRepaired", "Bridge", "Repaired"));
+            Set(goal, "_trigger", StateTrigger("GoalsDone", "Goal", 2, "Repaired", "Opened"));
             Set(goal, "_goalDescription", "level_1_goal");
             Set(config, "_winConditions", new List<LevelGoal> { goal });
-            // the level ends when its bridge is mended, as the goal does
-            Set(config, "_levelEndTrigger", StateTrigger("BridgeRepairedEnd", "Bridge", "Repaired"));
+            // the level ends when the bridge is mended and the chest beyond it opened, as its goal asks
+            Set(config, "_levelEndTrigger", StateTrigger("LevelEnd", "Goal", 2, "Repaired", "Opened"));
 
             var dialog = new Dialog();
             Set(dialog, "_text", "Walkthrough_1");

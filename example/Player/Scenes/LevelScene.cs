@@ -33,6 +33,9 @@ namespace RobinHood.Player.Scenes
     {
         private static readonly string[] HeroNames = { "Robin", "John", "Tuck" };
 
+        /// <summary>The upgrade levels of an ability, as Meta sells them.</summary>
+        private static readonly int[] Levels = { 0, 1, 2, 3, 4 };
+
         public static void Build()
         {
             CountryHeroesLevelConfig config = LevelConfigs.Level1;
@@ -65,11 +68,11 @@ namespace RobinHood.Player.Scenes
             LevelObject tree = Thing("Tree", world, new Vector2(0, -1), "Tree", new Vector2(0.5f, -1f), "Tree", State("Tree", chop, "Stump"), State("Stump"));
             Work(tree, ("Tree", 2f, null), ("Stump", 0f, (wood, 3f)));
 
-            LevelObject bridge = Thing("Bridge", world, new Vector2(4.5f, -2), "Bridge", new Vector2(-2f, 0f), "Broken", State("Broken", repair, "Repaired"), State("Repaired"));
+            LevelObject bridge = Thing("Bridge", world, new Vector2(4.5f, -2), "Bridge,Goal", new Vector2(-2f, 0f), "Broken", State("Broken", repair, "Repaired"), State("Repaired"));
             Work(bridge, ("Broken", 3f, null));
             Set(bridge.gameObject.AddComponent<NavGraphAgent>(), "_blockingStates", new List<string> { "Broken" });
 
-            LevelObject chest = Thing("Chest", world, new Vector2(7, -1), "Chest", new Vector2(0f, -1f), "Closed", State("Closed", open, "Opened"), State("Opened"));
+            LevelObject chest = Thing("Chest", world, new Vector2(7, -1), "Chest,Goal", new Vector2(0f, -1f), "Closed", State("Closed", open, "Opened"), State("Opened"));
             Work(chest, ("Closed", 1f, null), ("Opened", 0f, (food, 5f)));
 
             LevelObject field = Thing("Field", world, new Vector2(-3, 2), "Field", null, "Growing", State("Growing"));
@@ -96,8 +99,8 @@ namespace RobinHood.Player.Scenes
             GameObject helper = Hero("Helper", prefabs);
 
             // bonuses: an ability per hero (a list per upgrade level), the good deeds' marks
-            var fieldSpeed = Bonus<ResourceValueProducerSpeedBonus>("FieldSpeedBonus", 10f, "Field");
-            var bushSpeed = Bonus<ObjectProducerSpeedBonus>("BushSpeedBonus", 10f, "Bush");
+            var fieldSpeed = Bonus<ResourceValueProducerSpeedBonus>("FieldSpeedBonus", 10f, "Field", 2f);
+            var bushSpeed = Bonus<ObjectProducerSpeedBonus>("BushSpeedBonus", 10f, "Bush", 2f);
             var extraWorker = Bonus<AdditionalWorkerBonus>("AdditionalWorkerBonus", 10f, null);
             Set(extraWorker, "_workerPrefab", helper);
             Bonus[] abilities = { fieldSpeed, bushSpeed, extraWorker };
@@ -110,7 +113,13 @@ namespace RobinHood.Player.Scenes
             Set(bonuses, "_bonusButtonPrefab", BonusButtonPrefab(prefabs));
             Set(bonuses, "_heroBonuses", new HeroBonus[] { HeroBonus(heroPrefabs[0], abilities[0], 20f), HeroBonus(heroPrefabs[1], abilities[1], 20f), HeroBonus(heroPrefabs[2], abilities[2], 30f) });
             var activator = abilitiesPanel.AddComponent<BonusActivator>();
-            Set(activator, "_bonusByResources", new BonusActivator.BonusByResource[0]);
+            // Robin's upgrades (1 to 4) also make the field grow faster for the whole level
+            var fieldUpgrades = new Bonus[4];
+            for (int i = 0; i < fieldUpgrades.Length; i++)
+            {
+                fieldUpgrades[i] = Bonus<ResourceValueProducerSpeedBonus>("FieldUpgrade" + (i + 1), 0f, "Field", 1f + 0.25f * (i + 1));
+            }
+            Set(activator, "_bonusByResources", new[] { Make<BonusActivator.BonusByResource>(("_resource", LevelConfigs.Resource("Robin_upgrade")), ("_bonuses", fieldUpgrades)) });
 
             HeroesSelection(ui, heroPrefabs, bonuses);
 
@@ -180,7 +189,7 @@ namespace RobinHood.Player.Scenes
             Tutorial(ui);
 
             GameObject fireworks = Child("Fireworks", ui);
-            Child("Firework", fireworks);
+            Child("Firework", fireworks).AddComponent<SpriteRenderer>().sprite = Sprite("firework");
             var fireworksComponent = fireworks.AddComponent<Fireworks>();
             Set(fireworksComponent, "_fireworksSound", Sound("fireworks"));
             Set(fireworksComponent, "_dialogs", dialogs);
@@ -208,14 +217,14 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A level object with its states, a collider for the mouse and, when it has one, its work point.</summary>
-        private static LevelObject Thing(string name, GameObject parent, Vector2 position, string tag, Vector2? workpoint, string state, params LevelObjectState[] states)
+        private static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, Vector2? workpoint, string state, params LevelObjectState[] states)
         {
             GameObject go = Sprite2D(name, parent, position, name.ToLowerInvariant());
             go.AddComponent<BoxCollider2D>();
             var levelObject = go.AddComponent<LevelObject>();
             Set(levelObject, "_states", new List<LevelObjectState>(states));
             Set(levelObject, "_currentStateName", state);
-            Set(levelObject, "_tagCollection", LevelConfigs.Tags(tag));
+            Set(levelObject, "_tagCollection", LevelConfigs.Tags(tags.Split(',')));
             if (workpoint != null)
             {
                 Point("Workpoint", go, position + workpoint.Value);
@@ -272,7 +281,7 @@ namespace RobinHood.Player.Scenes
 
         #region [ Bonuses ]
 
-        private static T Bonus<T>(string name, float duration, string tag) where T : Bonus
+        private static T Bonus<T>(string name, float duration, string tag, float speed = 1f) where T : Bonus
         {
             var bonus = ScriptableObject.CreateInstance<T>();
             bonus.name = name;
@@ -280,26 +289,24 @@ namespace RobinHood.Player.Scenes
             if (tag != null)
             {
                 Set(bonus, "_affectedTags", LevelConfigs.Tags(tag));
-                Set(bonus, "_speedModifier", 2f);
+                Set(bonus, "_speedModifier", speed);
             }
             return bonus;
         }
 
-        /// <summary>A hero's ability: the same bonus and cooldown at each of its upgrade levels (0 to 2).</summary>
+        /// <summary>A hero's ability: the same bonus at each of its upgrade levels (0 to 4), a shorter cooldown at each.</summary>
         private static HeroBonus HeroBonus(GameObject hero, Bonus bonus, float cooldown)
         {
             string key = hero.name.ToLowerInvariant();
-            var heroBonus = Make<HeroBonus>(("_heroPrefab", hero), ("_cooldowns", new[] { cooldown, cooldown * 0.75f, cooldown * 0.5f }),
+            var heroBonus = Make<HeroBonus>(("_heroPrefab", hero), ("_cooldowns", new[] { cooldown, cooldown * 0.9f, cooldown * 0.8f, cooldown * 0.7f, cooldown * 0.6f }),
                 ("_normalSprite", Sprite(key + "_ability")), ("_activeSprite", Sprite(key + "_ability_active")), ("_disabledSprite", Sprite(key + "_ability_cooldown")),
                 ("_hoverSprite", Sprite(key + "_ability_hover")), ("_pressedSprite", Sprite(key + "_ability_pressed")),
                 ("_titleKey", "ability_" + key), ("_descriptionKey", "ability_" + key + "_descr"));
             heroBonus.upgradeResource = LevelConfigs.Resource(hero.name + "_upgrade");
-            heroBonus.frames = new List<Sprite> { Sprite("frame_1"), Sprite("frame_2"), Sprite("frame_3") };
-            heroBonus.bonusLists = new[] { BonusList(bonus), BonusList(bonus), BonusList(bonus) };
+            heroBonus.frames = new List<Sprite>(Array.ConvertAll(Levels, level => Sprite("frame_" + level)));
+            heroBonus.bonusLists = Array.ConvertAll(Levels, _ => new BonusList { bonuses = new List<Bonus> { bonus } });
             return heroBonus;
         }
-
-        private static BonusList BonusList(Bonus bonus) => new BonusList { bonuses = new List<Bonus> { bonus } };
 
         private static GameObject BonusButtonPrefab(GameObject prefabs)
         {
@@ -360,8 +367,8 @@ namespace RobinHood.Player.Scenes
             Set(selection, "_activeHeroes", heroSlots);
             Set(selection, "_skillImages", skills);
             Set(selection, "_skillDisabledImages", skillsDisabled);
-            Set(selection, "_skillSprites", new[] { Sprite("skill_1"), Sprite("skill_2"), Sprite("skill_3") });
-            Set(selection, "_skillDisabledSprites", new[] { Sprite("skill_1_off"), Sprite("skill_2_off"), Sprite("skill_3_off") });
+            Set(selection, "_skillSprites", Array.ConvertAll(Levels, level => Sprite("skill_" + level)));
+            Set(selection, "_skillDisabledSprites", Array.ConvertAll(Levels, level => Sprite("skill_" + level + "_off")));
             Set(selection, "_okButton", Button("Ok", panel, "UI_ok", selection.SelectHeroes));
             Set(selection, "_resizeButton", Button("Hide", panel, null, selection.Hide, Sprite("minimize")).gameObject);
             Set(selection, "_maximizeButton", Button("HeroesSelectionShow", ui, null, selection.Show, Sprite("maximize")).gameObject);
