@@ -1,0 +1,172 @@
+using Belmera.Common.Profiles;
+using Profile;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>Jobs 13-18 in level_1, and the rules they rest on.</summary>
+    public class LevelTests : PlayerTest
+    {
+        private const string RobinsAbility = "BonusButton(Clone)/Button";
+
+        /// <summary>A new player in level_1: the dialog read, John and then Robin chosen (Robin's ability button is the last one), both at base.</summary>
+        private string Heroes(string difficulty = null)
+        {
+            StartAs("Robin");
+            if (difficulty != null)
+            {
+                Play("click Menu/Difficulty", "click Difficulty/" + difficulty, "click Difficulty/Ok");
+            }
+            return Play("load level_1", "wait 2", "click Dialog/Ok", "click HeroesSelection/John", "click HeroesSelection/Robin", "click HeroesSelection/Ok", "wait 5");
+        }
+
+        [Fact]
+        public void HeroesArrive_InTheChosenSlotsAtTheirTimesAndTheLevelRuns()
+        {
+            StartAs("Robin");
+            string chosen = Play("load level_1", "wait 2", "click Dialog/Ok", "click HeroesSelection/Robin");
+            Assert.Contains("Slot2/Time: \"00:03\"", chosen);
+            Assert.DoesNotContain("Slot3", chosen);
+            Assert.Contains("HeroesSelection/Ok: button \"OK\" (disabled)", chosen);
+            Assert.Contains("HeroesSelection/Ok: button \"OK\"\n", Play("drag HeroesSelection/Tuck Slot2"));
+            string first = Play("click HeroesSelection/Ok", "wait 1");
+            Assert.Contains("level time 1.2 running, Heroes 1", first);
+            Assert.Contains("World/Robin(Clone): state Idle sprite robin at (-5, -2, 0)", first);
+            Assert.DoesNotContain("Tuck(Clone)", first);
+            Assert.Contains("World/Tuck(Clone): state RunToBase", Play("wait 2"));
+            Assert.Contains("Heroes 2", Play("wait 1"));
+        }
+
+        [Fact]
+        public void Task_SendsAHeroToWorkAndHomeWithTheWood()
+        {
+            Heroes();
+            string run = Play("click Tree", "wait 0.3");
+            Assert.Contains("Heroes 1", run);
+            Assert.Contains("World/Tree: state Tree (task queued)", run);
+            Assert.Contains("World/John(Clone): state Run", run);
+            string work = Play("wait 1");
+            Assert.Contains("World/John(Clone): state Work sprite john at (0.5, -2, 0)", work);
+            Assert.Contains("WorkBar(Clone)/Fill: image progress_bar fill 0.", work);
+            string back = Play("wait 2");
+            Assert.Contains("World/Tree: state Stump", back);
+            Assert.Contains("Wood 0", back);
+            Assert.Contains("John(Clone)/Load: sprite Wood", back);
+            Assert.Contains("Heroes 2, Wood 3", Play("wait 2"));
+        }
+
+        [Fact]
+        public void Task_IsRefusedWhenACostIsShortAndTheTooltipSaysWhich()
+        {
+            Heroes();
+            string refused = Play("click Bridge");
+            Assert.Contains("World/Bridge: state Broken sprite", refused);
+            Assert.Contains("Tooltip/Text: \"Not enough resources <sprite=\"Heroes\" index=0>\\n<sprite=\"Wood\" index=0><color=#C81200>3</color>\"", refused);
+            Assert.Contains("Tooltip/Text: \"There is no path\"", Play("click Chest"));
+        }
+
+        [Fact]
+        public void Task_NotYetStartedIsCancelledByASecondClick()
+        {
+            Heroes();
+            string cancelled = Play("click Tree", "click Tree", "wait 2");
+            Assert.Contains("World/Tree: state Tree sprite", cancelled);
+            Assert.Contains("Heroes 2, Wood 0", cancelled);
+            Assert.Contains("World/John(Clone): state Idle sprite john at (-5, -2, 0)", Play("wait 2"));
+        }
+
+        [Fact]
+        public void Producers_AddFoodAndBerriesOverTime()
+        {
+            Heroes();
+            string produced = Play("wait 3.5");
+            Assert.Contains("Food 1", produced);
+            Assert.Contains("World/Berries(Clone): state Ripe sprite berries at (-0.5, 2.5, 0)", produced);
+        }
+
+        [Fact]
+        public void Producer_UnderASpeedBonusProducesSooner()
+        {
+            Heroes();
+            Assert.Contains("Food 4,", Play("wait 18"));
+            // one food in 5 s alone, two under Robin's ability
+            string quick = Play("click " + RobinsAbility, "wait 5");
+            Assert.Contains("Background: image robin_ability_active", quick);
+            Assert.Contains("Food 6,", quick);
+        }
+
+        [Fact]
+        public void Ability_CoolsDownIsNotUsableMeanwhileThenActsForItsDuration()
+        {
+            Heroes();
+            string cooling = Play("click " + RobinsAbility);
+            Assert.Contains("Background: image robin_ability_cooldown", cooling);
+            Assert.Contains("Button: button icon robin_ability fill 0.", cooling);
+            string active = Play("wait 18", "click " + RobinsAbility);
+            Assert.Contains("Background: image robin_ability_active", active);
+            Assert.Contains("Background: image robin_ability_cooldown", Play("wait 10.5"));
+        }
+
+        [Fact]
+        public void GoodDeeds_FillFromTasksAndMakeTheAbilitiesReadyAtTheirMark()
+        {
+            Heroes();
+            string half = Play("click Tree", "wait 4");
+            Assert.Contains("GoodDeeds/Filling: image good_deeds_bar fill 0.5", half);
+            Assert.Contains("Marks/BonusMark(Clone): image ReduceBonusCooldownBonus_on", half);
+            Assert.Contains("Button: button icon robin_ability fill 1", half);
+        }
+
+        [Fact]
+        public void DialogPausesTheLevelThenTheTutorialAndTheGoalCountUp()
+        {
+            StartAs("Robin");
+            string dialog = Play("load level_1", "wait 1.5");
+            Assert.Contains("Dialog/LeftText: \"Level 1: gather food and wood", dialog);
+            Assert.Contains("level time 0 not started", dialog);
+            Assert.DoesNotContain("TutorialUI/Arrow", dialog);
+            Assert.Contains("TutorialUI/Arrow: image arrow", Play("click Dialog/Ok"));
+            Play("click HeroesSelection/Robin", "click HeroesSelection/John", "click HeroesSelection/Ok", "wait 5");
+            Assert.Contains("Goal(Clone)/Description: \"level_1_goal 0/2\"", Play("click Tree", "wait 6"));
+            Assert.Contains("Goal(Clone)/Description: \"level_1_goal 1/2\"", Play("click Bridge", "wait 5"));
+        }
+
+        [Fact]
+        public void Winning_ShowsTheAchievementAndTheWinMenuAndSavesTheResult()
+        {
+            Heroes();
+            // in normal mode the time does not cost stars
+            string won = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Chest", "wait 4");
+            Assert.Contains("level time 80.", won);
+            Assert.Contains(" stopped", won);
+            Assert.Contains("AchievementPopup/Text: \"Good soul\"", won);
+            Assert.Contains("Level/Firework: sprite firework", won);
+            Assert.Contains("Stars/Star3: image star", won);
+            Assert.Contains("Win/Score: \"Your score: 270\"", won);
+            Assert.Contains("Win/DeveloperScore: \"Developer score: 3000\"", won);
+            LevelResult result = ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_1");
+            Assert.True(result.Complete);
+            Assert.Equal(3, result.StarsCount);
+        }
+
+        [Fact]
+        public void Stars_FollowTheStarTimesInEasyMode()
+        {
+            Heroes("Easy");
+            string slow = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Chest", "wait 4");
+            Assert.Contains("Stars/Star2: image star", slow);
+            Assert.DoesNotContain("Stars/Star3: image star", slow);
+            Assert.Equal(2, ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_1").StarsCount);
+        }
+
+        [Fact]
+        public void HiddenObject_FoundOnceIsCountedAndStaysFound()
+        {
+            Heroes();
+            string found = Play("click HiddenObject");
+            Assert.Contains("HiddenObjectFound/Count: \"1/3\"", found);
+            Assert.DoesNotContain("World/HiddenObject", found);
+            Assert.DoesNotContain("World/HiddenObject", Play("load level_1", "wait 2"));
+        }
+    }
+}
