@@ -46,10 +46,6 @@ namespace RobinHood.Player.Scenes
             // prefabs: active objects under a root that is never activated, as assets are
             GameObject prefabs = Root("Prefabs");
 
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.SetActive(false);
-            camera.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
-
             GameObject level = Root("Level");
             Set(level.AddComponent<CountryHeroesLevel>(), "_levelConfig", config);
             Set(level.AddComponent<TaskManager>(), "_workerResource", heroes);
@@ -195,6 +191,10 @@ namespace RobinHood.Player.Scenes
             Set(fireworksComponent, "_dialogs", dialogs);
 
             Windows(ui);
+            // the camera last in the scene, so the last to go when it is unloaded (the drawers use it till then)
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.SetActive(false);
+            camera.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
             Activate(camera, level, world, ui);
         }
 
