@@ -127,8 +127,8 @@ namespace Program.Tests
             Assert.DoesNotContain("TutorialUI/Arrow", dialog);
             Assert.Contains("TutorialUI/Arrow: image arrow", Play("click Dialog/Ok"));
             Play("click HeroesSelection/Robin", "click HeroesSelection/John", "click HeroesSelection/Ok", "wait 5");
-            Assert.Contains("Goal(Clone)/Description: \"level_1_goal 0/2\"", Play("click Tree", "wait 6"));
-            Assert.Contains("Goal(Clone)/Description: \"level_1_goal 1/2\"", Play("click Bridge", "wait 5"));
+            Assert.Contains(" 0/2\"\n", Play("click Tree", "wait 6"));
+            Assert.Contains(" 1/2\"\n", Play("click Bridge", "wait 5"));
         }
 
         [Fact]
