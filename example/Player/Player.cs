@@ -263,7 +263,8 @@ namespace RobinHood.Player
             var text = new StringBuilder();
             text.Append("scene ").Append(SceneManager.GetActiveScene().name).Append('\n');
             text.Append("window \"").Append(WindowTitle()).Append("\" ").Append(Screen.width).Append('x').Append(Screen.height)
-                .Append(Screen.fullScreen ? " full screen" : " windowed" + WindowPosition()).Append('\n');
+                .Append(Screen.fullScreen ? " full screen" : " windowed" + WindowPosition())
+                .Append(", cursor ").Append(UnityHost.CursorTexture != null ? UnityHost.CursorTexture.name : "system").Append('\n');
             Belmera.Game.Level.Level level = SceneSingleton<Belmera.Game.Level.Level>.Instance;
             if (level != null)
             {

@@ -15,7 +15,7 @@ namespace Program.Tests
             Start();
             Assert.True(File.Exists(Path.Combine(Profiles, "unique.tmp")));
             string first = Play("wait 1");
-            Assert.Contains("window \"Robin Hood: Hail to the King\" 1920x1080 full screen", first);
+            Assert.Contains("window \"Robin Hood: Hail to the King\" 1920x1080 full screen, cursor cursor_normal", first);
             Assert.Contains("Splash/Logo: image 1x1", first);
             Assert.Contains("Splash/Logo: image 2x1", Play("click Splash", "wait 0.5"));
             string menu = Play("wait 4");
@@ -103,7 +103,7 @@ namespace Program.Tests
             StartAs("Robin");
             string set = Play("click Menu/Options", "set Options/Music 0.4", "set Options/Fullscreen off", "set Options/Cursor off", "click Options/Ok", "wait 1");
             Assert.Contains("AudioManager: playing main_theme volume 0.4", set);
-            Assert.Contains("1564x880 windowed at (178, 100)", set);
+            Assert.Contains("1564x880 windowed at (178, 100), cursor system", set);
             Restart();
             string kept = Play("wait 9", "click Menu/Options");
             Assert.Contains("Options/Music: slider 0.4", kept);
