@@ -93,7 +93,6 @@ namespace Belmera.Game.LevelObject
             BaseComponent[] components = GetComponents<BaseComponent>();
             if (_stateApplied)
             {
-                DispatchEvent(LevelObjectEventType.STATE_END);
                 foreach (BaseComponent component in components)
                 {
                     component.DeactivateState();

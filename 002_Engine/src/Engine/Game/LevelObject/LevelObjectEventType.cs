@@ -2,7 +2,7 @@ namespace Belmera.Game.LevelObject
 {
     public enum LevelObjectEventType
     {
-        /// <summary>The object has left its state (the name is still the old one).</summary>
+        /// <summary>The state's animation has ended (an animation's event, as OnTrigger3).</summary>
         STATE_END,
         /// <summary>The new state name is set, before its components are activated.</summary>
         State_Enter,
