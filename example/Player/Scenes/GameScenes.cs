@@ -12,6 +12,7 @@ namespace RobinHood.Player.Scenes
             UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
             UnityHost.RegisterScene("Examples", ExamplesScene.Build);
             UnityHost.RegisterScene("level_1", LevelScene.Build);
+            UnityHost.RegisterScene("level_2", Level2Scene.Build);
         }
     }
 }

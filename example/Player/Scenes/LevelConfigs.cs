@@ -29,6 +29,36 @@ namespace RobinHood.Player.Scenes
             }
         }
 
+        private static CountryHeroesLevelConfig _level2;
+        private static GameObject _level2World;
+
+        /// <summary>The config of level_2: the siege and the sentinels; it ends when the chest beyond the bridge is opened.</summary>
+        public static CountryHeroesLevelConfig Level2
+        {
+            get
+            {
+                Fresh();
+                if (_level2 == null || _level2World != _world)
+                {
+                    _level2World = _world;
+                    _level2 = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
+                    _level2.name = "level_2";
+                    Set(_level2, "_resources", new List<ResourceValue> { new ResourceValue { Resource = Resource("Heroes"), Count = 0f }, new ResourceValue { Resource = Resource("Food"), Count = 3f }, new ResourceValue { Resource = Resource("Sword"), Count = 0f } });
+                    Set(_level2, "_heroTimeOfArrival", new[] { 0f, 0.5f });
+                    Set(_level2, "_restrictedHeroes", new GameObject[0]);
+                    Set(_level2, "_levelPrefixKey", "UI_level");
+                    Set(_level2, "_levelNum", "2");
+                    Set(_level2, "_winConditions", new List<LevelGoal>());
+                    Set(_level2, "_dialogs", new List<Dialog>());
+                    Set(_level2, "_tutorials", new List<Tutorial>());
+                    Set(_level2, "_levelEndTrigger", StateTrigger("Level2End", "Chest", 1, "Opened"));
+                    _level2.LevelType = LevelTypes.level;
+                    _level2.HobResource = Resource("Hob");
+                }
+                return _level2;
+            }
+        }
+
         /// <summary>A resource by its name (Heroes, Wood, Food, Gold, Hob, Robin_upgrade...), the same object wherever it is used.</summary>
         public static Resource Resource(string name)
         {

@@ -1,0 +1,570 @@
+using System;
+using System.Collections.Generic;
+using Belmera.Common.Audio;
+using Belmera.Common.Effects;
+using Belmera.Common.Triggers;
+using Belmera.Game.Bonuses;
+using Belmera.Game.Bonuses.LevelObjectBonuses.Speed;
+using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Producer;
+using Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer;
+using Belmera.Game.LevelObject.Components.Runner;
+using Belmera.Game.LevelObject.Components.StatedGameObjects;
+using Belmera.Game.LevelObject.Components.TaskCostModifier;
+using Belmera.Game.LevelObject.Components.TaskCostModifierArea;
+using Belmera.Game.LevelObject.Components.WaypointSeeker;
+using Belmera.Game.LevelObject.Components.Work;
+using Belmera.Game.LevelObject.Components.Worker;
+using Belmera.Game.NavGraph;
+using Belmera.Game.Resources;
+using Belmera.Game.TaskManagement;
+using Level;
+using Level.Bonuses;
+using Level.Gizborn;
+using Sentinels;
+using UnityEngine;
+using UnityEngine.UI;
+using static RobinHood.Player.Scenes.SceneBuilder;
+using Object = UnityEngine.Object;
+using Task = Belmera.Game.TaskManagement.Task;
+
+namespace RobinHood.Player.Scenes
+{
+    /// <summary>
+    /// Level 2, under siege: a catapult shoots at the free buildings, a siege tower breaks the gates, a ram moves up;
+    /// four sentinels watch objects (fear, ban, slowdown, Ketl); the level objects carry the game's behaviours.
+    /// </summary>
+    public static class Level2Scene
+    {
+        private static readonly string[] HeroNames = { "Robin", "John" };
+
+        public static void Build()
+        {
+            CountryHeroesLevelConfig config = LevelConfigs.Level2;
+            Resource heroes = LevelConfigs.Resource("Heroes");
+            Resource food = LevelConfigs.Resource("Food");
+            Resource sword = LevelConfigs.Resource("Sword");
+            GameObject prefabs = Root("Prefabs");
+
+            GameObject level = Root("Level");
+            Set(level.AddComponent<CountryHeroesLevel>(), "_levelConfig", config);
+            Set(level.AddComponent<TaskManager>(), "_workerResource", heroes);
+            var navGraph = level.AddComponent<NavGraph>();
+            var points = new List<Vector2>();
+            var edges = new List<NavGraphEdge>();
+            for (int x = -10; x <= 12; x += 2)
+            {
+                points.Add(new Vector2(x, -2));
+                if (x > -10)
+                {
+                    edges.Add(new NavGraphEdge(points.Count - 2, points.Count - 1));
+                }
+            }
+            Set(navGraph, "_points", points);
+            Set(navGraph, "_edges", edges);
+            Set(level.AddComponent<ResourcesSoundPlayer>(), "soundList", new List<ResourceSound> { new ResourceSound { resource = food, sound = Sound("food_up") } });
+
+            GameObject world = Root("World");
+            Point("HeroesStart", world, new Vector2(-10, -2)).tag = "HeroesStart";
+            Point("Base", world, new Vector2(-8, -2)).tag = "HeroesFlag";
+            Point("Market", world, new Vector2(12, -2)).tag = "Market";
+
+            Task work = Task("Work", heroes), grind = Task("Grind", heroes), guard = Task("Guard", heroes), draw = Task("Draw", heroes), store = Task("Store", heroes);
+            Task extinguish = Task("Extinguish", heroes), mend = Task("Mend", heroes), search = Task("Search", heroes), help = Task("Help", heroes);
+            Task repair = Task("Repair", heroes), open = Task("Open", heroes), calm = Task("Calm", heroes);
+
+            // the field grows food; the slowdown sentinel watches it
+            LevelObject field = Thing("Field", world, new Vector2(-8, 0), "Field", "Growing", State("Growing"));
+            Set(field.gameObject.AddComponent<ResourceValueProducerComponent>(), "_states", new List<ResourceValueProducerComponentState>
+            {
+                Make<ResourceValueProducerComponentState>(("_stateName", "Growing"), ("_stateType", BaseProducerComponentStateType.ContinuousProducing), ("_time", 4f),
+                    ("_resourceValues", new List<ResourceValue> { new ResourceValue { Resource = food, Count = 1f } }))
+            });
+            var fieldSlowed = ScriptableObject.CreateInstance<ResourceValueProducerSpeedBonus>();
+            fieldSlowed.name = "FieldSlowedBonus";
+            Set(fieldSlowed, "_affectedTags", LevelConfigs.Tags("Field"));
+            Set(fieldSlowed, "_speedModifier", 0.5f);
+            Set(fieldSlowed, "_activationStates", States("Growing"));
+            Set(Sentinel<SentinelsSlowdown>("SlowGuard", world, new Vector2(-8, 2), field), "bonuses", new[] { fieldSlowed });
+
+            // heroes hide in the bushes on their way out (not on their way home)
+            GameObject bushes = Sprite2D("Bushes", world, new Vector2(-6, -2), "bushes");
+            bushes.AddComponent<BoxCollider2D>().isTrigger = true;
+            Set(bushes.AddComponent<InvisibleZone>(), "forbiddenDirections", new List<Vector2> { Vector2.left });
+
+            // the bridge blocks the road to the chest and the market
+            LevelObject bridge = Thing("Bridge", world, new Vector2(9, -2), "Bridge", "Broken", State("Broken", repair, "Repaired"), State("Repaired"));
+            Work(bridge, new Vector2(8, -2), ("Broken", 2f, null));
+            Set(bridge.gameObject.AddComponent<NavGraphAgent>(), "_blockingStates", new List<string> { "Broken" });
+
+            // the ban sentinel bans the hut in its view, not the shed behind it; the cart's road to the market tells it the bridge is mended
+            LevelObject hut = Thing("Hut", world, new Vector2(-4, 0), "Hut", "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
+            hut.gameObject.tag = "AttractorObjectGroup0";
+            Work(hut, new Vector2(-4, -2), ("Ready", 2f, null));
+            LevelObject shed = Thing("Shed", world, new Vector2(-4, 3), "Shed", "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
+            shed.gameObject.tag = "TrapGroup0";
+            LevelObject cart = Thing("Cart", world, new Vector2(-9, -2), "Cart", "Waiting", State("Waiting"));
+            cart.gameObject.AddComponent<NavGraphAgent>();
+            var cartRoad = ScriptableObject.CreateInstance<NavGraphAgentTrigger>();
+            cartRoad.name = "CartRoadToMarket";
+            Set(cartRoad, "_neededCount", 1);
+            Set(cartRoad, "_eventType", NavGraphEventType.EdgesChanged);
+            Set(cartRoad, "_agentTags", LevelConfigs.Tags("Cart"));
+            Set(cartRoad, "_targetPointTag", "Market");
+            SentinelsBan ban = Sentinel<SentinelsBan>("BanGuard", world, new Vector2(-4, 1.5f), hut, shed);
+            ban.gameObject.tag = "GuardGroup0";
+            Set(ban, "triggerBridges", cartRoad);
+            Set(ban, "triggerProductionBuilding", LevelConfigs.StateTrigger("MillBuilt", "Mill", 1, "Standing"));
+            Set(ban.gameObject.AddComponent<AttractorGuardTrapHighlight>(), "_highlightMaterial", new Material((Shader)null));
+
+            // the catapult's targets: the mill (two work points, so free while one hero works there) and the tower (one)
+            LevelObject mill = Target("Mill", world, new Vector2(-2, -1), grind, extinguish, new Vector2(-2.5f, -2), new Vector2(-1.5f, -2));
+            Set(mill.gameObject.AddComponent<Highlight>(), "_highlightMaterial", new Material((Shader)null));
+            mill.gameObject.AddComponent<SpriteFadeEffect>();
+            LevelObject tower = Target("Tower", world, new Vector2(2, -1), guard, extinguish, new Vector2(2, -2));
+            Set(tower.gameObject.AddComponent<HighlightCommunication>(), "communicationHighlight", CommunicationHighlight.Catapulta);
+            Set(tower.GetComponent<HighlightCommunication>(), "_highlightMaterial", new Material((Shader)null));
+            LevelObject flag = Thing("Flag", world, new Vector2(2, 1), "Flag", "Lowered", State("Lowered"), State("Raised"));
+            var switcher = tower.gameObject.AddComponent<SwitcherComponent>();
+            Set(switcher, "turnOff", guard);
+            Set(switcher, "whenTaskStarted", true);
+            Set(switcher, "targetObject", flag);
+            Set(switcher, "state", "Raised");
+
+            // a hero drawing water at the well drops it when the catapult shoots
+            LevelObject well = Thing("Well", world, new Vector2(0, -1), "Well", "Full", State("Full", draw, "Full"));
+            Work(well, new Vector2(0, -2), ("Full", 6f, (food, 1f)));
+            well.gameObject.AddComponent<TaskCancelOnPlaceShot>();
+            Set(well.gameObject.AddComponent<SoundForTask>(), "task", draw);
+            Set(well.GetComponent<SoundForTask>(), "audioData", Sound("well_bucket"));
+
+            LevelObject catapult = Thing("Catapult", world, new Vector2(0, 4), "Gizborn", "Load", State("Load"), State("Aim"), State("Shoot"));
+            var gizborn = catapult.gameObject.AddComponent<GizbornCatapulta>();
+            Set(gizborn, "stateFireHeroes", "Shoot");
+            Set(gizborn, "stateCheckTarget", "Aim");
+            Set(gizborn, "stateReturn", "Load");
+            Set(gizborn, "stateClosedDanger", States("Load"));
+            Set(gizborn, "dangerSigh", Sprite2D("Danger", catapult.gameObject, new Vector2(0, 5), "danger", active: false));
+            Delays(catapult, ("Load", 8f, "Aim"), ("Aim", 1f, "Shoot"), ("Shoot", 1f, "Load"));
+            // the stone leaves the catapult half-way through the shot (the animation's event)
+            OnState(catapult, "Shoot", 0.5f, () => catapult.DispatchEvent(LevelObjectEventType.OnTrigger3));
+            Set(catapult.gameObject.AddComponent<HighlightCommunication>(), "communicationHighlight", CommunicationHighlight.Catapulta);
+            Set(catapult.GetComponent<HighlightCommunication>(), "_highlightMaterial", new Material((Shader)null));
+
+            // the villager thanks for help: the abilities' cooldowns get shorter; the mud near him makes helping cost food
+            LevelObject villager = Thing("Villager", world, new Vector2(1, 0.5f), "Villager", "Waiting", State("Waiting", help, "Thanks"), State("Thanks"));
+            Work(villager, new Vector2(1, -2), ("Waiting", 1f, null));
+            villager.gameObject.AddComponent<Villager>();
+            Set(villager.gameObject.AddComponent<TaskCostModifierComponent>(), "_states", new List<TaskCostModifierComponentState> { Make<TaskCostModifierComponentState>(("_stateName", "Waiting")) });
+            LevelObject mud = Thing("Mud", world, new Vector2(1, 1.5f), "Mud", "Wet", State("Wet"));
+            Set(mud.gameObject.AddComponent<TaskCostModifierAreaComponent>(), "_states", new List<TaskCostModifierAreaComponentState>
+            {
+                Make<TaskCostModifierAreaComponentState>(("_stateName", "Wet"), ("_radius", 1.5f), ("_additionalCosts", new List<TaskCost> { new TaskCost(food, 1f) }))
+            });
+
+            // the fear sentinel cancels the tasks asked at the barn before they start; asking lifts the barn's roof
+            LevelObject barn = Thing("Barn", world, new Vector2(4, -1), "Barn", "Full", State("Full", store, "Full"));
+            Work(barn, new Vector2(4, -2), ("Full", 2f, null));
+            GameObject roof = Sprite2D("Roof", barn.gameObject, new Vector2(4, -0.5f), "roof");
+            var barnGlow = barn.gameObject.AddComponent<SpriteHighlightEffect>();
+            var roofComponent = barn.gameObject.AddComponent<RoofComponent>();
+            Set(roofComponent, "task", store);
+            roofComponent.OnTaskEventHandler = new UnityEngine.Events.UnityEvent();
+            roofComponent.OnTaskEventHandler.AddListener(() => roof.SetActive(false));
+            roofComponent.OnTaskEventHandler.AddListener(barnGlow.StartEffect);
+            Sentinel<SentinelsFear>("FearGuard", world, new Vector2(4, 1), barn);
+
+            // the siege tower breaks a closed gate; a broken gate calls for mending at once and flashes its zone as the mending ends
+            LevelObject gate1 = Gate("Gate1", world, new Vector2(6, -1), mend);
+            LevelObject gate2 = Gate("Gate2", world, new Vector2(7, 0.5f), mend);
+            LevelObject siegeTower = Thing("SiegeTower", world, new Vector2(6, 4), "SiegeTower", "Idle", State("Idle"), State("Processing"), State("Fire"), State("Fired"));
+            var mechanism = siegeTower.gameObject.AddComponent<GizbornMechanism>();
+            Set(mechanism, "_targets", new[] { gate1, gate2 });
+            Set(mechanism, "_targetAcceptableStateNames", new[] { "Closed" });
+            Set(mechanism, "_targetStateName", "Broken");
+            Set(mechanism, "_processingTime", 3f);
+            Delays(siegeTower, ("Idle", 6f, "Processing"), ("Fire", 0.5f, "Fired"));
+
+            // Ketl watches the chest beyond the bridge
+            LevelObject chest = Thing("Chest", world, new Vector2(11, -1), "Chest", "Closed", State("Closed", open, "Opened"), State("Opened"));
+            Work(chest, new Vector2(11, -2), ("Closed", 1f, null), ("Opened", 0f, (sword, 1f)));
+            Ketl ketl = Sentinel<Ketl>("Ketl", world, new Vector2(11, 1), chest);
+            Set(ketl, "nameListToSurprise", "Surprised");
+            Set(ketl, "taskToAttraction", calm);
+            Set(ketl, "triggerKelt", LevelConfigs.StateTrigger("KetlSurprised", "Ketl", 1, "Surprised"));
+            // surprised, Ketl calls a hero to calm him down
+            Set(ketl.GetComponent<LevelObject>(), "_states", new List<LevelObjectState> { State("Wake"), State("Watch"), State("Sleep"), State("Surprised", calm, "Watch") });
+            Work(ketl.GetComponent<LevelObject>(), new Vector2(10, -2), ("Surprised", 1f, null));
+
+            // the ram moves on from waypoint to waypoint (the active one), and is ready at the last
+            LevelObject ram = Thing("Ram", world, new Vector2(-2, 5), "Ram", "Idle", State("Idle"), State("Run"), State("RunFinished"), State("Ready"));
+            var ramPoints = new List<GameObject> { Point("RamPoint1", world, new Vector2(0, 5)), Point("RamPoint2", world, new Vector2(2, 5)) };
+            ramPoints.ForEach(point => point.tag = "RamPoint");
+            Set(ram.gameObject.AddComponent<BatteringRam>(), "waypoints", ramPoints);
+            var ramRunner = ram.gameObject.AddComponent<RunnerComponent>();
+            Set(ramRunner, "_speed", 1f);
+            Set(ramRunner, "_states", new List<RunnerComponentState> { Make<RunnerComponentState>(("_stateName", "Run"), ("_stateType", RunnerComponentStateType.Run), ("_targetPointTag", "RamPoint"), ("_nextStateName", "RunFinished")) });
+            Set(ram.gameObject.AddComponent<WaypointSeekerComponent>(), "_states", new List<WaypointSeekerComponentState>
+            {
+                Make<WaypointSeekerComponentState>(("_stateName", "Run"), ("_targetTags", LevelConfigs.Tags("RamPoint")), ("_seekingRadius", 3f))
+            });
+            Delays(ram, ("Idle", 2f, "Run"));
+            OnState(ram, "RunFinished", 0.2f, () => ram.DispatchEvent(LevelObjectEventType.GenericEvent));
+
+            GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero(name, prefabs));
+            Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", "Field");
+            Bonus johnBonus = Bonus<Bonus>("JohnWorkBonus", null);
+
+            GameObject ui = Root("UI");
+            // the canvas and its screenshot key (F5, F6 hides the UI), a developer's tool while cheats are on
+            ui.AddComponent<Canvas>();
+            ui.AddComponent<Screenshoter>();
+            GameObject abilities = Child("Abilities", ui);
+            var bonuses = abilities.AddComponent<BonusesContainer>();
+            Set(bonuses, "_bonusButtonPrefab", BonusButtonPrefab(prefabs));
+            Set(bonuses, "_heroBonuses", new[] { HeroBonus(heroPrefabs[0], robinBonus), HeroBonus(heroPrefabs[1], johnBonus) });
+            Set(abilities.AddComponent<BonusActivator>(), "_bonusByResources", new BonusActivator.BonusByResource[0]);
+            HeroesSelection(ui, heroPrefabs, bonuses);
+
+            GameObject tooltip = Child("Tooltip", ui);
+            tooltip.AddComponent<Image>();
+            Text("Text", tooltip);
+            Set(tooltip.AddComponent<Tooltip>(), "_sprites", new[] { Sprite("tooltip_1"), Sprite("tooltip_2"), Sprite("tooltip_3"), Sprite("tooltip_4") });
+            var menu = Child("ContextMenu", ui).AddComponent<Level.ContextMenu.ContextMenu>();
+            Set(menu, "_baseTag", "HeroesFlag");
+            menu.TaskUnavailableSound = Sound("task_unavailable");
+            Set(menu, "_levelObjectClick", Sound("object_click"));
+
+            Tutorial(ui);
+            var blocked = Child("BlockedPath", ui).AddComponent<BlockedPathDrawer>();
+            Set(blocked, "_blockedIcon", Cachable("Blocked", prefabs, "path_blocked"));
+            Set(blocked, "_crossIcon", Cachable("Cross", prefabs, "path_cross"));
+            Set(blocked, "_freeIcon", Cachable("Free", prefabs, "path_free"));
+
+            Set(Image("Sword", ui, Sprite("sword")).gameObject.AddComponent<SwordResourceIcon>(), "resouce", sword);
+
+            // a click on a burnt building points at the catapult that shot it
+            GameObject arrow = Image("ArrowGizborn", prefabs, Sprite("arrow_gizborn")).gameObject;
+            Set(arrow.AddComponent<ArrowGizborn>(), "timeLive", 1f);
+            GameObject arrows = Child("GizbornArrow", ui, active: false);
+            Set(arrows.AddComponent<ArrowPositionShotToGizborn>(), "arrow", arrow.GetComponent<ArrowGizborn>());
+            arrows.SetActive(true);
+
+            // the level's menu button (Escape presses it when no window is open) opens the pause window
+            Window pause = Window<Window>("Pause", ui, out GameObject pausePanel);
+            Text("Title", pausePanel, "UI_pause");
+            Button("Close", pausePanel, "UI_close", pause.Close);
+            Button("Menu", ui, null, pause.Show, Sprite("menu")).gameObject.AddComponent<EscapeButton>();
+
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.SetActive(false);
+            camera.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
+            Activate(camera, level, world, ui);
+        }
+
+        #region [ World ]
+
+        private static GameObject Point(string name, GameObject parent, Vector2 position)
+        {
+            GameObject go = Child(name, parent);
+            go.transform.position = position;
+            go.AddComponent<NavGraphPoint>();
+            return go;
+        }
+
+        private static GameObject Sprite2D(string name, GameObject parent, Vector2 position, string sprite, bool active = true)
+        {
+            GameObject go = Child(name, parent, active);
+            go.transform.position = position;
+            go.AddComponent<SpriteRenderer>().sprite = Sprite(sprite);
+            return go;
+        }
+
+        private static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, string state, params LevelObjectState[] states)
+        {
+            GameObject go = Sprite2D(name, parent, position, name.ToLowerInvariant());
+            go.AddComponent<BoxCollider2D>();
+            var levelObject = go.AddComponent<LevelObject>();
+            Set(levelObject, "_states", new List<LevelObjectState>(states));
+            Set(levelObject, "_currentStateName", state);
+            Set(levelObject, "_tagCollection", LevelConfigs.Tags(tags.Split(',')));
+            return levelObject;
+        }
+
+        private static LevelObjectState State(string name, Task task = null, string stateAfter = null)
+        {
+            return Make<LevelObjectState>(("_name", name), ("_tasks", task == null ? new List<Task>() : new List<Task> { task }),
+                ("_statesAfterTasks", stateAfter == null ? new List<string>() : new List<string> { stateAfter }));
+        }
+
+        private static LevelObjectStatesList States(params string[] states)
+        {
+            var list = new LevelObjectStatesList();
+            Set(list, "_states", new List<string>(states));
+            return list;
+        }
+
+        private static Task Task(string name, Resource heroes)
+        {
+            var task = ScriptableObject.CreateInstance<Task>();
+            task.name = name;
+            Set(task, "_taskDescription", "task_" + name.ToLowerInvariant());
+            Set(task, "_costs", new List<TaskCost> { new TaskCost(heroes, 1f) });
+            return task;
+        }
+
+        private static void Work(LevelObject levelObject, Vector2 workpoint, params (string state, float time, (Resource, float)? gives)[] states)
+        {
+            Point("Workpoint", levelObject.gameObject, workpoint);
+            var work = levelObject.gameObject.AddComponent<WorkComponent>();
+            Set(work, "_states", new List<WorkComponentState>(Array.ConvertAll(states, state => Make<WorkComponentState>(("_stateName", state.state), ("_workTime", state.time),
+                ("_resourcesForWorker", state.gives == null ? new List<ResourceValue>() : new List<ResourceValue> { new ResourceValue { Resource = state.gives.Value.Item1, Count = state.gives.Value.Item2 } })))));
+        }
+
+        /// <summary>DelayComponentPro: in each state the object waits, then takes the next one.</summary>
+        private static void Delays(LevelObject levelObject, params (string state, float delay, string next)[] delays)
+        {
+            Type stateDelay = typeof(DelayComponentPro).GetNestedType("StateDelay", System.Reflection.BindingFlags.NonPublic);
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(stateDelay));
+            foreach ((string state, float delay, string next) in delays)
+            {
+                list.Add(Value(stateDelay, ("State1", state), ("Delay", delay), ("State2", next)));
+            }
+            Set(levelObject.gameObject.AddComponent<DelayComponentPro>(), "stateDelays", list);
+        }
+
+        /// <summary>ActionOnState: a while after the object takes the state, the action (an animation's event here).</summary>
+        private static void OnState(LevelObject levelObject, string state, float delay, UnityEngine.Events.UnityAction action)
+        {
+            var onState = levelObject.gameObject.AddComponent<ActionOnState>();
+            var unityEvent = new UnityEngine.Events.UnityEvent();
+            unityEvent.AddListener(action);
+            Set(onState, "_event", unityEvent);
+            Set(onState, "delay", delay);
+            Set(onState, "targetState", state);
+        }
+
+        /// <summary>A building the catapult may shoot: it burns until the fire is put out.</summary>
+        private static LevelObject Target(string name, GameObject parent, Vector2 position, Task task, Task extinguish, params Vector2[] workpoints)
+        {
+            LevelObject target = Thing(name, parent, position, name, "Standing", State("Standing", task, "Standing"), State("Burning", extinguish, "Standing"));
+            Work(target, workpoints[0], ("Standing", 8f, null), ("Burning", 2f, null));
+            for (int i = 1; i < workpoints.Length; i++)
+            {
+                Point("Workpoint" + (i + 1), target.gameObject, workpoints[i]);
+            }
+            var buildingTarget = target.gameObject.AddComponent<BuildingTarget>();
+            Set(buildingTarget, "stateAction", "Burning");
+            Set(buildingTarget, "statesCheckChange", States("Standing"));
+            var check = target.gameObject.AddComponent<CheckClickToGizborn>();
+            Set(check, "nameState", "Burning");
+            Set(check, "tagCollection", LevelConfigs.Tags("Gizborn"));
+            return target;
+        }
+
+        private static LevelObject Gate(string name, GameObject parent, Vector2 position, Task mend)
+        {
+            LevelObject gate = Thing(name, parent, position, "Gate", "Closed", State("Closed"), State("Broken", mend, "Closed"));
+            Work(gate, new Vector2(position.x, -2), ("Broken", 4f, null));
+            GameObject bars = Sprite2D("Bars", gate.gameObject, position, "gate_bars");
+            Set(gate.gameObject.AddComponent<StatedGameObjectsComponent>(), "_states", new List<StatedGameObjectsComponentState> { Make<StatedGameObjectsComponentState>(("_stateName", "Broken"), ("_gameObjects", new[] { bars })) });
+            var assign = gate.gameObject.AddComponent<AssignTask>();
+            Set(assign, "targetState", "Broken");
+            Set(assign, "task", mend);
+            Set(assign, "taskInitiator", gate);
+            var zone = gate.gameObject.AddComponent<ZoneIndicator>();
+            Set(zone, "zone", Sprite2D("Zone", gate.gameObject, new Vector2(position.x, -2), "gate_zone").GetComponent<SpriteRenderer>());
+            Set(zone, "countZoneFlashing", 2);
+            Set(zone, "stateNameClosedZone", "Broken");
+            return gate;
+        }
+
+        /// <summary>A sentinel looking down: awake a moment after the start, it watches, sleeps a while and watches again; its icon pulses when it acts.</summary>
+        private static T Sentinel<T>(string name, GameObject parent, Vector2 position, params LevelObject[] watched) where T : SentinelsBase
+        {
+            LevelObject guard = Thing(name, parent, position, name, "Wake", State("Wake"), State("Watch"), State("Sleep"), State("Surprised"));
+            GameObject alert = Sprite2D("Alert", guard.gameObject, position + new Vector2(0, 1), "alert");
+            var icon = guard.gameObject.AddComponent<IconIndicator>();
+            Set(icon, "spriteIcon", alert.GetComponent<SpriteRenderer>());
+            Set(icon, "curve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.5f, 1.5f), new Keyframe(1f, 1f)));
+            var sentinel = guard.gameObject.AddComponent<T>();
+            Set(sentinel, "look", ForwardLook.lookDown);
+            Set(sentinel, "levelObjectStateToWork", States("Watch"));
+            Set(sentinel, "levelObjectStateUndoAction", States("Sleep", "Surprised"));
+            Set(sentinel, "radiusArc", 2.5f);
+            Set(sentinel, "angleArc", 45f);
+            Set(sentinel, "arrayLevelObjectToAction", watched);
+            Delays(guard, ("Wake", 1f, "Watch"), ("Watch", 12f, "Sleep"), ("Sleep", 5f, "Watch"));
+            return sentinel;
+        }
+
+        /// <summary>A hero: runs to base, works (out of sight), carries home; hides in bushes; shows its ability's sparkles.</summary>
+        private static GameObject Hero(string name, GameObject prefabs)
+        {
+            GameObject hero = Child(name, prefabs);
+            GameObject body = Sprite2D("Body", hero, Vector2.zero, name.ToLowerInvariant());
+            hero.AddComponent<BoxCollider2D>();
+            var levelObject = hero.AddComponent<LevelObject>();
+            Set(levelObject, "_states", new List<LevelObjectState> { State("RunToBase"), State("Idle"), State("Run"), State("Work"), State("FinishRun") });
+            Set(levelObject, "_tagCollection", LevelConfigs.Tags("Hero"));
+            hero.AddComponent<WorkerComponent>();
+            var runner = hero.AddComponent<RunnerComponent>();
+            Set(runner, "_speed", 4f);
+            Set(runner, "_states", new List<RunnerComponentState>
+            {
+                Make<RunnerComponentState>(("_stateName", "RunToBase"), ("_stateType", RunnerComponentStateType.Run), ("_targetPointTag", "HeroesFlag"), ("_nextStateName", "Idle")),
+                Make<RunnerComponentState>(("_stateName", "FinishRun"), ("_stateType", RunnerComponentStateType.RunAndDestroy), ("_targetPointTag", "HeroesStart"))
+            });
+            hero.AddComponent<NavGraphAgent>();
+            var invisibility = hero.AddComponent<HeroInvisibility>();
+            Set(invisibility, "arrayGameObject", new[] { body });
+            Set(invisibility, "invisibleState", "Work");
+            var particles = hero.AddComponent<BonusParticles>();
+            Set(particles, "robinParticles", Sprite2D("RobinParticles", hero, Vector2.zero, "sparkles_green", active: false));
+            Set(particles, "johnParticles", Sprite2D("JohnParticles", hero, Vector2.zero, "sparkles_gold", active: false));
+            GameObject load = Sprite2D("Load", hero, Vector2.zero, "none");
+            load.GetComponent<SpriteRenderer>().sprite = null;
+            Set(hero.AddComponent<ResourceIcon>(), "spriteRenderer", load.GetComponent<SpriteRenderer>());
+            return hero;
+        }
+
+        #endregion
+
+        #region [ UI ]
+
+        private static T Bonus<T>(string name, string tag) where T : Bonus
+        {
+            var bonus = ScriptableObject.CreateInstance<T>();
+            bonus.name = name;
+            Set(bonus, "_duration", 10f);
+            if (tag != null)
+            {
+                Set(bonus, "_affectedTags", LevelConfigs.Tags(tag));
+                Set(bonus, "_speedModifier", 2f);
+            }
+            return bonus;
+        }
+
+        private static HeroBonus HeroBonus(GameObject hero, Bonus bonus)
+        {
+            string key = hero.name.ToLowerInvariant();
+            var heroBonus = Make<HeroBonus>(("_heroPrefab", hero), ("_cooldowns", new[] { 30f, 27f, 24f, 21f, 18f }),
+                ("_normalSprite", Sprite(key + "_ability")), ("_activeSprite", Sprite(key + "_ability_active")), ("_disabledSprite", Sprite(key + "_ability_cooldown")),
+                ("_hoverSprite", Sprite(key + "_ability_hover")), ("_pressedSprite", Sprite(key + "_ability_pressed")),
+                ("_titleKey", "ability_" + key), ("_descriptionKey", "ability_" + key + "_descr"));
+            heroBonus.upgradeResource = LevelConfigs.Resource(hero.name + "_upgrade");
+            heroBonus.frames = new List<Sprite>(Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, level => Sprite("frame_" + level)));
+            heroBonus.bonusLists = Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, _ => new BonusList { bonuses = new List<Bonus> { bonus } });
+            return heroBonus;
+        }
+
+        private static GameObject BonusButtonPrefab(GameObject prefabs)
+        {
+            GameObject go = Child("BonusButton", prefabs);
+            var bonusButton = go.AddComponent<BonusButton>();
+            Set(bonusButton, "_backgroundImage", Image("Background", go));
+            Button button = Button("Button", go, null, bonusButton.Activate);
+            button.targetGraphic = button.GetComponent<Image>();
+            button.image.type = UnityEngine.UI.Image.Type.Filled;
+            Set(bonusButton, "_levelText", Text("Level", go));
+            Set(bonusButton, "frame", Image("Frame", go));
+            Set(bonusButton, "_particles", Child("Particles", prefabs));
+            Set(bonusButton, "_activateSound", Sound("ability_activate"));
+            Set(bonusButton, "_readySound", Sound("ability_ready"));
+            Set(bonusButton, "_deactivateSound", Sound("ability_end"));
+            return go;
+        }
+
+        private static void HeroesSelection(GameObject ui, GameObject[] heroPrefabs, BonusesContainer bonuses)
+        {
+            var selection = Window<HeroesSelection>("HeroesSelection", ui, out GameObject panel);
+            int count = heroPrefabs.Length;
+            var slots = new SelectionSlot[count];
+            var places = new GameObject[count];
+            var heroSlots = new GameObject[count];
+            var skills = new Image[count];
+            var skillsDisabled = new Image[count];
+            for (int i = 0; i < count; i++)
+            {
+                GameObject slot = Child("Slot" + (i + 1), panel);
+                slot.transform.localPosition = new Vector3(-200 + 200 * i, 100, 0);
+                slots[i] = slot.AddComponent<SelectionSlot>();
+                Set(slots[i], "_text", Text("Time", slot));
+                Set(slots[i], "_clockImage", Image("Clock", slot, Sprite("clock")));
+                places[i] = Child("Place" + (i + 1), panel);
+                places[i].transform.localPosition = new Vector3(-200 + 200 * i, -150, 0);
+                heroSlots[i] = Image(HeroNames[i], panel, Sprite(HeroNames[i].ToLowerInvariant() + "_portrait")).gameObject;
+                Set(heroSlots[i].AddComponent<HeroSlot>(), "_heroesSelection", selection);
+                skills[i] = Image("Skill", heroSlots[i]);
+                skillsDisabled[i] = Image("SkillDisabled", heroSlots[i]);
+            }
+            Set(selection, "_heroesPrefabs", heroPrefabs);
+            Set(selection, "_bonusesContainer", bonuses);
+            Set(selection, "_slots", slots);
+            Set(selection, "_allHeroes", places);
+            Set(selection, "_activeHeroes", heroSlots);
+            Set(selection, "_skillImages", skills);
+            Set(selection, "_skillDisabledImages", skillsDisabled);
+            Set(selection, "_skillSprites", Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, level => Sprite("skill_" + level)));
+            Set(selection, "_skillDisabledSprites", Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, level => Sprite("skill_" + level + "_off")));
+            Set(selection, "_okButton", Button("Ok", panel, "UI_ok", selection.SelectHeroes));
+            Set(selection, "_resizeButton", Button("Hide", panel, null, selection.Hide, Sprite("minimize")).gameObject);
+            Set(selection, "_maximizeButton", Button("HeroesSelectionShow", ui, null, selection.Show, Sprite("maximize")).gameObject);
+            Set(selection, "_tutorialTitle", Child("TutorialTitle", panel, active: false));
+            Set(selection, "_tutorialOKButton", Child("TutorialOk", panel, active: false));
+            Set(selection, "_tutorialArrows", new[] { Child("Arrow1", panel, active: false), Child("Arrow2", panel, active: false) });
+            Set(selection, "_slotBlocker", Child("SlotBlocker", panel, active: false));
+        }
+
+        private static void Tutorial(GameObject ui)
+        {
+            GameObject holder = Child("TutorialUI", ui);
+            var tutorial = holder.AddComponent<Level.Tutorial.TutorialUI>();
+            GameObject panel = Child("Tutorial", holder);
+            Set(tutorial, "_window", (RectTransform)panel.transform);
+            var images = new List<Image>();
+            var texts = new List<TMPro.TextMeshProUGUI>();
+            foreach (string side in new[] { "Left", "Right", "Top", "Middle", "Bottom" })
+            {
+                images.Add(Image(side, panel));
+                texts.Add(Text("Text", images[images.Count - 1].gameObject));
+            }
+            Set(tutorial, "_images", images);
+            Set(tutorial, "_texts", texts);
+            Set(tutorial, "_arrows", new[] { (RectTransform)Image("Arrow", holder).transform, (RectTransform)Image("Arrow2", holder).transform });
+            Set(tutorial, "_closeButton", Button("Close", panel, "UI_close", tutorial.HideTutorial).gameObject);
+            Set(tutorial, "_sound", Sound("tutorial"));
+            Set(tutorial, "_arrowGoodDeeds1", Child("ArrowGoodDeeds1", holder));
+            Set(tutorial, "_arrowGoodDeeds2", Child("ArrowGoodDeeds2", holder));
+            Set(tutorial, "_arrowAbil1", Child("ArrowAbility", holder));
+        }
+
+        private static GameObject Cachable(string name, GameObject prefabs, string sprite)
+        {
+            GameObject go = Image(name, prefabs, Sprite(sprite)).gameObject;
+            go.AddComponent<Belmera.Utils.Cache.CachablePrefab>();
+            return go;
+        }
+
+        #endregion
+
+        private static AudioData Sound(string name)
+        {
+            var sound = ScriptableObject.CreateInstance<AudioData>();
+            sound.name = name;
+            Set(sound, "_sound", Clip(name));
+            Set(sound, "_volume", 1f);
+            return sound;
+        }
+
+        private static T Make<T>(params (string field, object value)[] fields)
+        {
+            object value = Activator.CreateInstance(typeof(T), true);
+            foreach ((string field, object fieldValue) in fields)
+            {
+                Set(value, field, fieldValue);
+            }
+            return (T)value;
+        }
+    }
+}
