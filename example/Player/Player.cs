@@ -376,6 +376,22 @@ namespace RobinHood.Player
                      .Append(" at ").Append(Vector(t.position))
                      .Append(" rotation ").Append(Vector(t.eulerAngles))
                      .Append(" scale ").Append(Vector(t.localScale));
+                // the level's effects: a highlight in the sprite's material, a fading colour
+                Material material = sprite.material;
+                float highlight = material == null ? 0f : Math.Max(material.GetFloat("_hl_value"), material.GetFloat("_Highlight"));
+                if (highlight > 0f)
+                {
+                    parts.Append(" highlight ").Append(Number(highlight));
+                }
+                if (sprite.color.a < 1f)
+                {
+                    parts.Append(" alpha ").Append(Number(sprite.color.a));
+                }
+            }
+            var canvas = go.GetComponent<Canvas>();
+            if (canvas != null && !canvas.enabled)
+            {
+                parts.Append(" (hidden)");
             }
             foreach (AudioSource audio in go.GetComponents<AudioSource>())
             {

@@ -103,6 +103,7 @@ namespace RobinHood.Player.Scenes
             Work(hut, new Vector2(-4, -2), ("Ready", 2f, null));
             LevelObject shed = Thing("Shed", world, new Vector2(-4, 3), "Shed", "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
             shed.gameObject.tag = "TrapGroup0";
+            Work(shed, new Vector2(-2, -2), ("Ready", 2f, null));
             LevelObject cart = Thing("Cart", world, new Vector2(-9, -2), "Cart", "Waiting", State("Waiting"));
             cart.gameObject.AddComponent<NavGraphAgent>();
             var cartRoad = ScriptableObject.CreateInstance<NavGraphAgentTrigger>();
@@ -166,6 +167,7 @@ namespace RobinHood.Player.Scenes
             LevelObject barn = Thing("Barn", world, new Vector2(4, -1), "Barn", "Full", State("Full", store, "Full"));
             Work(barn, new Vector2(4, -2), ("Full", 2f, null));
             GameObject roof = Sprite2D("Roof", barn.gameObject, new Vector2(4, -0.5f), "roof");
+            barn.GetComponent<SpriteRenderer>().material = new Material((Shader)null);
             var barnGlow = barn.gameObject.AddComponent<SpriteHighlightEffect>();
             var roofComponent = barn.gameObject.AddComponent<RoofComponent>();
             Set(roofComponent, "task", store);

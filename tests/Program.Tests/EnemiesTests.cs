@@ -1,0 +1,85 @@
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>Jobs 19 and 20 in level_2, and the rules the enemies rest on.</summary>
+    public class EnemiesTests : PlayerTest
+    {
+        /// <summary>A new player in level_2 with Robin (first to arrive, first sent) and John at base; the catapult aims 8 s after the load.</summary>
+        private string Level2()
+        {
+            StartAs("Robin");
+            return Play("load level_2", "wait 1", "click HeroesSelection/Robin", "click HeroesSelection/John", "click HeroesSelection/Ok", "wait 1");
+        }
+
+        [Fact]
+        public void Enemies_TheCatapultHitsAFreeBuildingTheFearSentinelCancelsTasksInItsView()
+        {
+            Level2();
+            string sent = Play("click Barn", "wait 0.2");
+            Assert.Contains("World/Barn: state Full sprite", sent);
+            Assert.Contains("Heroes 2", sent);
+            Assert.Contains("World/Robin(Clone): state Idle", sent);
+
+            string aiming = Play("click Tower", "click Well", "wait 4.5", "wait 1");
+            Assert.Contains("World/Catapult: state Aim", aiming);
+            Assert.Contains("Catapult/Danger: sprite danger", aiming);
+            string hit = Play("wait 1.2");
+            Assert.Contains("World/Mill: state Burning", hit);
+            Assert.Contains("World/Tower: state Standing (task queued)", hit);
+            Assert.Contains("World/Robin(Clone): state Work", hit);
+            // the shot cancels the task at the well too
+            Assert.Contains("World/Well: state Full sprite", hit);
+            Assert.Contains("World/John(Clone): state RunToBase", hit);
+            Assert.DoesNotContain("Catapult/Danger", hit);
+            Assert.Contains("GizbornArrow/ArrowGizborn(Clone): image arrow_gizborn", Play("click Mill"));
+        }
+
+        [Fact]
+        public void Catapult_PicksOnlyAFreeTargetAndCancelsItsTask()
+        {
+            Level2();
+            // Robin takes the tower's only work point; the mill has a second one, so it stays free while John works there
+            string hit = Play("click Tower", "click Mill", "wait 6.5", "wait 1");
+            Assert.Contains("World/Mill: state Burning sprite", hit);
+            Assert.Contains("World/John(Clone): state RunToBase", hit);
+            Assert.Contains("World/Tower: state Standing (task queued)", hit);
+            Assert.Contains("World/Robin(Clone): state Work", hit);
+        }
+
+        [Fact]
+        public void Sentinel_BansOnlyWhatIsInItsViewAndUndoesItWhenItSleeps()
+        {
+            string watching = Level2();
+            Assert.Contains("World/BanGuard: state Watch", watching);
+            Assert.Contains("World/Hut: state Ban", watching);
+            Assert.Contains("World/Shed: state Ready", watching);
+            string sleeping = Play("wait 10");
+            Assert.Contains("World/BanGuard: state Sleep", sleeping);
+            Assert.Contains("World/Hut: state Ready", sleeping);
+            Assert.Contains("World/Hut: state Ban", Play("wait 5"));
+        }
+
+        [Fact]
+        public void LevelObjects_BehaveAsTheirScriptsSay()
+        {
+            Level2();
+            string start = Play("enter Mill", "click Tower", "wait 0.2");
+            Assert.Contains("World/Mill: state Standing sprite mill at (-2, -1, 0) rotation (0, 0, 0) scale (1, 1, 1) highlight 0.2", start);
+            Assert.DoesNotContain("Robin(Clone)/Body", start);
+            Assert.DoesNotContain("UI/Sword", start);
+
+            string working = Play("click Barn", "wait 3");
+            Assert.Contains("World/Flag: state Raised", working);
+            Assert.DoesNotContain("Barn/Roof", working);
+            Assert.Contains("World/Barn: state Full sprite barn at (4, -1, 0) rotation (0, 0, 0) scale (1, 1, 1) highlight 1.", working);
+            Assert.Contains("World/Ram: state Idle sprite ram at (0, 5, 0)", working);
+
+            string broken = Play("wait 4");
+            Assert.Contains("World/Gate1: state Broken (task queued)", broken);
+            Assert.DoesNotContain("Gate1/Bars", broken);
+            Assert.Contains("Gate1/Zone: sprite gate_zone at (6, -2, 0) rotation (0, 0, 0) scale (1, 1, 1) alpha 0", broken);
+            Assert.Contains("World/Ram: state Ready sprite ram at (2, 5, 0)", broken);
+        }
+    }
+}
