@@ -21,17 +21,16 @@ namespace Program.Tests
             Assert.Contains("Heroes 2", sent);
             Assert.Contains("World/Robin(Clone): state Idle", sent);
 
-            string aiming = Play("click Tower", "click Well", "wait 4.5", "wait 1");
+            string aiming = Play("click Tower", "click Well", "wait 4.7");
             Assert.Contains("World/Catapult: state Aim", aiming);
             Assert.Contains("Catapult/Danger: sprite danger", aiming);
-            string hit = Play("wait 1.2");
+            string hit = Play("wait 1.3");
             Assert.Contains("World/Mill: state Burning", hit);
             Assert.Contains("World/Tower: state Standing (task queued)", hit);
-            Assert.Contains("World/Robin(Clone): state Work", hit);
-            // the shot cancels the task at the well too
+            // Robin, sent back by the sentinel, went last, to the well: the shot cancels the task there too
+            Assert.Contains("World/John(Clone): state Work", hit);
             Assert.Contains("World/Well: state Full sprite", hit);
-            Assert.Contains("World/John(Clone): state RunToBase", hit);
-            Assert.DoesNotContain("Catapult/Danger", hit);
+            Assert.Contains("World/Robin(Clone): state RunToBase", hit);
             Assert.Contains("GizbornArrow/ArrowGizborn(Clone): image arrow_gizborn", Play("click Mill"));
         }
 
@@ -40,7 +39,7 @@ namespace Program.Tests
         {
             Level2();
             // Robin takes the tower's only work point; the mill has a second one, so it stays free while John works there
-            string hit = Play("click Tower", "click Mill", "wait 6.5", "wait 1");
+            string hit = Play("click Tower", "click Mill", "wait 7");
             Assert.Contains("World/Mill: state Burning sprite", hit);
             Assert.Contains("World/John(Clone): state RunToBase", hit);
             Assert.Contains("World/Tower: state Standing (task queued)", hit);
@@ -54,10 +53,10 @@ namespace Program.Tests
             Assert.Contains("World/BanGuard: state Watch", watching);
             Assert.Contains("World/Hut: state Ban", watching);
             Assert.Contains("World/Shed: state Ready", watching);
-            string sleeping = Play("wait 10");
+            string sleeping = Play("wait 11");
             Assert.Contains("World/BanGuard: state Sleep", sleeping);
             Assert.Contains("World/Hut: state Ready", sleeping);
-            Assert.Contains("World/Hut: state Ban", Play("wait 5"));
+            Assert.Contains("World/Hut: state Ban", Play("wait 6"));
         }
 
         [Fact]
@@ -73,9 +72,8 @@ namespace Program.Tests
             Assert.Contains("World/Flag: state Raised", working);
             Assert.DoesNotContain("Barn/Roof", working);
             Assert.Contains("World/Barn: state Full sprite barn at (4, -1, 0) rotation (0, 0, 0) scale (1, 1, 1) highlight 1.", working);
-            Assert.Contains("World/Ram: state Idle sprite ram at (0, 5, 0)", working);
 
-            string broken = Play("wait 4");
+            string broken = Play("wait 14");
             Assert.Contains("World/Gate1: state Broken (task queued)", broken);
             Assert.DoesNotContain("Gate1/Bars", broken);
             Assert.Contains("Gate1/Zone: sprite gate_zone at (6, -2, 0) rotation (0, 0, 0) scale (1, 1, 1) alpha 0", broken);

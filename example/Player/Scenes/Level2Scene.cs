@@ -185,7 +185,7 @@ namespace RobinHood.Player.Scenes
             Set(mechanism, "_targetAcceptableStateNames", new[] { "Closed" });
             Set(mechanism, "_targetStateName", "Broken");
             Set(mechanism, "_processingTime", 3f);
-            Delays(siegeTower, ("Idle", 6f, "Processing"), ("Fire", 0.5f, "Fired"));
+            Delays(siegeTower, ("Idle", 14f, "Processing"), ("Fire", 0.5f, "Fired"));
 
             // Ketl watches the chest beyond the bridge
             LevelObject chest = Thing("Chest", world, new Vector2(11, -1), "Chest", "Closed", State("Closed", open, "Opened"), State("Opened"));
