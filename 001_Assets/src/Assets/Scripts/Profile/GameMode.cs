@@ -6,9 +6,10 @@ namespace Profile
         public const int NormalMode = 1;
     }
 
+    // The same mode under the name the results use: the level's time does not count and it always gives three stars,
+    // as WinMenu shows for E_GameMode.NormalMode.
     public static class GameMode
     {
-        // A mode beside easy and normal: the level's time does not count and it always gives three stars.
-        public const int Bonuses = 2;
+        public const int Bonuses = E_GameMode.NormalMode;
     }
 }
