@@ -56,7 +56,7 @@ namespace Level
 
 		private void UpdateImage()
 		{
-			Belmera.Game.TaskManagement.Task task = _levelObject.CurrentState.Tasks[0];
+			Belmera.Game.TaskManagement.Task task = System.Linq.Enumerable.FirstOrDefault(_levelObject.CurrentState.Tasks);
 			if (task == null)
 			{
 				return;
