@@ -53,13 +53,42 @@ namespace RobinHood.Player.Scenes
             Set(navGraph, "_points", new List<Vector2> { new Vector2(-8, -2), new Vector2(-5, -2), new Vector2(0, -2), new Vector2(3, -2), new Vector2(6, -2), new Vector2(8, -2) });
             Set(navGraph, "_edges", new List<NavGraphEdge> { new NavGraphEdge(0, 1), new NavGraphEdge(1, 2), new NavGraphEdge(2, 3), new NavGraphEdge(3, 4), new NavGraphEdge(4, 5) });
 
-            GameObject world = Root("World");
-            Point("HeroesStart", world, new Vector2(-8, -2)).tag = "HeroesStart";
-            Point("Base", world, new Vector2(-5, -2)).tag = "HeroesFlag";
-
             Task chop = Task("Chop", "task_chop", (heroes, 1f));
             Task repair = Task("Repair", "task_repair", (heroes, 1f), (wood, 3f));
             Task open = Task("Open", "task_open", (heroes, 1f));
+
+            // the drawers listen before the objects take their first states
+            GameObject drawers = Root("Drawers");
+            GameObject workProgress = Child("WorkProgress", drawers);
+            var workProgressDrawer = workProgress.AddComponent<WorkProgressDrawer>();
+            Set(workProgressDrawer, "_workProgress", workProgress);
+            Set(workProgressDrawer, "_bar", Filled("Bar", workProgress, "work_bar"));
+
+            var progress = Child("Progress", drawers).AddComponent<ProgressDrawer>();
+            GameObject bar = Child("WorkBar", prefabs);
+            Set(progress, "workComponentProgressPrefab", Progress<WorkComponentProgress>(bar));
+            GameObject objectBar = Child("ProduceBar", prefabs);
+            Set(progress, "objectComponentProgressPrefab", Progress<ObjectComponentProgress>(objectBar));
+
+            Set(Child("TaskMarks", drawers).AddComponent<TaskMarkDrawer>(), "imageCheckMark", Image("TaskMark", prefabs, Sprite("task_mark")));
+
+            var blocked = Child("BlockedPath", drawers).AddComponent<BlockedPathDrawer>();
+            Set(blocked, "_blockedIcon", Cachable("Blocked", prefabs, "path_blocked"));
+            Set(blocked, "_crossIcon", Cachable("Cross", prefabs, "path_cross"));
+            Set(blocked, "_freeIcon", Cachable("Free", prefabs, "path_free"));
+
+            GameObject indicator = Cachable("UpgradeIndicator", prefabs, "upgrade_active");
+            var upgrade = indicator.AddComponent<UpgradeIndicator>();
+            Set(upgrade, "_image", indicator.GetComponent<Image>());
+            Set(upgrade, "_activeSprite", Sprite("upgrade_active"));
+            Set(upgrade, "_inactiveSprite", Sprite("upgrade_inactive"));
+            var upgrades = Child("UpgradeIndicators", drawers).AddComponent<UpgradeIndicatorDrawer>();
+            Set(upgrades, "_icon", indicator);
+            Set(upgrades, "_tasks", new[] { repair });
+
+            GameObject world = Root("World");
+            Point("HeroesStart", world, new Vector2(-8, -2)).tag = "HeroesStart";
+            Point("Base", world, new Vector2(-5, -2)).tag = "HeroesFlag";
 
             LevelObject tree = Thing("Tree", world, new Vector2(0, -1), "Tree", new Vector2(0.5f, -1f), "Tree", State("Tree", chop, "Stump"), State("Stump"));
             Work(tree, ("Tree", 2f, null), ("Stump", 0f, (wood, 3f)));
@@ -143,34 +172,6 @@ namespace RobinHood.Player.Scenes
             Set(goodDeeds, "audio", Sound("good_deed"));
             Set(goodDeeds, "particles", Child("Particles", prefabs).AddComponent<ParticleSystem>());
 
-            GameObject drawers = Child("Drawers", ui);
-            GameObject workProgress = Child("WorkProgress", drawers);
-            var workProgressDrawer = workProgress.AddComponent<WorkProgressDrawer>();
-            Set(workProgressDrawer, "_workProgress", workProgress);
-            Set(workProgressDrawer, "_bar", Filled("Bar", workProgress, "work_bar"));
-
-            var progress = Child("Progress", drawers).AddComponent<ProgressDrawer>();
-            GameObject bar = Child("WorkBar", prefabs);
-            Set(progress, "workComponentProgressPrefab", Progress<WorkComponentProgress>(bar));
-            GameObject objectBar = Child("ProduceBar", prefabs);
-            Set(progress, "objectComponentProgressPrefab", Progress<ObjectComponentProgress>(objectBar));
-
-            Set(Child("TaskMarks", drawers).AddComponent<TaskMarkDrawer>(), "imageCheckMark", Image("TaskMark", prefabs, Sprite("task_mark")));
-
-            var blocked = Child("BlockedPath", drawers).AddComponent<BlockedPathDrawer>();
-            Set(blocked, "_blockedIcon", Cachable("Blocked", prefabs, "path_blocked"));
-            Set(blocked, "_crossIcon", Cachable("Cross", prefabs, "path_cross"));
-            Set(blocked, "_freeIcon", Cachable("Free", prefabs, "path_free"));
-
-            GameObject indicator = Cachable("UpgradeIndicator", prefabs, "upgrade_active");
-            var upgrade = indicator.AddComponent<UpgradeIndicator>();
-            Set(upgrade, "_image", indicator.GetComponent<Image>());
-            Set(upgrade, "_activeSprite", Sprite("upgrade_active"));
-            Set(upgrade, "_inactiveSprite", Sprite("upgrade_inactive"));
-            var upgrades = Child("UpgradeIndicators", drawers).AddComponent<UpgradeIndicatorDrawer>();
-            Set(upgrades, "_icon", indicator);
-            Set(upgrades, "_tasks", new[] { repair });
-
             GameObject tooltip = Child("Tooltip", ui);
             tooltip.AddComponent<Image>();
             Text("Text", tooltip);
@@ -195,7 +196,7 @@ namespace RobinHood.Player.Scenes
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.SetActive(false);
             camera.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
-            Activate(camera, level, world, ui);
+            Activate(camera, level, drawers, world, ui);
         }
 
         #region [ World ]
