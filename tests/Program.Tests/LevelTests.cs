@@ -52,7 +52,9 @@ namespace Program.Tests
             Assert.Contains("World/Tree: state Stump", back);
             Assert.Contains("Wood 0", back);
             Assert.Contains("John(Clone)/Load: sprite Wood", back);
-            Assert.Contains("Heroes 2, Wood 3", Play("wait 2"));
+            string home = Play("wait 2");
+            Assert.Contains("Heroes 2, Wood 3", home);
+            Assert.Contains("UpgradeIndicator(Clone): image upgrade_active", home);
         }
 
         [Fact]
@@ -61,6 +63,7 @@ namespace Program.Tests
             Heroes();
             string refused = Play("click Bridge");
             Assert.Contains("World/Bridge: state Broken sprite", refused);
+            Assert.Contains("UpgradeIndicator(Clone): image upgrade_inactive", refused);
             Assert.Contains("Tooltip/Text: \"Not enough resources <sprite=\"Heroes\" index=0>\\n<sprite=\"Wood\" index=0><color=#C81200>3</color>\"", refused);
             Assert.Contains("Tooltip/Text: \"There is no path\"", Play("click Chest"));
         }
