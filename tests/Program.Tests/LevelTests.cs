@@ -125,13 +125,17 @@ namespace Program.Tests
         {
             StartAs("Robin");
             string dialog = Play("load level_1", "wait 1.5");
-            Assert.Contains("Dialog/LeftText: \"Level 1: gather food and wood", dialog);
+            Assert.Contains("Left/Text: \"Level 1: gather food and wood", dialog);
             Assert.Contains("level time 0 not started", dialog);
             Assert.DoesNotContain("TutorialUI/Arrow", dialog);
             Assert.Contains("TutorialUI/Arrow: image arrow", Play("click Dialog/Ok"));
             Play("click HeroesSelection/Robin", "click HeroesSelection/John", "click HeroesSelection/Ok", "wait 5");
             Assert.Contains(" 0/2\"\n", Play("click Tree", "wait 6"));
-            Assert.Contains(" 1/2\"\n", Play("click Bridge", "wait 5"));
+            string mended = Play("click Bridge", "wait 5");
+            Assert.Contains(" 1/2\"\n", mended);
+            Assert.Contains("Right/Text: \"", mended);
+            Assert.Contains("World/Chest: state Closed sprite", Play("click Chest", "wait 1"));
+            Assert.Contains("level time 16.3 not started", mended);
         }
 
         [Fact]
@@ -139,7 +143,7 @@ namespace Program.Tests
         {
             Heroes();
             // in normal mode the time does not cost stars
-            string won = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Chest", "wait 4");
+            string won = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
             Assert.Contains("level time 80.", won);
             Assert.Contains(" stopped", won);
             Assert.Contains("AchievementPopup/Text: \"Good soul\"", won);
@@ -156,7 +160,7 @@ namespace Program.Tests
         public void Stars_FollowTheStarTimesInEasyMode()
         {
             Heroes("Easy");
-            string slow = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Chest", "wait 4");
+            string slow = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
             Assert.Contains("Stars/Star2: image star", slow);
             Assert.DoesNotContain("Stars/Star3: image star", slow);
             Assert.Equal(2, ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_1").StarsCount);

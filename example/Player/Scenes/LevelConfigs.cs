@@ -117,7 +117,12 @@ namespace RobinHood.Player.Scenes
             var dialog = new Dialog();
             Set(dialog, "_text", "Walkthrough_1");
             Set(dialog, "_image", Sprite("Robin"));
-            Set(config, "_dialogs", new List<Dialog> { dialog });
+            // the second when the bridge is mended: it holds the level until it is read
+            var bridgeDialog = new Dialog();
+            Set(bridgeDialog, "_trigger", StateTrigger("BridgeRepaired", "Bridge", 1, "Repaired"));
+            Set(bridgeDialog, "_text", "level_1_bridge");
+            Set(bridgeDialog, "_image", Sprite("John"));
+            Set(config, "_dialogs", new List<Dialog> { dialog, bridgeDialog });
 
             // the tutorial shows the tree once the first dialog is closed
             var dialogClosed = ScriptableObject.CreateInstance<DialogTrigger>();

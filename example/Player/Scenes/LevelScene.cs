@@ -385,8 +385,9 @@ namespace RobinHood.Player.Scenes
             var dialogs = holder.AddComponent<DialogsUI>();
             GameObject panel = Child("Dialog", holder);
             Set(dialogs, "_window", panel);
-            Set(dialogs, "_dialogImages", new List<Image> { Image("Left", panel), Image("Right", panel) });
-            Set(dialogs, "_dialogTexts", new List<TextMeshProUGUI> { Text("LeftText", panel), Text("RightText", panel) });
+            Image left = Image("Left", panel), right = Image("Right", panel);
+            Set(dialogs, "_dialogImages", new List<Image> { left, right });
+            Set(dialogs, "_dialogTexts", new List<TextMeshProUGUI> { Text("Text", left.gameObject), Text("Text", right.gameObject) });
             Set(dialogs, "_sound", Sound("dialog"));
             Button("Ok", panel, "UI_ok", dialogs.Hide);
             return dialogs;
