@@ -7,11 +7,11 @@ namespace RobinHood.Player.Scenes
     {
         public static void Register()
         {
-            UnityHost.RegisterScene("level_1", LevelScene.Build);
             UnityHost.RegisterScene("Boot", BootScene.Build);
             UnityHost.RegisterScene("Splash", SplashScene.Build);
             UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
             UnityHost.RegisterScene("Examples", ExamplesScene.Build);
+            UnityHost.RegisterScene("level_1", LevelScene.Build);
         }
     }
 }
