@@ -135,7 +135,16 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static bool Button(string text, params object[] options) => false;
+        internal static List<string> Drawn = new List<string>(), Shown = new List<string>();
+        internal static string Pressed;
+        // A button drawn in this OnGUI pass; true once when the host clicked its label.
+        public static bool Button(string text, params object[] options)
+        {
+            Drawn.Add(text);
+            bool pressed = Pressed == text;
+            if (pressed) Pressed = null;
+            return pressed;
+        }
     }
 
     // The host's side of the stand-in (not Unity API): scenes, load-time methods, frames and input.
@@ -150,11 +159,15 @@ namespace UnityEngine
         public static bool QuitRequested => Application.QuitRequested;
         public static Texture2D CursorTexture => Cursor.Texture;
         public static IEnumerable<GameObject> AllObjects => World.Objects.Where(g => !g._destroyed).ToList();
+        public static IEnumerable<string> GuiButtons => GUILayout.Shown;
+        public static void ClickGui(string label) => GUILayout.Pressed = label;
 
         public static void Reset()
         {
             World.Reset();
             PointerInput.Reset();
+            GUILayout.Shown = new List<string>();
+            GUILayout.Pressed = null;
             _scenes.Clear();
             SceneManager.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;

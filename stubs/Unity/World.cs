@@ -255,7 +255,9 @@ namespace UnityEngine
             if (Hovered != null && Hovered.activeInHierarchy && Hovered.GetComponent<Collider2D>() != null)
                 foreach (MonoBehaviour b in Hovered.GetComponents<MonoBehaviour>()) if (b._onEnabled) Send(b, "OnMouseOver");
             foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b._started && b._onEnabled) Send(b, "LateUpdate");
+            GUILayout.Drawn = new List<string>();
             foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b._onEnabled) Send(b, "OnGUI");
+            GUILayout.Shown = GUILayout.Drawn;
             RunCoroutines(true);
             foreach (var p in PendingDestroy.Where(p => p.at <= Time.time + 1e-5f).ToList())
             {
