@@ -139,8 +139,22 @@ namespace RobinHood.Player
                         Step((int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / UnityHost.FrameTime - 0.001f));
                         return "";
                     case "click":
+                        if (UnityHost.GuiButtons.Contains(rest))
+                        {
+                            UnityHost.ClickGui(rest);
+                            break;
+                        }
                         UnityHost.Click(Find(rest));
                         break;
+                    case "doubleclick":
+                    {
+                        // two clicks 0.1 s apart, as a person double-clicks
+                        GameObject target = Find(rest);
+                        UnityHost.Click(target);
+                        Step(5);
+                        UnityHost.Click(target);
+                        break;
+                    }
                     case "enter":
                         UnityHost.Enter(Find(rest));
                         break;
@@ -172,7 +186,7 @@ namespace RobinHood.Player
                         SceneManager.LoadScene(rest);
                         break;
                     default:
-                        return "unknown command: " + verb + " (click, enter, exit, drag, key, type, set, wait, show, load, quit)\n";
+                        return "unknown command: " + verb + " (click, doubleclick, enter, exit, drag, key, type, set, wait, show, load, quit)\n";
                 }
                 Step(FramesPerCommand);
                 return "";
@@ -283,6 +297,10 @@ namespace RobinHood.Player
                     text.Append(ShortName(go, active)).Append(':').Append(what).Append('\n');
                 }
             }
+            foreach (string label in UnityHost.GuiButtons)
+            {
+                text.Append("GUI: button \"").Append(label).Append("\"\n");
+            }
             return text.ToString();
         }
 
@@ -309,7 +327,7 @@ namespace RobinHood.Player
             var slider = go.GetComponent<Slider>();
             var input = go.GetComponent<TMP_InputField>();
             var image = go.GetComponent<Image>();
-            var label = go.GetComponent<TMP_Text>();
+            var label = (MaskableGraphic)go.GetComponent<TMP_Text>() ?? go.GetComponent<Text>();
             Transform parent = go.transform.parent;
             bool isLabel = parent != null && (parent.GetComponent<Button>() != null || parent.GetComponent<Toggle>() != null || parent.GetComponent<TMP_InputField>() != null);
 
@@ -340,11 +358,12 @@ namespace RobinHood.Player
             }
             else
             {
-                if (label != null && !isLabel && !string.IsNullOrEmpty(label.text))
+                string shown = label is Text uiText ? uiText.text : (label as TMP_Text)?.text;
+                if (label != null && !isLabel && !string.IsNullOrEmpty(shown))
                 {
-                    parts.Append(" \"").Append(OneLine(label.text)).Append('"');
+                    parts.Append(" \"").Append(OneLine(shown)).Append('"');
                 }
-                if (image != null && image.sprite != null)
+                if (image != null && image.enabled && image.sprite != null)
                 {
                     parts.Append(" image ").Append(NameOf(image.sprite));
                 }
@@ -354,6 +373,16 @@ namespace RobinHood.Player
                 }
             }
 
+            var scroll = go.GetComponent<ScrollRect>();
+            if (scroll != null)
+            {
+                parts.Append(" scroll ").Append(Number(scroll.normalizedPosition.x)).Append(", ").Append(Number(scroll.normalizedPosition.y));
+            }
+            var levelButton = go.GetComponent<LevelButton>();
+            if (levelButton != null && MapScene.Selected(levelButton))
+            {
+                parts.Append(" selected");
+            }
             var levelObject = go.GetComponent<LevelObject>();
             if (levelObject != null)
             {
