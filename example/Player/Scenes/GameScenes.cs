@@ -11,6 +11,8 @@ namespace RobinHood.Player.Scenes
             UnityHost.RegisterScene("Splash", SplashScene.Build);
             UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
             UnityHost.RegisterScene("Examples", ExamplesScene.Build);
+            UnityHost.RegisterScene("Map", MapScene.Build);
+            UnityHost.RegisterScene("Meta", MetaScene.Build);
         }
     }
 }
