@@ -277,7 +277,8 @@ namespace RobinHood.Player
             var text = new StringBuilder();
             text.Append("scene ").Append(SceneManager.GetActiveScene().name).Append('\n');
             text.Append("window \"").Append(WindowTitle()).Append("\" ").Append(Screen.width).Append('x').Append(Screen.height)
-                .Append(Screen.fullScreen ? " full screen" : " windowed" + WindowPosition()).Append('\n');
+                .Append(Screen.fullScreen ? " full screen" : " windowed" + WindowPosition())
+                .Append(", cursor ").Append(UnityHost.CursorTexture != null ? UnityHost.CursorTexture.name : "system").Append('\n');
             Belmera.Game.Level.Level level = SceneSingleton<Belmera.Game.Level.Level>.Instance;
             if (level != null)
             {
@@ -347,6 +348,10 @@ namespace RobinHood.Player
                 {
                     parts.Append(" icon ").Append(NameOf(image.sprite));
                 }
+                if (image != null && image.type == Image.Type.Filled)
+                {
+                    parts.Append(" fill ").Append(Number(image.fillAmount));
+                }
                 if (!(button != null ? button.interactable : toggle.interactable))
                 {
                     parts.Append(" (disabled)");
@@ -393,7 +398,7 @@ namespace RobinHood.Player
                 }
             }
             var sprite = go.GetComponent<SpriteRenderer>();
-            if (sprite != null)
+            if (sprite != null && sprite.enabled)
             {
                 Transform t = go.transform;
                 parts.Append(" sprite ").Append(NameOf(sprite.sprite))

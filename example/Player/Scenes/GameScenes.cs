@@ -13,6 +13,7 @@ namespace RobinHood.Player.Scenes
             UnityHost.RegisterScene("Examples", ExamplesScene.Build);
             UnityHost.RegisterScene("Map", MapScene.Build);
             UnityHost.RegisterScene("Meta", MetaScene.Build);
+            UnityHost.RegisterScene("level_1", LevelScene.Build);
         }
     }
 }
