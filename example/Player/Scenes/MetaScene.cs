@@ -12,9 +12,6 @@ namespace RobinHood.Player.Scenes
     {
         private static readonly string[] Heroes = { "Robin", "John", "Tuck" };
 
-        /// <summary>Gold won in the levels, as LevelResultCalculator keeps it in the profile.</summary>
-        public static Resource Gold => Persistent("Persistent_Gold");
-
         public static void Build()
         {
             GameObject root = Root("Meta");
@@ -23,7 +20,7 @@ namespace RobinHood.Player.Scenes
 
             var money = Text("Money", root).gameObject.AddComponent<MoneyView>();
             Set(money, "localizationKey", "UI_money");
-            Set(money, "moneyResource", Gold);
+            Set(money, "moneyResource", LevelConfigs.Resource("Persistent_Gold"));
 
             GameObject abilities = Child("Abilities", root);
             foreach (string hero in Heroes)
@@ -37,12 +34,12 @@ namespace RobinHood.Player.Scenes
             Set(hobCounter, "postfix", "/6");
 
             GameObject hobUpgrades = Child("HiddenObjects", root);
-            List<Resource> cards = Heroes.Select(hero => Persistent(hero + "_hob_upgrade", Sprite(hero + "_item"), Sprite(hero + "_bonus"), Sprite(hero + "_head"))).ToList();
+            List<Resource> cards = Heroes.Select(hero => Card(hero + "_card", Sprite(hero + "_item"), Sprite(hero + "_bonus"), Sprite(hero + "_head"))).ToList();
             var cardCount = Child("Cards", hobUpgrades).AddComponent<Text>().gameObject.AddComponent<MetaResourceIndicator>();
             Set(cardCount, "resources", cards);
             for (int i = 0; i < Heroes.Length; i++)
             {
-                GameObject row = Child(Heroes[i], hobUpgrades);
+                GameObject row = Child(Heroes[i] + "Card", hobUpgrades);
                 var view = Text("Found", row).gameObject.AddComponent<PersistentResourceView>();
                 Set(view, "titleKey", "UI_hob_upgrade_" + Heroes[i]);
                 Set(view, "resourceName", hob.name);
@@ -83,8 +80,8 @@ namespace RobinHood.Player.Scenes
             Set(field, "frameSprites", Enumerable.Range(1, 5).Select(lvl => Sprite("frame_" + lvl)).ToArray());
             Set(field, "maxLvlBtnSprite", Sprite("max_level"));
             Set(field, "costs", new[] { 100, 200, 400, 800 });
-            Set(field, "upgradeResource", Persistent(hero + "_upgrade"));
-            Set(field, "moneyResource", Gold);
+            Set(field, "upgradeResource", LevelConfigs.Resource(hero + "_upgrade"));
+            Set(field, "moneyResource", LevelConfigs.Resource("Persistent_Gold"));
             Set(field, "upgradeInfo", Enumerable.Range(0, 5).Select(lvl => new UpgradeBonusInfo { Multiplier = 10 * lvl, Duration = 10 + 2 * lvl, Cooldown = 60 - 5 * lvl }).ToArray());
             Set(field, "frameImage", Image("Frame", go));
             foreach ((string name, string text) in new[] { ("levelText", "Level"), ("titleText", "Title"), ("descriptionText", "Description"), ("effectsText", "Effects"), ("costText", "Cost") })
@@ -94,7 +91,8 @@ namespace RobinHood.Player.Scenes
             Button("Upgrade", go, "UI_upgrade", null);
         }
 
-        private static Resource Persistent(string name, params Sprite[] sprites)
+        /// <summary>A hero's hidden-object card: its levels bought with hidden objects found, its item, bonus and head pictures.</summary>
+        private static Resource Card(string name, params Sprite[] sprites)
         {
             var resource = ScriptableObject.CreateInstance<Resource>();
             resource.name = name;

@@ -1,0 +1,51 @@
+using Belmera.Common.Profiles;
+using Profile;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>Job 12: upgrades on the meta screen, and the rule it rests on.</summary>
+    public class MetaTests : PlayerTest
+    {
+        private string ToMeta(int gold, int hiddenObjects = 0)
+        {
+            StartAs("Robin");
+            var profile = ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
+            profile.SavePersistentResourceCount("Persistent_Gold", gold);
+            for (int i = 1; i <= hiddenObjects; i++)
+            {
+                profile.SavePersistentResourceCount("Hob01" + i, 1);
+            }
+            return Play("click Menu/Play", "wait 1", "click Menu/Upgrades", "wait 1");
+        }
+
+        [Fact]
+        public void Upgrades_CostGoldRaiseTheLevelAndTheMapIsBackAfterward()
+        {
+            string meta = ToMeta(150, 3);
+            Assert.Contains("Meta/Money: \"Your gold: <sprite=\"Gold\" index=0> 150\"", meta);
+            Assert.Contains("Robin/Level: \"1/5\"", meta);
+            string bought = Play("click Robin/Upgrade");
+            Assert.Contains("Meta/Money: \"Your gold: <sprite=\"Gold\" index=0> 50\"", bought);
+            Assert.Contains("Robin/Level: \"2/5\"", bought);
+            Assert.Contains("Robin/Effects: \"Work speed +10%\\nDuration: 12 s\\nCooldown: 55 s\"", bought);
+            Assert.Contains("Robin/Cost: \"<sprite=\"Gold\" index=0>200\"", bought);
+            Assert.Contains("Meta/HobCount: \"3/6\"", bought);
+            Assert.Contains("RobinCard/Found: \"3/9\"", bought);
+            string card = Play("click RobinCard/Upgrade", "enter RobinCard/Found");
+            Assert.Contains("RobinCard/BonusLevel: \"1\"", card);
+            Assert.Contains("HiddenObjects/Cards: \"1\"", card);
+            Assert.Contains("HiddenObjectTooltip/Level: \"Level 1/3\"", card);
+            Assert.Contains("scene Map", Play("click Meta/Back", "wait 1"));
+        }
+
+        [Fact]
+        public void Upgrade_IsRefusedWhenTheGoldIsShort()
+        {
+            Assert.Contains("Robin/Upgrade: button \"Upgrade\" (disabled)", ToMeta(99));
+            string refused = Play("click Robin/Upgrade");
+            Assert.Contains("Robin/Level: \"1/5\"", refused);
+            Assert.Contains("<sprite=\"Gold\" index=0> 99\"", refused);
+        }
+    }
+}
