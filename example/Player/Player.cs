@@ -328,7 +328,7 @@ namespace RobinHood.Player
             var slider = go.GetComponent<Slider>();
             var input = go.GetComponent<TMP_InputField>();
             var image = go.GetComponent<Image>();
-            var label = (MaskableGraphic)go.GetComponent<TMP_Text>() ?? go.GetComponent<Text>();
+            string label = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
             Transform parent = go.transform.parent;
             bool isLabel = parent != null && (parent.GetComponent<Button>() != null || parent.GetComponent<Toggle>() != null || parent.GetComponent<TMP_InputField>() != null);
 
@@ -363,10 +363,9 @@ namespace RobinHood.Player
             }
             else
             {
-                string shown = label is Text uiText ? uiText.text : (label as TMP_Text)?.text;
-                if (label != null && !isLabel && !string.IsNullOrEmpty(shown))
+                if (!isLabel && !string.IsNullOrEmpty(label))
                 {
-                    parts.Append(" \"").Append(OneLine(shown)).Append('"');
+                    parts.Append(" \"").Append(OneLine(label)).Append('"');
                 }
                 if (image != null && image.enabled && image.sprite != null)
                 {
