@@ -7,7 +7,6 @@ namespace RobinHood.Player.Scenes
     {
         public static void Register()
         {
-            UnityHost.RegisterScene("level_1", LevelScene.Build);
             UnityHost.RegisterScene("Boot", BootScene.Build);
             UnityHost.RegisterScene("Splash", SplashScene.Build);
             UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
