@@ -201,7 +201,7 @@ namespace RobinHood.Player.Scenes
 
         #region [ World ]
 
-        private static GameObject Point(string name, GameObject parent, Vector2 position)
+        public static GameObject Point(string name, GameObject parent, Vector2 position)
         {
             GameObject go = Child(name, parent);
             go.transform.position = position;
@@ -209,7 +209,7 @@ namespace RobinHood.Player.Scenes
             return go;
         }
 
-        private static GameObject Sprite2D(string name, GameObject parent, Vector2 position, string sprite)
+        public static GameObject Sprite2D(string name, GameObject parent, Vector2 position, string sprite)
         {
             GameObject go = Child(name, parent);
             go.transform.position = position;
@@ -218,7 +218,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A level object with its states, a collider for the mouse and, when it has one, its work point.</summary>
-        private static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, Vector2? workpoint, string state, params LevelObjectState[] states)
+        public static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, Vector2? workpoint, string state, params LevelObjectState[] states)
         {
             GameObject go = Sprite2D(name, parent, position, name.ToLowerInvariant());
             go.AddComponent<BoxCollider2D>();
@@ -233,13 +233,13 @@ namespace RobinHood.Player.Scenes
             return levelObject;
         }
 
-        private static LevelObjectState State(string name, Task task = null, string stateAfter = null)
+        public static LevelObjectState State(string name, Task task = null, string stateAfter = null)
         {
             return Make<LevelObjectState>(("_name", name), ("_tasks", task == null ? new List<Task>() : new List<Task> { task }),
                 ("_statesAfterTasks", stateAfter == null ? new List<string>() : new List<string> { stateAfter }));
         }
 
-        private static Task Task(string name, string description, params (Resource resource, float count)[] costs)
+        public static Task Task(string name, string description, params (Resource resource, float count)[] costs)
         {
             var task = ScriptableObject.CreateInstance<Task>();
             task.name = name;
@@ -248,7 +248,7 @@ namespace RobinHood.Player.Scenes
             return task;
         }
 
-        private static void Work(LevelObject levelObject, params (string state, float time, (Resource, float)? gives)[] states)
+        public static void Work(LevelObject levelObject, params (string state, float time, (Resource, float)? gives)[] states)
         {
             var work = levelObject.gameObject.AddComponent<WorkComponent>();
             Set(work, "_states", new List<WorkComponentState>(Array.ConvertAll(states, state => Make<WorkComponentState>(("_stateName", state.state), ("_workTime", state.time),
@@ -256,7 +256,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A hero: runs from the start to base, is free there, runs, works and carries home, leaves at the end.</summary>
-        private static GameObject Hero(string name, GameObject prefabs)
+        public static GameObject Hero(string name, GameObject prefabs)
         {
             GameObject hero = Sprite2D(name, prefabs, Vector2.zero, name.ToLowerInvariant());
             var levelObject = hero.AddComponent<LevelObject>();
@@ -282,7 +282,7 @@ namespace RobinHood.Player.Scenes
 
         #region [ Bonuses ]
 
-        private static T Bonus<T>(string name, float duration, string tag, float speed = 1f) where T : Bonus
+        public static T Bonus<T>(string name, float duration, string tag, float speed = 1f) where T : Bonus
         {
             var bonus = ScriptableObject.CreateInstance<T>();
             bonus.name = name;
@@ -337,7 +337,7 @@ namespace RobinHood.Player.Scenes
 
         #region [ UI ]
 
-        private static void HeroesSelection(GameObject ui, GameObject[] heroPrefabs, BonusesContainer bonuses)
+        public static void HeroesSelection(GameObject ui, GameObject[] heroPrefabs, BonusesContainer bonuses)
         {
             var selection = Window<HeroesSelection>("HeroesSelection", ui, out GameObject panel);
             Text("Title", panel, "lvl3_t1");
@@ -488,7 +488,7 @@ namespace RobinHood.Player.Scenes
 
         #endregion
 
-        private static AudioData Sound(string name)
+        public static AudioData Sound(string name)
         {
             var sound = ScriptableObject.CreateInstance<AudioData>();
             sound.name = name;
@@ -498,7 +498,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A serialized class or struct of the scene file, its fields (inherited too) set by name.</summary>
-        private static T Make<T>(params (string field, object value)[] fields)
+        public static T Make<T>(params (string field, object value)[] fields)
         {
             object value = Activator.CreateInstance(typeof(T), true);
             foreach ((string field, object fieldValue) in fields)
