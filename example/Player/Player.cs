@@ -139,8 +139,22 @@ namespace RobinHood.Player
                         Step((int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / UnityHost.FrameTime - 0.001f));
                         return "";
                     case "click":
+                        if (UnityHost.GuiButtons.Contains(rest))
+                        {
+                            UnityHost.ClickGui(rest);
+                            break;
+                        }
                         UnityHost.Click(Find(rest));
                         break;
+                    case "doubleclick":
+                    {
+                        // two clicks 0.1 s apart, as a person double-clicks
+                        GameObject target = Find(rest);
+                        UnityHost.Click(target);
+                        Step(5);
+                        UnityHost.Click(target);
+                        break;
+                    }
                     case "enter":
                         UnityHost.Enter(Find(rest));
                         break;
@@ -172,7 +186,7 @@ namespace RobinHood.Player
                         SceneManager.LoadScene(rest);
                         break;
                     default:
-                        return "unknown command: " + verb + " (click, enter, exit, drag, key, type, set, wait, show, load, quit)\n";
+                        return "unknown command: " + verb + " (click, doubleclick, enter, exit, drag, key, type, set, wait, show, load, quit)\n";
                 }
                 Step(FramesPerCommand);
                 return "";
@@ -284,6 +298,10 @@ namespace RobinHood.Player
                     text.Append(ShortName(go, active)).Append(':').Append(what).Append('\n');
                 }
             }
+            foreach (string label in UnityHost.GuiButtons)
+            {
+                text.Append("GUI: button \"").Append(label).Append("\"\n");
+            }
             return text.ToString();
         }
 
@@ -310,7 +328,7 @@ namespace RobinHood.Player
             var slider = go.GetComponent<Slider>();
             var input = go.GetComponent<TMP_InputField>();
             var image = go.GetComponent<Image>();
-            var label = go.GetComponent<TMP_Text>();
+            string label = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
             Transform parent = go.transform.parent;
             bool isLabel = parent != null && (parent.GetComponent<Button>() != null || parent.GetComponent<Toggle>() != null || parent.GetComponent<TMP_InputField>() != null);
 
@@ -345,11 +363,11 @@ namespace RobinHood.Player
             }
             else
             {
-                if (label != null && !isLabel && !string.IsNullOrEmpty(label.text))
+                if (!isLabel && !string.IsNullOrEmpty(label))
                 {
-                    parts.Append(" \"").Append(OneLine(label.text)).Append('"');
+                    parts.Append(" \"").Append(OneLine(label)).Append('"');
                 }
-                if (image != null && image.sprite != null)
+                if (image != null && image.enabled && image.sprite != null)
                 {
                     parts.Append(" image ").Append(NameOf(image.sprite));
                 }
@@ -359,6 +377,16 @@ namespace RobinHood.Player
                 }
             }
 
+            var scroll = go.GetComponent<ScrollRect>();
+            if (scroll != null)
+            {
+                parts.Append(" scroll ").Append(Number(scroll.normalizedPosition.x)).Append(", ").Append(Number(scroll.normalizedPosition.y));
+            }
+            var levelButton = go.GetComponent<LevelButton>();
+            if (levelButton != null && MapScene.Selected(levelButton))
+            {
+                parts.Append(" selected");
+            }
             var levelObject = go.GetComponent<LevelObject>();
             if (levelObject != null)
             {

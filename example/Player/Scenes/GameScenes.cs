@@ -11,6 +11,8 @@ namespace RobinHood.Player.Scenes
             UnityHost.RegisterScene("Splash", SplashScene.Build);
             UnityHost.RegisterScene("MainMenu", MainMenuScene.Build);
             UnityHost.RegisterScene("Examples", ExamplesScene.Build);
+            UnityHost.RegisterScene("Map", MapScene.Build);
+            UnityHost.RegisterScene("Meta", MetaScene.Build);
             UnityHost.RegisterScene("level_1", LevelScene.Build);
             UnityHost.RegisterScene("level_2", Level2Scene.Build);
         }

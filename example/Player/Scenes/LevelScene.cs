@@ -53,13 +53,42 @@ namespace RobinHood.Player.Scenes
             Set(navGraph, "_points", new List<Vector2> { new Vector2(-8, -2), new Vector2(-5, -2), new Vector2(0, -2), new Vector2(3, -2), new Vector2(6, -2), new Vector2(8, -2) });
             Set(navGraph, "_edges", new List<NavGraphEdge> { new NavGraphEdge(0, 1), new NavGraphEdge(1, 2), new NavGraphEdge(2, 3), new NavGraphEdge(3, 4), new NavGraphEdge(4, 5) });
 
-            GameObject world = Root("World");
-            Point("HeroesStart", world, new Vector2(-8, -2)).tag = "HeroesStart";
-            Point("Base", world, new Vector2(-5, -2)).tag = "HeroesFlag";
-
             Task chop = Task("Chop", "task_chop", (heroes, 1f));
             Task repair = Task("Repair", "task_repair", (heroes, 1f), (wood, 3f));
             Task open = Task("Open", "task_open", (heroes, 1f));
+
+            // the drawers listen before the objects take their first states
+            GameObject drawers = Root("Drawers");
+            GameObject workProgress = Child("WorkProgress", drawers);
+            var workProgressDrawer = workProgress.AddComponent<WorkProgressDrawer>();
+            Set(workProgressDrawer, "_workProgress", workProgress);
+            Set(workProgressDrawer, "_bar", Filled("Bar", workProgress, "work_bar"));
+
+            var progress = Child("Progress", drawers).AddComponent<ProgressDrawer>();
+            GameObject bar = Child("WorkBar", prefabs);
+            Set(progress, "workComponentProgressPrefab", Progress<WorkComponentProgress>(bar));
+            GameObject objectBar = Child("ProduceBar", prefabs);
+            Set(progress, "objectComponentProgressPrefab", Progress<ObjectComponentProgress>(objectBar));
+
+            Set(Child("TaskMarks", drawers).AddComponent<TaskMarkDrawer>(), "imageCheckMark", Image("TaskMark", prefabs, Sprite("task_mark")));
+
+            var blocked = Child("BlockedPath", drawers).AddComponent<BlockedPathDrawer>();
+            Set(blocked, "_blockedIcon", Cachable("Blocked", prefabs, "path_blocked"));
+            Set(blocked, "_crossIcon", Cachable("Cross", prefabs, "path_cross"));
+            Set(blocked, "_freeIcon", Cachable("Free", prefabs, "path_free"));
+
+            GameObject indicator = Cachable("UpgradeIndicator", prefabs, "upgrade_active");
+            var upgrade = indicator.AddComponent<UpgradeIndicator>();
+            Set(upgrade, "_image", indicator.GetComponent<Image>());
+            Set(upgrade, "_activeSprite", Sprite("upgrade_active"));
+            Set(upgrade, "_inactiveSprite", Sprite("upgrade_inactive"));
+            var upgrades = Child("UpgradeIndicators", drawers).AddComponent<UpgradeIndicatorDrawer>();
+            Set(upgrades, "_icon", indicator);
+            Set(upgrades, "_tasks", new[] { repair });
+
+            GameObject world = Root("World");
+            Point("HeroesStart", world, new Vector2(-8, -2)).tag = "HeroesStart";
+            Point("Base", world, new Vector2(-5, -2)).tag = "HeroesFlag";
 
             LevelObject tree = Thing("Tree", world, new Vector2(0, -1), "Tree", new Vector2(0.5f, -1f), "Tree", State("Tree", chop, "Stump"), State("Stump"));
             Work(tree, ("Tree", 2f, null), ("Stump", 0f, (wood, 3f)));
@@ -143,34 +172,6 @@ namespace RobinHood.Player.Scenes
             Set(goodDeeds, "audio", Sound("good_deed"));
             Set(goodDeeds, "particles", Child("Particles", prefabs).AddComponent<ParticleSystem>());
 
-            GameObject drawers = Child("Drawers", ui);
-            GameObject workProgress = Child("WorkProgress", drawers);
-            var workProgressDrawer = workProgress.AddComponent<WorkProgressDrawer>();
-            Set(workProgressDrawer, "_workProgress", workProgress);
-            Set(workProgressDrawer, "_bar", Filled("Bar", workProgress, "work_bar"));
-
-            var progress = Child("Progress", drawers).AddComponent<ProgressDrawer>();
-            GameObject bar = Child("WorkBar", prefabs);
-            Set(progress, "workComponentProgressPrefab", Progress<WorkComponentProgress>(bar));
-            GameObject objectBar = Child("ProduceBar", prefabs);
-            Set(progress, "objectComponentProgressPrefab", Progress<ObjectComponentProgress>(objectBar));
-
-            Set(Child("TaskMarks", drawers).AddComponent<TaskMarkDrawer>(), "imageCheckMark", Image("TaskMark", prefabs, Sprite("task_mark")));
-
-            var blocked = Child("BlockedPath", drawers).AddComponent<BlockedPathDrawer>();
-            Set(blocked, "_blockedIcon", Cachable("Blocked", prefabs, "path_blocked"));
-            Set(blocked, "_crossIcon", Cachable("Cross", prefabs, "path_cross"));
-            Set(blocked, "_freeIcon", Cachable("Free", prefabs, "path_free"));
-
-            GameObject indicator = Cachable("UpgradeIndicator", prefabs, "upgrade_active");
-            var upgrade = indicator.AddComponent<UpgradeIndicator>();
-            Set(upgrade, "_image", indicator.GetComponent<Image>());
-            Set(upgrade, "_activeSprite", Sprite("upgrade_active"));
-            Set(upgrade, "_inactiveSprite", Sprite("upgrade_inactive"));
-            var upgrades = Child("UpgradeIndicators", drawers).AddComponent<UpgradeIndicatorDrawer>();
-            Set(upgrades, "_icon", indicator);
-            Set(upgrades, "_tasks", new[] { repair });
-
             GameObject tooltip = Child("Tooltip", ui);
             tooltip.AddComponent<Image>();
             Text("Text", tooltip);
@@ -195,12 +196,12 @@ namespace RobinHood.Player.Scenes
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.SetActive(false);
             camera.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
-            Activate(camera, level, world, ui);
+            Activate(camera, level, drawers, world, ui);
         }
 
         #region [ World ]
 
-        private static GameObject Point(string name, GameObject parent, Vector2 position)
+        public static GameObject Point(string name, GameObject parent, Vector2 position)
         {
             GameObject go = Child(name, parent);
             go.transform.position = position;
@@ -208,7 +209,7 @@ namespace RobinHood.Player.Scenes
             return go;
         }
 
-        private static GameObject Sprite2D(string name, GameObject parent, Vector2 position, string sprite)
+        public static GameObject Sprite2D(string name, GameObject parent, Vector2 position, string sprite)
         {
             GameObject go = Child(name, parent);
             go.transform.position = position;
@@ -217,7 +218,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A level object with its states, a collider for the mouse and, when it has one, its work point.</summary>
-        private static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, Vector2? workpoint, string state, params LevelObjectState[] states)
+        public static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, Vector2? workpoint, string state, params LevelObjectState[] states)
         {
             GameObject go = Sprite2D(name, parent, position, name.ToLowerInvariant());
             go.AddComponent<BoxCollider2D>();
@@ -232,13 +233,13 @@ namespace RobinHood.Player.Scenes
             return levelObject;
         }
 
-        private static LevelObjectState State(string name, Task task = null, string stateAfter = null)
+        public static LevelObjectState State(string name, Task task = null, string stateAfter = null)
         {
             return Make<LevelObjectState>(("_name", name), ("_tasks", task == null ? new List<Task>() : new List<Task> { task }),
                 ("_statesAfterTasks", stateAfter == null ? new List<string>() : new List<string> { stateAfter }));
         }
 
-        private static Task Task(string name, string description, params (Resource resource, float count)[] costs)
+        public static Task Task(string name, string description, params (Resource resource, float count)[] costs)
         {
             var task = ScriptableObject.CreateInstance<Task>();
             task.name = name;
@@ -247,7 +248,7 @@ namespace RobinHood.Player.Scenes
             return task;
         }
 
-        private static void Work(LevelObject levelObject, params (string state, float time, (Resource, float)? gives)[] states)
+        public static void Work(LevelObject levelObject, params (string state, float time, (Resource, float)? gives)[] states)
         {
             var work = levelObject.gameObject.AddComponent<WorkComponent>();
             Set(work, "_states", new List<WorkComponentState>(Array.ConvertAll(states, state => Make<WorkComponentState>(("_stateName", state.state), ("_workTime", state.time),
@@ -255,7 +256,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A hero: runs from the start to base, is free there, runs, works and carries home, leaves at the end.</summary>
-        private static GameObject Hero(string name, GameObject prefabs)
+        public static GameObject Hero(string name, GameObject prefabs)
         {
             GameObject hero = Sprite2D(name, prefabs, Vector2.zero, name.ToLowerInvariant());
             var levelObject = hero.AddComponent<LevelObject>();
@@ -281,7 +282,7 @@ namespace RobinHood.Player.Scenes
 
         #region [ Bonuses ]
 
-        private static T Bonus<T>(string name, float duration, string tag, float speed = 1f) where T : Bonus
+        public static T Bonus<T>(string name, float duration, string tag, float speed = 1f) where T : Bonus
         {
             var bonus = ScriptableObject.CreateInstance<T>();
             bonus.name = name;
@@ -336,7 +337,7 @@ namespace RobinHood.Player.Scenes
 
         #region [ UI ]
 
-        private static void HeroesSelection(GameObject ui, GameObject[] heroPrefabs, BonusesContainer bonuses)
+        public static void HeroesSelection(GameObject ui, GameObject[] heroPrefabs, BonusesContainer bonuses)
         {
             var selection = Window<HeroesSelection>("HeroesSelection", ui, out GameObject panel);
             Text("Title", panel, "lvl3_t1");
@@ -384,8 +385,9 @@ namespace RobinHood.Player.Scenes
             var dialogs = holder.AddComponent<DialogsUI>();
             GameObject panel = Child("Dialog", holder);
             Set(dialogs, "_window", panel);
-            Set(dialogs, "_dialogImages", new List<Image> { Image("Left", panel), Image("Right", panel) });
-            Set(dialogs, "_dialogTexts", new List<TextMeshProUGUI> { Text("LeftText", panel), Text("RightText", panel) });
+            Image left = Image("Left", panel), right = Image("Right", panel);
+            Set(dialogs, "_dialogImages", new List<Image> { left, right });
+            Set(dialogs, "_dialogTexts", new List<TextMeshProUGUI> { Text("Text", left.gameObject), Text("Text", right.gameObject) });
             Set(dialogs, "_sound", Sound("dialog"));
             Button("Ok", panel, "UI_ok", dialogs.Hide);
             return dialogs;
@@ -486,7 +488,7 @@ namespace RobinHood.Player.Scenes
 
         #endregion
 
-        private static AudioData Sound(string name)
+        public static AudioData Sound(string name)
         {
             var sound = ScriptableObject.CreateInstance<AudioData>();
             sound.name = name;
@@ -496,7 +498,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A serialized class or struct of the scene file, its fields (inherited too) set by name.</summary>
-        private static T Make<T>(params (string field, object value)[] fields)
+        public static T Make<T>(params (string field, object value)[] fields)
         {
             object value = Activator.CreateInstance(typeof(T), true);
             foreach ((string field, object fieldValue) in fields)
