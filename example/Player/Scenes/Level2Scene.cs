@@ -24,6 +24,7 @@ using Level.Gizborn;
 using Sentinels;
 using UnityEngine;
 using UnityEngine.UI;
+using static RobinHood.Player.Scenes.LevelScene;
 using static RobinHood.Player.Scenes.SceneBuilder;
 using Object = UnityEngine.Object;
 using Task = Belmera.Game.TaskManagement.Task;
@@ -36,7 +37,7 @@ namespace RobinHood.Player.Scenes
     /// </summary>
     public static class Level2Scene
     {
-        private static readonly string[] HeroNames = { "Robin", "John" };
+        private static readonly string[] HeroNames = { "Robin", "John", "Tuck" };
 
         public static void Build()
         {
@@ -69,12 +70,11 @@ namespace RobinHood.Player.Scenes
             Point("Base", world, new Vector2(-8, -2)).tag = "HeroesFlag";
             Point("Market", world, new Vector2(12, -2)).tag = "Market";
 
-            Task work = Task("Work", heroes), grind = Task("Grind", heroes), guard = Task("Guard", heroes), draw = Task("Draw", heroes), store = Task("Store", heroes);
-            Task extinguish = Task("Extinguish", heroes), mend = Task("Mend", heroes), search = Task("Search", heroes), help = Task("Help", heroes);
-            Task repair = Task("Repair", heroes), open = Task("Open", heroes), calm = Task("Calm", heroes);
+            Task grind = HeroTask("Grind"), guard = HeroTask("Guard"), draw = HeroTask("Draw"), store = HeroTask("Store"), extinguish = HeroTask("Extinguish");
+            Task mend = HeroTask("Mend"), search = HeroTask("Search"), help = HeroTask("Help"), repair = HeroTask("Repair"), open = HeroTask("Open"), calm = HeroTask("Calm");
 
             // the field grows food; the slowdown sentinel watches it
-            LevelObject field = Thing("Field", world, new Vector2(-8, 0), "Field", "Growing", State("Growing"));
+            LevelObject field = Thing("Field", world, new Vector2(-8, 0), "Field", null, "Growing", State("Growing"));
             Set(field.gameObject.AddComponent<ResourceValueProducerComponent>(), "_states", new List<ResourceValueProducerComponentState>
             {
                 Make<ResourceValueProducerComponentState>(("_stateName", "Growing"), ("_stateType", BaseProducerComponentStateType.ContinuousProducing), ("_time", 4f),
@@ -93,18 +93,18 @@ namespace RobinHood.Player.Scenes
             Set(bushes.AddComponent<InvisibleZone>(), "forbiddenDirections", new List<Vector2> { Vector2.left });
 
             // the bridge blocks the road to the chest and the market
-            LevelObject bridge = Thing("Bridge", world, new Vector2(9, -2), "Bridge", "Broken", State("Broken", repair, "Repaired"), State("Repaired"));
-            Work(bridge, new Vector2(8, -2), ("Broken", 2f, null));
+            LevelObject bridge = Thing("Bridge", world, new Vector2(9, -2), "Bridge", null, "Broken", State("Broken", repair, "Repaired"), State("Repaired"));
+            WorkAt(bridge, new Vector2(8, -2), ("Broken", 2f, null));
             Set(bridge.gameObject.AddComponent<NavGraphAgent>(), "_blockingStates", new List<string> { "Broken" });
 
-            // the ban sentinel bans the hut in its view, not the shed behind it; the cart's road to the market tells it the bridge is mended
-            LevelObject hut = Thing("Hut", world, new Vector2(-4, 0), "Hut", "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
+            // the ban sentinel bans the hut in its view, not the shed behind it; the mended bridge and the cart's open road to the market alert it
+            LevelObject hut = Thing("Hut", world, new Vector2(-4, 0), "Hut", null, "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
             hut.gameObject.tag = "AttractorObjectGroup0";
-            Work(hut, new Vector2(-4, -2), ("Ready", 2f, null));
-            LevelObject shed = Thing("Shed", world, new Vector2(-4, 3), "Shed", "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
+            WorkAt(hut, new Vector2(-4, -2), ("Ready", 2f, null));
+            LevelObject shed = Thing("Shed", world, new Vector2(-4, 3), "Shed", null, "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
             shed.gameObject.tag = "TrapGroup0";
-            Work(shed, new Vector2(-2, -2), ("Ready", 2f, null));
-            LevelObject cart = Thing("Cart", world, new Vector2(-9, -2), "Cart", "Waiting", State("Waiting"));
+            WorkAt(shed, new Vector2(-2, -2), ("Ready", 2f, null));
+            LevelObject cart = Thing("Cart", world, new Vector2(-9, -2), "Cart", null, "Waiting", State("Waiting"));
             cart.gameObject.AddComponent<NavGraphAgent>();
             var cartRoad = ScriptableObject.CreateInstance<NavGraphAgentTrigger>();
             cartRoad.name = "CartRoadToMarket";
@@ -114,8 +114,8 @@ namespace RobinHood.Player.Scenes
             Set(cartRoad, "_targetPointTag", "Market");
             SentinelsBan ban = Sentinel<SentinelsBan>("BanGuard", world, new Vector2(-4, 1.5f), hut, shed);
             ban.gameObject.tag = "GuardGroup0";
-            Set(ban, "triggerBridges", cartRoad);
-            Set(ban, "triggerProductionBuilding", LevelConfigs.StateTrigger("MillBuilt", "Mill", 1, "Standing"));
+            Set(ban, "triggerBridges", LevelConfigs.StateTrigger("BridgeRepaired", "Bridge", 1, "Repaired"));
+            Set(ban, "triggerProductionBuilding", cartRoad);
             Set(ban.gameObject.AddComponent<AttractorGuardTrapHighlight>(), "_highlightMaterial", new Material((Shader)null));
 
             // the catapult's targets: the mill (two work points, so free while one hero works there) and the tower (one)
@@ -125,7 +125,7 @@ namespace RobinHood.Player.Scenes
             LevelObject tower = Target("Tower", world, new Vector2(2, -1), guard, extinguish, new Vector2(2, -2));
             Set(tower.gameObject.AddComponent<HighlightCommunication>(), "communicationHighlight", CommunicationHighlight.Catapulta);
             Set(tower.GetComponent<HighlightCommunication>(), "_highlightMaterial", new Material((Shader)null));
-            LevelObject flag = Thing("Flag", world, new Vector2(2, 1), "Flag", "Lowered", State("Lowered"), State("Raised"));
+            LevelObject flag = Thing("Flag", world, new Vector2(2, 1), "Flag", null, "Lowered", State("Lowered"), State("Raised"));
             var switcher = tower.gameObject.AddComponent<SwitcherComponent>();
             Set(switcher, "turnOff", guard);
             Set(switcher, "whenTaskStarted", true);
@@ -133,19 +133,19 @@ namespace RobinHood.Player.Scenes
             Set(switcher, "state", "Raised");
 
             // a hero drawing water at the well drops it when the catapult shoots
-            LevelObject well = Thing("Well", world, new Vector2(0, -1), "Well", "Full", State("Full", draw, "Full"));
-            Work(well, new Vector2(0, -2), ("Full", 6f, (food, 1f)));
+            LevelObject well = Thing("Well", world, new Vector2(0, -1), "Well", null, "Full", State("Full", draw, "Full"));
+            WorkAt(well, new Vector2(0, -2), ("Full", 6f, (food, 1f)));
             well.gameObject.AddComponent<TaskCancelOnPlaceShot>();
             Set(well.gameObject.AddComponent<SoundForTask>(), "task", draw);
             Set(well.GetComponent<SoundForTask>(), "audioData", Sound("well_bucket"));
 
-            LevelObject catapult = Thing("Catapult", world, new Vector2(0, 4), "Gizborn", "Load", State("Load"), State("Aim"), State("Shoot"));
+            LevelObject catapult = Thing("Catapult", world, new Vector2(0, 4), "Gizborn", null, "Load", State("Load"), State("Aim"), State("Shoot"));
             var gizborn = catapult.gameObject.AddComponent<GizbornCatapulta>();
             Set(gizborn, "stateFireHeroes", "Shoot");
             Set(gizborn, "stateCheckTarget", "Aim");
             Set(gizborn, "stateReturn", "Load");
             Set(gizborn, "stateClosedDanger", States("Load"));
-            Set(gizborn, "dangerSigh", Sprite2D("Danger", catapult.gameObject, new Vector2(0, 5), "danger", active: false));
+            Set(gizborn, "dangerSigh", Hidden(Sprite2D("Danger", catapult.gameObject, new Vector2(0, 5), "danger")));
             Delays(catapult, ("Load", 8f, "Aim"), ("Aim", 1f, "Shoot"), ("Shoot", 1f, "Load"));
             // the stone leaves the catapult half-way through the shot (the animation's event)
             OnState(catapult, "Shoot", 0.5f, () => catapult.DispatchEvent(LevelObjectEventType.OnTrigger3));
@@ -153,19 +153,19 @@ namespace RobinHood.Player.Scenes
             Set(catapult.GetComponent<HighlightCommunication>(), "_highlightMaterial", new Material((Shader)null));
 
             // the villager thanks for help: the abilities' cooldowns get shorter; the mud near him makes helping cost food
-            LevelObject villager = Thing("Villager", world, new Vector2(1, 0.5f), "Villager", "Waiting", State("Waiting", help, "Thanks"), State("Thanks"));
-            Work(villager, new Vector2(1, -2), ("Waiting", 1f, null));
+            LevelObject villager = Thing("Villager", world, new Vector2(1, 0.5f), "Villager", null, "Waiting", State("Waiting", help, "Thanks"), State("Thanks"));
+            WorkAt(villager, new Vector2(1, -2), ("Waiting", 1f, null));
             villager.gameObject.AddComponent<Villager>();
             Set(villager.gameObject.AddComponent<TaskCostModifierComponent>(), "_states", new List<TaskCostModifierComponentState> { Make<TaskCostModifierComponentState>(("_stateName", "Waiting")) });
-            LevelObject mud = Thing("Mud", world, new Vector2(1, 1.5f), "Mud", "Wet", State("Wet"));
+            LevelObject mud = Thing("Mud", world, new Vector2(1, 1.5f), "Mud", null, "Wet", State("Wet"));
             Set(mud.gameObject.AddComponent<TaskCostModifierAreaComponent>(), "_states", new List<TaskCostModifierAreaComponentState>
             {
                 Make<TaskCostModifierAreaComponentState>(("_stateName", "Wet"), ("_radius", 1.5f), ("_additionalCosts", new List<TaskCost> { new TaskCost(food, 1f) }))
             });
 
             // the fear sentinel cancels the tasks asked at the barn before they start; asking lifts the barn's roof
-            LevelObject barn = Thing("Barn", world, new Vector2(4, -1), "Barn", "Full", State("Full", store, "Full"));
-            Work(barn, new Vector2(4, -2), ("Full", 2f, null));
+            LevelObject barn = Thing("Barn", world, new Vector2(4, -1), "Barn", null, "Full", State("Full", store, "Full"));
+            WorkAt(barn, new Vector2(4, -2), ("Full", 2f, null));
             GameObject roof = Sprite2D("Roof", barn.gameObject, new Vector2(4, -0.5f), "roof");
             barn.GetComponent<SpriteRenderer>().material = new Material((Shader)null);
             var barnGlow = barn.gameObject.AddComponent<SpriteHighlightEffect>();
@@ -179,7 +179,7 @@ namespace RobinHood.Player.Scenes
             // the siege tower breaks a closed gate; a broken gate calls for mending at once and flashes its zone as the mending ends
             LevelObject gate1 = Gate("Gate1", world, new Vector2(6, -1), mend);
             LevelObject gate2 = Gate("Gate2", world, new Vector2(7, 0.5f), mend);
-            LevelObject siegeTower = Thing("SiegeTower", world, new Vector2(6, 4), "SiegeTower", "Idle", State("Idle"), State("Processing"), State("Fire"), State("Fired"));
+            LevelObject siegeTower = Thing("SiegeTower", world, new Vector2(6, 4), "SiegeTower", null, "Idle", State("Idle"), State("Processing"), State("Fire"), State("Fired"));
             var mechanism = siegeTower.gameObject.AddComponent<GizbornMechanism>();
             Set(mechanism, "_targets", new[] { gate1, gate2 });
             Set(mechanism, "_targetAcceptableStateNames", new[] { "Closed" });
@@ -188,18 +188,18 @@ namespace RobinHood.Player.Scenes
             Delays(siegeTower, ("Idle", 14f, "Processing"), ("Fire", 0.5f, "Fired"));
 
             // Ketl watches the chest beyond the bridge
-            LevelObject chest = Thing("Chest", world, new Vector2(11, -1), "Chest", "Closed", State("Closed", open, "Opened"), State("Opened"));
-            Work(chest, new Vector2(11, -2), ("Closed", 1f, null), ("Opened", 0f, (sword, 1f)));
+            LevelObject chest = Thing("Chest", world, new Vector2(11, -1), "Chest", null, "Closed", State("Closed", open, "Opened"), State("Opened"));
+            WorkAt(chest, new Vector2(11, -2), ("Closed", 1f, null), ("Opened", 0f, (sword, 1f)));
             Ketl ketl = Sentinel<Ketl>("Ketl", world, new Vector2(11, 1), chest);
             Set(ketl, "nameListToSurprise", "Surprised");
             Set(ketl, "taskToAttraction", calm);
             Set(ketl, "triggerKelt", LevelConfigs.StateTrigger("KetlSurprised", "Ketl", 1, "Surprised"));
             // surprised, Ketl calls a hero to calm him down
             Set(ketl.GetComponent<LevelObject>(), "_states", new List<LevelObjectState> { State("Wake"), State("Watch"), State("Sleep"), State("Surprised", calm, "Watch") });
-            Work(ketl.GetComponent<LevelObject>(), new Vector2(10, -2), ("Surprised", 1f, null));
+            WorkAt(ketl.GetComponent<LevelObject>(), new Vector2(10, -2), ("Surprised", 1f, null));
 
             // the ram moves on from waypoint to waypoint (the active one), and is ready at the last
-            LevelObject ram = Thing("Ram", world, new Vector2(-2, 5), "Ram", "Idle", State("Idle"), State("Run"), State("RunFinished"), State("Ready"));
+            LevelObject ram = Thing("Ram", world, new Vector2(-2, 5), "Ram", null, "Idle", State("Idle"), State("Run"), State("RunFinished"), State("Ready"));
             var ramPoints = new List<GameObject> { Point("RamPoint1", world, new Vector2(0, 5)), Point("RamPoint2", world, new Vector2(2, 5)) };
             ramPoints.ForEach(point => point.tag = "RamPoint");
             Set(ram.gameObject.AddComponent<BatteringRam>(), "waypoints", ramPoints);
@@ -213,9 +213,9 @@ namespace RobinHood.Player.Scenes
             Delays(ram, ("Idle", 2f, "Run"));
             OnState(ram, "RunFinished", 0.2f, () => ram.DispatchEvent(LevelObjectEventType.GenericEvent));
 
-            GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero(name, prefabs));
-            Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", "Field");
-            Bonus johnBonus = Bonus<Bonus>("JohnWorkBonus", null);
+            GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero2(name, prefabs));
+            Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", 10f, "Field", 2f);
+            Bonus johnBonus = Bonus<Bonus>("JohnWorkBonus", 10f, null);
 
             GameObject ui = Root("UI");
             // the canvas and its screenshot key (F5, F6 hides the UI), a developer's tool while cheats are on
@@ -224,7 +224,7 @@ namespace RobinHood.Player.Scenes
             GameObject abilities = Child("Abilities", ui);
             var bonuses = abilities.AddComponent<BonusesContainer>();
             Set(bonuses, "_bonusButtonPrefab", BonusButtonPrefab(prefabs));
-            Set(bonuses, "_heroBonuses", new[] { HeroBonus(heroPrefabs[0], robinBonus), HeroBonus(heroPrefabs[1], johnBonus) });
+            Set(bonuses, "_heroBonuses", new[] { HeroBonus(heroPrefabs[0], robinBonus), HeroBonus(heroPrefabs[1], johnBonus), HeroBonus(heroPrefabs[2], johnBonus) });
             Set(abilities.AddComponent<BonusActivator>(), "_bonusByResources", new BonusActivator.BonusByResource[0]);
             HeroesSelection(ui, heroPrefabs, bonuses);
 
@@ -266,39 +266,6 @@ namespace RobinHood.Player.Scenes
 
         #region [ World ]
 
-        private static GameObject Point(string name, GameObject parent, Vector2 position)
-        {
-            GameObject go = Child(name, parent);
-            go.transform.position = position;
-            go.AddComponent<NavGraphPoint>();
-            return go;
-        }
-
-        private static GameObject Sprite2D(string name, GameObject parent, Vector2 position, string sprite, bool active = true)
-        {
-            GameObject go = Child(name, parent, active);
-            go.transform.position = position;
-            go.AddComponent<SpriteRenderer>().sprite = Sprite(sprite);
-            return go;
-        }
-
-        private static LevelObject Thing(string name, GameObject parent, Vector2 position, string tags, string state, params LevelObjectState[] states)
-        {
-            GameObject go = Sprite2D(name, parent, position, name.ToLowerInvariant());
-            go.AddComponent<BoxCollider2D>();
-            var levelObject = go.AddComponent<LevelObject>();
-            Set(levelObject, "_states", new List<LevelObjectState>(states));
-            Set(levelObject, "_currentStateName", state);
-            Set(levelObject, "_tagCollection", LevelConfigs.Tags(tags.Split(',')));
-            return levelObject;
-        }
-
-        private static LevelObjectState State(string name, Task task = null, string stateAfter = null)
-        {
-            return Make<LevelObjectState>(("_name", name), ("_tasks", task == null ? new List<Task>() : new List<Task> { task }),
-                ("_statesAfterTasks", stateAfter == null ? new List<string>() : new List<string> { stateAfter }));
-        }
-
         private static LevelObjectStatesList States(params string[] states)
         {
             var list = new LevelObjectStatesList();
@@ -306,21 +273,35 @@ namespace RobinHood.Player.Scenes
             return list;
         }
 
-        private static Task Task(string name, Resource heroes)
+        private static Task HeroTask(string name) => Task(name, "task_" + name.ToLowerInvariant(), (LevelConfigs.Resource("Heroes"), 1f));
+
+        private static GameObject Hidden(GameObject go)
         {
-            var task = ScriptableObject.CreateInstance<Task>();
-            task.name = name;
-            Set(task, "_taskDescription", "task_" + name.ToLowerInvariant());
-            Set(task, "_costs", new List<TaskCost> { new TaskCost(heroes, 1f) });
-            return task;
+            go.SetActive(false);
+            return go;
         }
 
-        private static void Work(LevelObject levelObject, Vector2 workpoint, params (string state, float time, (Resource, float)? gives)[] states)
+        private static void WorkAt(LevelObject levelObject, Vector2 workpoint, params (string state, float time, (Resource, float)? gives)[] states)
         {
             Point("Workpoint", levelObject.gameObject, workpoint);
-            var work = levelObject.gameObject.AddComponent<WorkComponent>();
-            Set(work, "_states", new List<WorkComponentState>(Array.ConvertAll(states, state => Make<WorkComponentState>(("_stateName", state.state), ("_workTime", state.time),
-                ("_resourcesForWorker", state.gives == null ? new List<ResourceValue>() : new List<ResourceValue> { new ResourceValue { Resource = state.gives.Value.Item1, Count = state.gives.Value.Item2 } })))));
+            Work(levelObject, states);
+        }
+
+        /// <summary>level_1's hero, seen through its body (hidden when it works or is in bushes), sparkling with an ability.</summary>
+        private static GameObject Hero2(string name, GameObject prefabs)
+        {
+            GameObject hero = Hero(name, prefabs);
+            hero.GetComponent<SpriteRenderer>().enabled = false;
+            GameObject body = Sprite2D("Body", hero, Vector2.zero, name.ToLowerInvariant());
+            hero.AddComponent<BoxCollider2D>();
+            var invisibility = hero.AddComponent<HeroInvisibility>();
+            Set(invisibility, "arrayGameObject", new[] { body });
+            Set(invisibility, "invisibleState", "Work");
+            var particles = hero.AddComponent<BonusParticles>();
+            Set(particles, "robinParticles", Hidden(Sprite2D("RobinParticles", hero, Vector2.zero, "sparkles_green")));
+            Set(particles, "johnParticles", Hidden(Sprite2D("JohnParticles", hero, Vector2.zero, "sparkles_gold")));
+            hero.transform.Find("Load").gameObject.AddComponent<SpriteFadeEffect>();
+            return hero;
         }
 
         /// <summary>DelayComponentPro: in each state the object waits, then takes the next one.</summary>
@@ -349,8 +330,8 @@ namespace RobinHood.Player.Scenes
         /// <summary>A building the catapult may shoot: it burns until the fire is put out.</summary>
         private static LevelObject Target(string name, GameObject parent, Vector2 position, Task task, Task extinguish, params Vector2[] workpoints)
         {
-            LevelObject target = Thing(name, parent, position, name, "Standing", State("Standing", task, "Standing"), State("Burning", extinguish, "Standing"));
-            Work(target, workpoints[0], ("Standing", 8f, null), ("Burning", 2f, null));
+            LevelObject target = Thing(name, parent, position, name, null, "Standing", State("Standing", task, "Standing"), State("Burning", extinguish, "Standing"));
+            WorkAt(target, workpoints[0], ("Standing", 8f, null), ("Burning", 2f, null));
             for (int i = 1; i < workpoints.Length; i++)
             {
                 Point("Workpoint" + (i + 1), target.gameObject, workpoints[i]);
@@ -366,8 +347,8 @@ namespace RobinHood.Player.Scenes
 
         private static LevelObject Gate(string name, GameObject parent, Vector2 position, Task mend)
         {
-            LevelObject gate = Thing(name, parent, position, "Gate", "Closed", State("Closed"), State("Broken", mend, "Closed"));
-            Work(gate, new Vector2(position.x, -2), ("Broken", 4f, null));
+            LevelObject gate = Thing(name, parent, position, "Gate", null, "Closed", State("Closed"), State("Broken", mend, "Closed"));
+            WorkAt(gate, new Vector2(position.x, -2), ("Broken", 4f, null));
             GameObject bars = Sprite2D("Bars", gate.gameObject, position, "gate_bars");
             Set(gate.gameObject.AddComponent<StatedGameObjectsComponent>(), "_states", new List<StatedGameObjectsComponentState> { Make<StatedGameObjectsComponentState>(("_stateName", "Broken"), ("_gameObjects", new[] { bars })) });
             var assign = gate.gameObject.AddComponent<AssignTask>();
@@ -384,7 +365,7 @@ namespace RobinHood.Player.Scenes
         /// <summary>A sentinel looking down: awake a moment after the start, it watches, sleeps a while and watches again; its icon pulses when it acts.</summary>
         private static T Sentinel<T>(string name, GameObject parent, Vector2 position, params LevelObject[] watched) where T : SentinelsBase
         {
-            LevelObject guard = Thing(name, parent, position, name, "Wake", State("Wake"), State("Watch"), State("Sleep"), State("Surprised"));
+            LevelObject guard = Thing(name, parent, position, name, null, "Wake", State("Wake"), State("Watch"), State("Sleep"), State("Surprised"));
             GameObject alert = Sprite2D("Alert", guard.gameObject, position + new Vector2(0, 1), "alert");
             var icon = guard.gameObject.AddComponent<IconIndicator>();
             Set(icon, "spriteIcon", alert.GetComponent<SpriteRenderer>());
@@ -400,52 +381,9 @@ namespace RobinHood.Player.Scenes
             return sentinel;
         }
 
-        /// <summary>A hero: runs to base, works (out of sight), carries home; hides in bushes; shows its ability's sparkles.</summary>
-        private static GameObject Hero(string name, GameObject prefabs)
-        {
-            GameObject hero = Child(name, prefabs);
-            GameObject body = Sprite2D("Body", hero, Vector2.zero, name.ToLowerInvariant());
-            hero.AddComponent<BoxCollider2D>();
-            var levelObject = hero.AddComponent<LevelObject>();
-            Set(levelObject, "_states", new List<LevelObjectState> { State("RunToBase"), State("Idle"), State("Run"), State("Work"), State("FinishRun") });
-            Set(levelObject, "_tagCollection", LevelConfigs.Tags("Hero"));
-            hero.AddComponent<WorkerComponent>();
-            var runner = hero.AddComponent<RunnerComponent>();
-            Set(runner, "_speed", 4f);
-            Set(runner, "_states", new List<RunnerComponentState>
-            {
-                Make<RunnerComponentState>(("_stateName", "RunToBase"), ("_stateType", RunnerComponentStateType.Run), ("_targetPointTag", "HeroesFlag"), ("_nextStateName", "Idle")),
-                Make<RunnerComponentState>(("_stateName", "FinishRun"), ("_stateType", RunnerComponentStateType.RunAndDestroy), ("_targetPointTag", "HeroesStart"))
-            });
-            hero.AddComponent<NavGraphAgent>();
-            var invisibility = hero.AddComponent<HeroInvisibility>();
-            Set(invisibility, "arrayGameObject", new[] { body });
-            Set(invisibility, "invisibleState", "Work");
-            var particles = hero.AddComponent<BonusParticles>();
-            Set(particles, "robinParticles", Sprite2D("RobinParticles", hero, Vector2.zero, "sparkles_green", active: false));
-            Set(particles, "johnParticles", Sprite2D("JohnParticles", hero, Vector2.zero, "sparkles_gold", active: false));
-            GameObject load = Sprite2D("Load", hero, Vector2.zero, "none");
-            load.GetComponent<SpriteRenderer>().sprite = null;
-            Set(hero.AddComponent<ResourceIcon>(), "spriteRenderer", load.GetComponent<SpriteRenderer>());
-            return hero;
-        }
-
         #endregion
 
         #region [ UI ]
-
-        private static T Bonus<T>(string name, string tag) where T : Bonus
-        {
-            var bonus = ScriptableObject.CreateInstance<T>();
-            bonus.name = name;
-            Set(bonus, "_duration", 10f);
-            if (tag != null)
-            {
-                Set(bonus, "_affectedTags", LevelConfigs.Tags(tag));
-                Set(bonus, "_speedModifier", 2f);
-            }
-            return bonus;
-        }
 
         private static HeroBonus HeroBonus(GameObject hero, Bonus bonus)
         {
@@ -475,47 +413,6 @@ namespace RobinHood.Player.Scenes
             Set(bonusButton, "_readySound", Sound("ability_ready"));
             Set(bonusButton, "_deactivateSound", Sound("ability_end"));
             return go;
-        }
-
-        private static void HeroesSelection(GameObject ui, GameObject[] heroPrefabs, BonusesContainer bonuses)
-        {
-            var selection = Window<HeroesSelection>("HeroesSelection", ui, out GameObject panel);
-            int count = heroPrefabs.Length;
-            var slots = new SelectionSlot[count];
-            var places = new GameObject[count];
-            var heroSlots = new GameObject[count];
-            var skills = new Image[count];
-            var skillsDisabled = new Image[count];
-            for (int i = 0; i < count; i++)
-            {
-                GameObject slot = Child("Slot" + (i + 1), panel);
-                slot.transform.localPosition = new Vector3(-200 + 200 * i, 100, 0);
-                slots[i] = slot.AddComponent<SelectionSlot>();
-                Set(slots[i], "_text", Text("Time", slot));
-                Set(slots[i], "_clockImage", Image("Clock", slot, Sprite("clock")));
-                places[i] = Child("Place" + (i + 1), panel);
-                places[i].transform.localPosition = new Vector3(-200 + 200 * i, -150, 0);
-                heroSlots[i] = Image(HeroNames[i], panel, Sprite(HeroNames[i].ToLowerInvariant() + "_portrait")).gameObject;
-                Set(heroSlots[i].AddComponent<HeroSlot>(), "_heroesSelection", selection);
-                skills[i] = Image("Skill", heroSlots[i]);
-                skillsDisabled[i] = Image("SkillDisabled", heroSlots[i]);
-            }
-            Set(selection, "_heroesPrefabs", heroPrefabs);
-            Set(selection, "_bonusesContainer", bonuses);
-            Set(selection, "_slots", slots);
-            Set(selection, "_allHeroes", places);
-            Set(selection, "_activeHeroes", heroSlots);
-            Set(selection, "_skillImages", skills);
-            Set(selection, "_skillDisabledImages", skillsDisabled);
-            Set(selection, "_skillSprites", Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, level => Sprite("skill_" + level)));
-            Set(selection, "_skillDisabledSprites", Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, level => Sprite("skill_" + level + "_off")));
-            Set(selection, "_okButton", Button("Ok", panel, "UI_ok", selection.SelectHeroes));
-            Set(selection, "_resizeButton", Button("Hide", panel, null, selection.Hide, Sprite("minimize")).gameObject);
-            Set(selection, "_maximizeButton", Button("HeroesSelectionShow", ui, null, selection.Show, Sprite("maximize")).gameObject);
-            Set(selection, "_tutorialTitle", Child("TutorialTitle", panel, active: false));
-            Set(selection, "_tutorialOKButton", Child("TutorialOk", panel, active: false));
-            Set(selection, "_tutorialArrows", new[] { Child("Arrow1", panel, active: false), Child("Arrow2", panel, active: false) });
-            Set(selection, "_slotBlocker", Child("SlotBlocker", panel, active: false));
         }
 
         private static void Tutorial(GameObject ui)
@@ -550,23 +447,5 @@ namespace RobinHood.Player.Scenes
 
         #endregion
 
-        private static AudioData Sound(string name)
-        {
-            var sound = ScriptableObject.CreateInstance<AudioData>();
-            sound.name = name;
-            Set(sound, "_sound", Clip(name));
-            Set(sound, "_volume", 1f);
-            return sound;
-        }
-
-        private static T Make<T>(params (string field, object value)[] fields)
-        {
-            object value = Activator.CreateInstance(typeof(T), true);
-            foreach ((string field, object fieldValue) in fields)
-            {
-                Set(value, field, fieldValue);
-            }
-            return (T)value;
-        }
     }
 }
