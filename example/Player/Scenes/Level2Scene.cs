@@ -121,7 +121,6 @@ namespace RobinHood.Player.Scenes
             // the catapult's targets: the mill (two work points, so free while one hero works there) and the tower (one)
             LevelObject mill = Target("Mill", world, new Vector2(-2, -1), grind, extinguish, new Vector2(-2.5f, -2), new Vector2(-1.5f, -2));
             Set(mill.gameObject.AddComponent<Highlight>(), "_highlightMaterial", new Material((Shader)null));
-            mill.gameObject.AddComponent<SpriteFadeEffect>();
             LevelObject tower = Target("Tower", world, new Vector2(2, -1), guard, extinguish, new Vector2(2, -2));
             Set(tower.gameObject.AddComponent<HighlightCommunication>(), "communicationHighlight", CommunicationHighlight.Catapulta);
             Set(tower.GetComponent<HighlightCommunication>(), "_highlightMaterial", new Material((Shader)null));
