@@ -103,7 +103,7 @@ namespace RobinHood.Player.Scenes
             WorkAt(hut, new Vector2(-4, -2), ("Ready", 2f, null));
             LevelObject shed = Thing("Shed", world, new Vector2(-4, 3), "Shed", null, "Ready", State("Ready", search, "Searched"), State("Searched"), State("Ban"));
             shed.gameObject.tag = "TrapGroup0";
-            WorkAt(shed, new Vector2(-2, -2), ("Ready", 2f, null));
+            WorkAt(shed, new Vector2(-3, -2), ("Ready", 2f, null));
             LevelObject cart = Thing("Cart", world, new Vector2(-9, -2), "Cart", null, "Waiting", State("Waiting"));
             cart.gameObject.AddComponent<NavGraphAgent>();
             var cartRoad = ScriptableObject.CreateInstance<NavGraphAgentTrigger>();
@@ -133,7 +133,7 @@ namespace RobinHood.Player.Scenes
 
             // a hero drawing water at the well drops it when the catapult shoots
             LevelObject well = Thing("Well", world, new Vector2(0, -1), "Well", null, "Full", State("Full", draw, "Full"));
-            WorkAt(well, new Vector2(0, -2), ("Full", 6f, (food, 1f)));
+            WorkAt(well, new Vector2(0, -2), ("Full", 3f, (food, 1f)));
             well.gameObject.AddComponent<TaskCancelOnPlaceShot>();
             Set(well.gameObject.AddComponent<SoundForTask>(), "task", draw);
             Set(well.GetComponent<SoundForTask>(), "audioData", Sound("well_bucket"));
