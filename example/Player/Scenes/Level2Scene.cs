@@ -85,7 +85,7 @@ namespace RobinHood.Player.Scenes
             Set(fieldSlowed, "_affectedTags", LevelConfigs.Tags("Field"));
             Set(fieldSlowed, "_speedModifier", 0.5f);
             Set(fieldSlowed, "_activationStates", States("Growing"));
-            Set(Sentinel<SentinelsSlowdown>("SlowGuard", world, new Vector2(-8, 2), field), "bonuses", new[] { fieldSlowed });
+            Set(Sentinel<SentinelsSlowdown>("SlowGuard", world, new Vector2(-8, 2), 5f, field), "bonuses", new[] { fieldSlowed });
 
             // heroes hide in the bushes on their way out (not on their way home)
             GameObject bushes = Sprite2D("Bushes", world, new Vector2(-6, -2), "bushes");
@@ -112,7 +112,7 @@ namespace RobinHood.Player.Scenes
             Set(cartRoad, "_eventType", NavGraphEventType.EdgesChanged);
             Set(cartRoad, "_agentTags", LevelConfigs.Tags("Cart"));
             Set(cartRoad, "_targetPointTag", "Market");
-            SentinelsBan ban = Sentinel<SentinelsBan>("BanGuard", world, new Vector2(-4, 1.5f), hut, shed);
+            SentinelsBan ban = Sentinel<SentinelsBan>("BanGuard", world, new Vector2(-4, 1.5f), 5f, hut, shed);
             ban.gameObject.tag = "GuardGroup0";
             Set(ban, "triggerBridges", LevelConfigs.StateTrigger("BridgeRepaired", "Bridge", 1, "Repaired"));
             Set(ban, "triggerProductionBuilding", cartRoad);
@@ -173,7 +173,7 @@ namespace RobinHood.Player.Scenes
             roofComponent.OnTaskEventHandler = new UnityEngine.Events.UnityEvent();
             roofComponent.OnTaskEventHandler.AddListener(() => roof.SetActive(false));
             roofComponent.OnTaskEventHandler.AddListener(barnGlow.StartEffect);
-            Sentinel<SentinelsFear>("FearGuard", world, new Vector2(4, 1), barn);
+            Sentinel<SentinelsFear>("FearGuard", world, new Vector2(4, 1), 5f, barn);
 
             // the siege tower breaks a closed gate; a broken gate calls for mending at once and flashes its zone as the mending ends
             LevelObject gate1 = Gate("Gate1", world, new Vector2(6, -1), mend);
@@ -189,12 +189,12 @@ namespace RobinHood.Player.Scenes
             // Ketl watches the chest beyond the bridge
             LevelObject chest = Thing("Chest", world, new Vector2(11, -1), "Chest", null, "Closed", State("Closed", open, "Opened"), State("Opened"));
             WorkAt(chest, new Vector2(11, -2), ("Closed", 1f, null), ("Opened", 0f, (sword, 1f)));
-            Ketl ketl = Sentinel<Ketl>("Ketl", world, new Vector2(11, 1), chest);
+            Ketl ketl = Sentinel<Ketl>("Ketl", world, new Vector2(11, 1), 10f, chest);
             Set(ketl, "nameListToSurprise", "Surprised");
             Set(ketl, "taskToAttraction", calm);
             Set(ketl, "triggerKelt", LevelConfigs.StateTrigger("KetlSurprised", "Ketl", 1, "Surprised"));
-            // surprised, Ketl calls a hero to calm him down
-            Set(ketl.GetComponent<LevelObject>(), "_states", new List<LevelObjectState> { State("Wake"), State("Watch"), State("Sleep"), State("Surprised", calm, "Watch") });
+            // surprised, Ketl calls a hero to calm him down; calm, he sleeps a long while
+            Set(ketl.GetComponent<LevelObject>(), "_states", new List<LevelObjectState> { State("Wake"), State("Watch"), State("Sleep"), State("Surprised", calm, "Sleep") });
             WorkAt(ketl.GetComponent<LevelObject>(), new Vector2(10, -2), ("Surprised", 1f, null));
 
             // the ram moves on from waypoint to waypoint (the active one), and is ready at the last
@@ -362,7 +362,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A sentinel looking down: awake a moment after the start, it watches, sleeps a while and watches again; its icon pulses when it acts.</summary>
-        private static T Sentinel<T>(string name, GameObject parent, Vector2 position, params LevelObject[] watched) where T : SentinelsBase
+        private static T Sentinel<T>(string name, GameObject parent, Vector2 position, float sleep, params LevelObject[] watched) where T : SentinelsBase
         {
             LevelObject guard = Thing(name, parent, position, name, null, "Wake", State("Wake"), State("Watch"), State("Sleep"), State("Surprised"));
             GameObject alert = Sprite2D("Alert", guard.gameObject, position + new Vector2(0, 1), "alert");
@@ -376,7 +376,7 @@ namespace RobinHood.Player.Scenes
             Set(sentinel, "radiusArc", 2.5f);
             Set(sentinel, "angleArc", 45f);
             Set(sentinel, "arrayLevelObjectToAction", watched);
-            Delays(guard, ("Wake", 1f, "Watch"), ("Watch", 12f, "Sleep"), ("Sleep", 5f, "Watch"));
+            Delays(guard, ("Wake", 1f, "Watch"), ("Watch", 12f, "Sleep"), ("Sleep", sleep, "Watch"));
             return sentinel;
         }
 
