@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Belmera.Common.Audio;
 using Belmera.Common.Effects;
-using Belmera.Common.Triggers;
 using Belmera.Game.Bonuses;
 using Belmera.Game.Bonuses.LevelObjectBonuses.Speed;
 using Belmera.Game.LevelObject;
@@ -13,8 +11,6 @@ using Belmera.Game.LevelObject.Components.StatedGameObjects;
 using Belmera.Game.LevelObject.Components.TaskCostModifier;
 using Belmera.Game.LevelObject.Components.TaskCostModifierArea;
 using Belmera.Game.LevelObject.Components.WaypointSeeker;
-using Belmera.Game.LevelObject.Components.Work;
-using Belmera.Game.LevelObject.Components.Worker;
 using Belmera.Game.NavGraph;
 using Belmera.Game.Resources;
 using Belmera.Game.TaskManagement;
@@ -26,7 +22,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using static RobinHood.Player.Scenes.LevelScene;
 using static RobinHood.Player.Scenes.SceneBuilder;
-using Object = UnityEngine.Object;
 using Task = Belmera.Game.TaskManagement.Task;
 
 namespace RobinHood.Player.Scenes
@@ -247,13 +242,11 @@ namespace RobinHood.Player.Scenes
             // a click on a burnt building points at the catapult that shot it
             GameObject arrow = Image("ArrowGizborn", prefabs, Sprite("arrow_gizborn")).gameObject;
             Set(arrow.AddComponent<ArrowGizborn>(), "timeLive", 1f);
-            GameObject arrows = Child("GizbornArrow", ui, active: false);
-            Set(arrows.AddComponent<ArrowPositionShotToGizborn>(), "arrow", arrow.GetComponent<ArrowGizborn>());
-            arrows.SetActive(true);
+            Set(Child("GizbornArrow", ui).AddComponent<ArrowPositionShotToGizborn>(), "arrow", arrow.GetComponent<ArrowGizborn>());
 
             // the level's menu button (Escape presses it when no window is open) opens the pause window
             Window pause = Window<Window>("Pause", ui, out GameObject pausePanel);
-            Text("Title", pausePanel, "UI_pause");
+            Text("Title", pausePanel, "UI_options");
             Button("Close", pausePanel, "UI_close", pause.Close);
             Button("Menu", ui, null, pause.Show, Sprite("menu")).gameObject.AddComponent<EscapeButton>();
 
