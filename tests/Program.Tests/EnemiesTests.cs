@@ -65,14 +65,18 @@ namespace Program.Tests
             Level2();
             string start = Play("enter Mill", "click Tower", "wait 0.2");
             Assert.Contains("World/Mill: state Standing sprite mill at (-2, -1, 0) rotation (0, 0, 0) scale (1, 1, 1) highlight 0.2", start);
+            // Robin runs through the bushes, out of sight; no sword yet, so no sword icon
+            Assert.Contains("World/Robin(Clone): state Run", start);
             Assert.DoesNotContain("Robin(Clone)/Body", start);
             Assert.DoesNotContain("UI/Sword", start);
 
+            // work at the tower raises the flag; asking at the barn lifts its roof and makes it glow
             string working = Play("click Barn", "wait 3");
             Assert.Contains("World/Flag: state Raised", working);
             Assert.DoesNotContain("Barn/Roof", working);
             Assert.Contains("World/Barn: state Full sprite barn at (4, -1, 0) rotation (0, 0, 0) scale (1, 1, 1) highlight 1.", working);
 
+            // the siege tower broke a gate: its bars gone, mending asked at once, its zone cleared; the ram reached its last waypoint
             string broken = Play("wait 14");
             Assert.Contains("World/Gate1: state Broken (task queued)", broken);
             Assert.DoesNotContain("Gate1/Bars", broken);
