@@ -174,7 +174,43 @@ namespace UnityEngine
             }
             return false;
         }
-        public byte[] EncodeToPNG() => Bytes ?? new byte[0];
+        // Nothing is drawn here, so a texture that holds no image bytes encodes as a blank (black) PNG of its size.
+        public byte[] EncodeToPNG() => Bytes ?? BlankPng(width, height);
+
+        private static byte[] BlankPng(int width, int height)
+        {
+            var rows = new MemoryStream();
+            using (var zlib = new System.IO.Compression.ZLibStream(rows, System.IO.Compression.CompressionLevel.Optimal, true))
+                for (int y = 0; y < height; y++) zlib.Write(new byte[1 + 3 * width]);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+            byte[] header = new byte[13];
+            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
+            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            header[8] = 8; header[9] = 2; // 8-bit RGB
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", rows.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        private static void Chunk(Stream png, string type, byte[] data)
+        {
+            byte[] typed = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in typed)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                    crc = (crc & 1) != 0 ? crc >> 1 ^ 0xEDB88320u : crc >> 1;
+            }
+            byte[] number = new byte[4];
+            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(number, data.Length);
+            png.Write(number);
+            png.Write(typed);
+            System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
+            png.Write(number);
+        }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }

@@ -22,7 +22,6 @@ namespace Program.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
-            Directory.CreateDirectory(Screenshots);
             if (cheater)
             {
                 File.WriteAllText(Path.Combine(data, "SamIsADirtyCheater"), "");
@@ -59,7 +58,7 @@ namespace Program.Tests
         public void F5_DoesNothingWithoutCheats()
         {
             string shown = Level2(false, "key F5", "key F6");
-            Assert.Empty(Directory.GetFiles(Screenshots));
+            Assert.Empty(Directory.GetFiles(Screenshots, "*.png"));
             Assert.DoesNotContain("UI: (hidden)", shown);
         }
     }

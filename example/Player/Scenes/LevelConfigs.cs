@@ -48,6 +48,13 @@ namespace RobinHood.Player.Scenes
                     Set(_level2, "_restrictedHeroes", new GameObject[0]);
                     Set(_level2, "_levelPrefixKey", "UI_level");
                     Set(_level2, "_levelNum", "2");
+                    Set(_level2, "_threeStarsTime", 90f);
+                    Set(_level2, "_twoStarsTime", 120f);
+                    Set(_level2, "_oneStarTime", 180f);
+                    Set(_level2, "_bestScore", 4200);
+                    Set(_level2, "_numForHobs", 2);
+                    _level2.Chapter = 1;
+                    _level2.SettingType = SettingTypes.sherwood;
                     Set(_level2, "_winConditions", new List<LevelGoal>());
                     Set(_level2, "_dialogs", new List<Dialog>());
                     Set(_level2, "_tutorials", new List<Tutorial>());

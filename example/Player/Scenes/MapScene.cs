@@ -42,7 +42,7 @@ namespace RobinHood.Player.Scenes
             var buttons = new List<LevelButton>
             {
                 LevelButton("Level1", content, LevelConfigs.Level1, "level_1", new Vector3(-600, -300)),
-                LevelButton("Level2", content, Level2(), "level_1", new Vector3(0, 100)),
+                LevelButton("Level2", content, LevelConfigs.Level2, "level_1", new Vector3(0, 100)),
                 LevelButton("Bonus1", content, Bonus1(), "level_1", new Vector3(700, 400))
             };
             GameObject bonus = buttons[2].gameObject;
@@ -89,14 +89,6 @@ namespace RobinHood.Player.Scenes
                 Image("Hob", go).gameObject.AddComponent<HiddenObjectIcon>();
             }
             return levelButton;
-        }
-
-        /// <summary>The second level, as the map knows it (its config; the level scene itself is not built).</summary>
-        private static CountryHeroesLevelConfig Level2()
-        {
-            CountryHeroesLevelConfig config = Config("level_2", LevelTypes.level, "2", 4200);
-            config.HobResource = LevelConfigs.Resource("Hob");
-            return config;
         }
 
         private static CountryHeroesLevelConfig Bonus1()
