@@ -218,7 +218,7 @@ namespace RobinHood.Player.Scenes
             GameObject abilities = Child("Abilities", ui);
             var bonuses = abilities.AddComponent<BonusesContainer>();
             Set(bonuses, "_bonusButtonPrefab", BonusButtonPrefab(prefabs));
-            Set(bonuses, "_heroBonuses", new[] { HeroBonus(heroPrefabs[0], robinBonus), HeroBonus(heroPrefabs[1], johnBonus), HeroBonus(heroPrefabs[2], johnBonus) });
+            Set(bonuses, "_heroBonuses", new[] { HeroBonus(heroPrefabs[0], robinBonus, 30f), HeroBonus(heroPrefabs[1], johnBonus, 30f), HeroBonus(heroPrefabs[2], johnBonus, 30f) });
             Set(abilities.AddComponent<BonusActivator>(), "_bonusByResources", new BonusActivator.BonusByResource[0]);
             HeroesSelection(ui, heroPrefabs, bonuses);
 
@@ -374,70 +374,5 @@ namespace RobinHood.Player.Scenes
         }
 
         #endregion
-
-        #region [ UI ]
-
-        private static HeroBonus HeroBonus(GameObject hero, Bonus bonus)
-        {
-            string key = hero.name.ToLowerInvariant();
-            var heroBonus = Make<HeroBonus>(("_heroPrefab", hero), ("_cooldowns", new[] { 30f, 27f, 24f, 21f, 18f }),
-                ("_normalSprite", Sprite(key + "_ability")), ("_activeSprite", Sprite(key + "_ability_active")), ("_disabledSprite", Sprite(key + "_ability_cooldown")),
-                ("_hoverSprite", Sprite(key + "_ability_hover")), ("_pressedSprite", Sprite(key + "_ability_pressed")),
-                ("_titleKey", "ability_" + key), ("_descriptionKey", "ability_" + key + "_descr"));
-            heroBonus.upgradeResource = LevelConfigs.Resource(hero.name + "_upgrade");
-            heroBonus.frames = new List<Sprite>(Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, level => Sprite("frame_" + level)));
-            heroBonus.bonusLists = Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, _ => new BonusList { bonuses = new List<Bonus> { bonus } });
-            return heroBonus;
-        }
-
-        private static GameObject BonusButtonPrefab(GameObject prefabs)
-        {
-            GameObject go = Child("BonusButton", prefabs);
-            var bonusButton = go.AddComponent<BonusButton>();
-            Set(bonusButton, "_backgroundImage", Image("Background", go));
-            Button button = Button("Button", go, null, bonusButton.Activate);
-            button.targetGraphic = button.GetComponent<Image>();
-            button.image.type = UnityEngine.UI.Image.Type.Filled;
-            Set(bonusButton, "_levelText", Text("Level", go));
-            Set(bonusButton, "frame", Image("Frame", go));
-            Set(bonusButton, "_particles", Child("Particles", prefabs));
-            Set(bonusButton, "_activateSound", Sound("ability_activate"));
-            Set(bonusButton, "_readySound", Sound("ability_ready"));
-            Set(bonusButton, "_deactivateSound", Sound("ability_end"));
-            return go;
-        }
-
-        private static void Tutorial(GameObject ui)
-        {
-            GameObject holder = Child("TutorialUI", ui);
-            var tutorial = holder.AddComponent<Level.Tutorial.TutorialUI>();
-            GameObject panel = Child("Tutorial", holder);
-            Set(tutorial, "_window", (RectTransform)panel.transform);
-            var images = new List<Image>();
-            var texts = new List<TMPro.TextMeshProUGUI>();
-            foreach (string side in new[] { "Left", "Right", "Top", "Middle", "Bottom" })
-            {
-                images.Add(Image(side, panel));
-                texts.Add(Text("Text", images[images.Count - 1].gameObject));
-            }
-            Set(tutorial, "_images", images);
-            Set(tutorial, "_texts", texts);
-            Set(tutorial, "_arrows", new[] { (RectTransform)Image("Arrow", holder).transform, (RectTransform)Image("Arrow2", holder).transform });
-            Set(tutorial, "_closeButton", Button("Close", panel, "UI_close", tutorial.HideTutorial).gameObject);
-            Set(tutorial, "_sound", Sound("tutorial"));
-            Set(tutorial, "_arrowGoodDeeds1", Child("ArrowGoodDeeds1", holder));
-            Set(tutorial, "_arrowGoodDeeds2", Child("ArrowGoodDeeds2", holder));
-            Set(tutorial, "_arrowAbil1", Child("ArrowAbility", holder));
-        }
-
-        private static GameObject Cachable(string name, GameObject prefabs, string sprite)
-        {
-            GameObject go = Image(name, prefabs, Sprite(sprite)).gameObject;
-            go.AddComponent<Belmera.Utils.Cache.CachablePrefab>();
-            return go;
-        }
-
-        #endregion
-
     }
 }

@@ -296,7 +296,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A hero's ability: the same bonus at each of its upgrade levels (0 to 4), a shorter cooldown at each.</summary>
-        private static HeroBonus HeroBonus(GameObject hero, Bonus bonus, float cooldown)
+        public static HeroBonus HeroBonus(GameObject hero, Bonus bonus, float cooldown)
         {
             string key = hero.name.ToLowerInvariant();
             var heroBonus = Make<HeroBonus>(("_heroPrefab", hero), ("_cooldowns", new[] { cooldown, cooldown * 0.9f, cooldown * 0.8f, cooldown * 0.7f, cooldown * 0.6f }),
@@ -309,7 +309,7 @@ namespace RobinHood.Player.Scenes
             return heroBonus;
         }
 
-        private static GameObject BonusButtonPrefab(GameObject prefabs)
+        public static GameObject BonusButtonPrefab(GameObject prefabs)
         {
             GameObject go = Child("BonusButton", prefabs);
             var bonusButton = go.AddComponent<BonusButton>();
@@ -393,7 +393,7 @@ namespace RobinHood.Player.Scenes
             return dialogs;
         }
 
-        private static void Tutorial(GameObject ui)
+        public static void Tutorial(GameObject ui)
         {
             GameObject holder = Child("TutorialUI", ui);
             var tutorial = holder.AddComponent<TutorialUI>();
@@ -479,7 +479,7 @@ namespace RobinHood.Player.Scenes
             return progress;
         }
 
-        private static GameObject Cachable(string name, GameObject prefabs, string sprite)
+        public static GameObject Cachable(string name, GameObject prefabs, string sprite)
         {
             GameObject go = Image(name, prefabs, Sprite(sprite)).gameObject;
             go.AddComponent<CachablePrefab>();
