@@ -26,19 +26,16 @@ namespace UnityEngine
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Mouse0 = 323, Mouse1, Mouse2
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
     }
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>(), Down = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>(), Up = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> NextDown = new HashSet<KeyCode>(), NextUp = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; internal set; }
-        public static bool GetKey(KeyCode key) => Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => Down.Contains(KeyCode.Mouse0 + button);
 
         internal static void BeginFrame()
         {
@@ -46,7 +43,7 @@ namespace UnityEngine
             Down.UnionWith(NextDown); Up.UnionWith(NextUp);
             NextDown.Clear(); NextUp.Clear();
         }
-        internal static void Clear() { Held.Clear(); Down.Clear(); Up.Clear(); NextDown.Clear(); NextUp.Clear(); mousePosition = Vector3.zero; }
+        internal static void Clear() { Down.Clear(); Up.Clear(); NextDown.Clear(); NextUp.Clear(); mousePosition = Vector3.zero; }
     }
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
@@ -118,8 +115,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void Log(object message, Object context) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
@@ -217,11 +212,9 @@ namespace UnityEngine
 
         internal static void RaiseFrame() => Frame?.Invoke();
 
-        public static void KeyDown(KeyCode key) { Input.Held.Add(key); Input.NextDown.Add(key); }
-        public static void KeyUp(KeyCode key) { Input.Held.Remove(key); Input.NextUp.Add(key); }
+        public static void KeyDown(KeyCode key) => Input.NextDown.Add(key);
+        public static void KeyUp(KeyCode key) => Input.NextUp.Add(key);
         public static Vector3 MousePosition { set => Input.mousePosition = value; }
-        public static void MouseButtonDown(int button) => KeyDown(KeyCode.Mouse0 + button);
-        public static void MouseButtonUp(int button) => KeyUp(KeyCode.Mouse0 + button);
 
         // OnApplicationFocus(hasFocus) to every active behaviour, as Unity sends it when the window gains or loses focus.
         public static void Focus(bool hasFocus)

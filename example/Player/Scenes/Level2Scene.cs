@@ -222,14 +222,7 @@ namespace RobinHood.Player.Scenes
             Set(abilities.AddComponent<BonusActivator>(), "_bonusByResources", new BonusActivator.BonusByResource[0]);
             HeroesSelection(ui, heroPrefabs, bonuses);
 
-            GameObject tooltip = Child("Tooltip", ui);
-            tooltip.AddComponent<Image>();
-            Text("Text", tooltip);
-            Set(tooltip.AddComponent<Tooltip>(), "_sprites", new[] { Sprite("tooltip_1"), Sprite("tooltip_2"), Sprite("tooltip_3"), Sprite("tooltip_4") });
-            var menu = Child("ContextMenu", ui).AddComponent<Level.ContextMenu.ContextMenu>();
-            Set(menu, "_baseTag", "HeroesFlag");
-            menu.TaskUnavailableSound = Sound("task_unavailable");
-            Set(menu, "_levelObjectClick", Sound("object_click"));
+            TooltipAndContextMenu(ui);
 
             Tutorial(ui);
             var blocked = Child("BlockedPath", ui).AddComponent<BlockedPathDrawer>();

@@ -172,15 +172,7 @@ namespace RobinHood.Player.Scenes
             Set(goodDeeds, "audio", Sound("good_deed"));
             Set(goodDeeds, "particles", Child("Particles", prefabs).AddComponent<ParticleSystem>());
 
-            GameObject tooltip = Child("Tooltip", ui);
-            tooltip.AddComponent<Image>();
-            Text("Text", tooltip);
-            Set(tooltip.AddComponent<Tooltip>(), "_sprites", new[] { Sprite("tooltip_1"), Sprite("tooltip_2"), Sprite("tooltip_3"), Sprite("tooltip_4") });
-
-            var menu = Child("ContextMenu", ui).AddComponent<Level.ContextMenu.ContextMenu>();
-            Set(menu, "_baseTag", "HeroesFlag");
-            menu.TaskUnavailableSound = Sound("task_unavailable");
-            Set(menu, "_levelObjectClick", Sound("object_click"));
+            TooltipAndContextMenu(ui);
 
             DialogsUI dialogs = Dialogs(ui);
             Tutorial(ui);
@@ -391,6 +383,20 @@ namespace RobinHood.Player.Scenes
             Set(dialogs, "_sound", Sound("dialog"));
             Button("Ok", panel, "UI_ok", dialogs.Hide);
             return dialogs;
+        }
+
+        /// <summary>The tooltip over level objects and the context menu that turns their clicks into tasks.</summary>
+        public static void TooltipAndContextMenu(GameObject ui)
+        {
+            GameObject tooltip = Child("Tooltip", ui);
+            tooltip.AddComponent<Image>();
+            Text("Text", tooltip);
+            Set(tooltip.AddComponent<Tooltip>(), "_sprites", new[] { Sprite("tooltip_1"), Sprite("tooltip_2"), Sprite("tooltip_3"), Sprite("tooltip_4") });
+
+            var menu = Child("ContextMenu", ui).AddComponent<Level.ContextMenu.ContextMenu>();
+            Set(menu, "_baseTag", "HeroesFlag");
+            menu.TaskUnavailableSound = Sound("task_unavailable");
+            Set(menu, "_levelObjectClick", Sound("object_click"));
         }
 
         public static void Tutorial(GameObject ui)
