@@ -76,13 +76,8 @@ namespace UnityEngine
     public static class Application
     {
         static string _streamingAssets;
-        public static string streamingAssetsPath { get => _streamingAssets ??= FindStreamingAssets(); set => _streamingAssets = value; }
-        static string _persistent;
-        public static string persistentDataPath
-        {
-            get => _persistent ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Belmera", productName);
-            set => _persistent = value;
-        }
+        // The host sets it; a built game keeps its data in StreamingAssets beside the program.
+        public static string streamingAssetsPath { get => _streamingAssets ??= Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); set => _streamingAssets = value; }
         public static string productName { get; set; } = "Robin Hood: Hail to the King";
         public static string version { get; set; } = "1.0";
         public static bool isEditor { get; set; }
@@ -90,24 +85,9 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static event Action quitting;
-        internal static bool QuitRequested;
         public static void Quit()
         {
-            QuitRequested = true;
             quitting?.Invoke();
-        }
-
-        // StreamingAssets next to the program, else the repository's 001_Assets/StreamingAssets above it.
-        static string FindStreamingAssets()
-        {
-            string local = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-            if (Directory.Exists(local)) return local;
-            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            {
-                string p = Path.Combine(d.FullName, "001_Assets", "StreamingAssets");
-                if (Directory.Exists(p)) return p;
-            }
-            return local;
         }
     }
 
@@ -149,9 +129,7 @@ namespace UnityEngine
         internal static bool InFrame;
 
         public static float FrameTime { get; set; } = 0.02f;
-        public static int FrameCount => Time.frameCount;
         public static event Action Frame;
-        public static bool QuitRequested => Application.QuitRequested;
         public static Texture2D CursorTexture => Cursor.Texture;
         public static IEnumerable<GameObject> AllObjects => World.Objects.Where(g => !g._destroyed).ToList();
         public static IEnumerable<string> GuiButtons => GUILayout.Shown;
@@ -169,7 +147,6 @@ namespace UnityEngine
             Time.frameCount = 0;
             Time.timeScale = 1f;
             Input.Clear();
-            Application.QuitRequested = false;
             Random.Reset();
             InFrame = false;
         }
