@@ -10,8 +10,6 @@ namespace Belmera.Utils
         [SerializeField]
         private string _sceneName = "";
 
-        public string SceneName => _sceneName;
-
         public static implicit operator string(SceneField sceneField) => sceneField?._sceneName ?? string.Empty;
     }
 }
