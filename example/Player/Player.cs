@@ -218,10 +218,13 @@ namespace RobinHood.Player
         }
 
         #region [ Objects by name ]
-        /// <summary>The active object with that name, or whose path ends with it (e.g. Options/Ok); the latest one when several fit.</summary>
+        /// <summary>The active object with that name, or whose path ends with it (e.g. Options/Ok); the latest one when several fit, or the Nth as show numbers them (Name#N).</summary>
         public GameObject Find(string name)
         {
-            GameObject found = UnityHost.AllObjects.LastOrDefault(go => go != null && go.activeInHierarchy && Fits(go, name));
+            int hash = name.LastIndexOf('#');
+            bool numbered = int.TryParse(hash > 0 ? name.Substring(hash + 1) : "", out int number);
+            List<GameObject> fitting = UnityHost.AllObjects.Where(go => go != null && go.activeInHierarchy && Fits(go, numbered ? name.Substring(0, hash) : name)).ToList();
+            GameObject found = numbered ? fitting.ElementAtOrDefault(number - 1) : fitting.LastOrDefault();
             if (found == null)
             {
                 throw new KeyNotFoundException("no active object " + name);
@@ -305,19 +308,19 @@ namespace RobinHood.Player
             return text.ToString();
         }
 
-        /// <summary>The object's name with its parent's (a root's alone), more of its path when that is not unique: what to type for it.</summary>
+        /// <summary>The object's name with its parent's (a root's alone), more of its path when that is not unique, numbered (#N) among objects of the same path: what to type for it.</summary>
         private static string ShortName(GameObject go, List<GameObject> active)
         {
             string[] path = PathOf(go).Split('/');
-            for (int length = Math.Min(2, path.Length); length < path.Length; length++)
+            List<GameObject> twins = active.Where(other => Fits(other, PathOf(go))).ToList();
+            for (int length = Math.Min(2, path.Length); ; length++)
             {
                 string name = string.Join("/", path.Skip(path.Length - length));
-                if (active.Count(other => Fits(other, name)) == 1)
+                if (length == path.Length || active.Count(other => Fits(other, name)) == twins.Count)
                 {
-                    return name;
+                    return twins.Count == 1 ? name : name + "#" + (twins.IndexOf(go) + 1);
                 }
             }
-            return string.Join("/", path);
         }
 
         private static string Describe(GameObject go)

@@ -7,9 +7,11 @@ namespace Program.Tests
     /// <summary>Jobs 13-18 in level_1, and the rules they rest on.</summary>
     public class LevelTests : PlayerTest
     {
-        private const string RobinsAbility = "BonusButton(Clone)/Button";
+        private const string JohnsAbility = "BonusButton(Clone)/Button#1";
 
-        /// <summary>A new player in level_1: the dialog read, John and then Robin chosen (Robin's ability button is the last one), both at base.</summary>
+        private const string RobinsAbility = "BonusButton(Clone)/Button#2";
+
+        /// <summary>A new player in level_1: the dialog read, John and then Robin chosen (the ability buttons in that order), both at base.</summary>
         private string Heroes(string difficulty = null)
         {
             StartAs("Robin");
@@ -94,7 +96,7 @@ namespace Program.Tests
             Assert.Contains("Food 4,", Play("wait 18"));
             // one food in 5 s alone, two under Robin's ability
             string quick = Play("click " + RobinsAbility, "wait 5");
-            Assert.Contains("Background: image robin_ability_active", quick);
+            Assert.Contains("Background#2: image robin_ability_active", quick);
             Assert.Contains("Food 6,", quick);
         }
 
@@ -103,11 +105,12 @@ namespace Program.Tests
         {
             Heroes();
             string cooling = Play("click " + RobinsAbility);
-            Assert.Contains("Background: image robin_ability_cooldown", cooling);
-            Assert.Contains("Button: button icon robin_ability fill 0.", cooling);
-            string active = Play("wait 18", "click " + RobinsAbility);
-            Assert.Contains("Background: image robin_ability_active", active);
-            Assert.Contains("Background: image robin_ability_cooldown", Play("wait 10.5"));
+            Assert.Contains("Background#2: image robin_ability_cooldown", cooling);
+            Assert.Contains("Button#2: button icon robin_ability fill 0.", cooling);
+            string active = Play("wait 18", "click " + RobinsAbility, "click " + JohnsAbility);
+            Assert.Contains("Background#2: image robin_ability_active", active);
+            Assert.Contains("Background#1: image john_ability_active", active);
+            Assert.Contains("Background#2: image robin_ability_cooldown", Play("wait 10.5"));
         }
 
         [Fact]
@@ -116,8 +119,8 @@ namespace Program.Tests
             Heroes();
             string half = Play("click Tree", "wait 4");
             Assert.Contains("GoodDeeds/Filling: image good_deeds_bar fill 0.5", half);
-            Assert.Contains("Marks/BonusMark(Clone): image ReduceBonusCooldownBonus_on", half);
-            Assert.Contains("Button: button icon robin_ability fill 1", half);
+            Assert.Contains("Marks/BonusMark(Clone)#1: image ReduceBonusCooldownBonus_on", half);
+            Assert.Contains("Button#2: button icon robin_ability fill 1", half);
         }
 
         [Fact]

@@ -18,6 +18,8 @@ namespace Program.Tests
             Assert.Contains("window \"Robin Hood: Hail to the King\" 1920x1080 full screen, cursor cursor_normal", first);
             Assert.Contains("Splash/Logo: image 1x1", first);
             Assert.Contains("Splash/Logo: image 2x1", Play("click Splash", "wait 0.5"));
+            // the next splash keeps its own 2 s after a click
+            Assert.Contains("Splash/Logo: image 2x1", Play("wait 1.5"));
             string menu = Play("wait 4");
             Assert.Contains("scene MainMenu", menu);
             Assert.Contains("AudioManager: playing main_theme", menu);
@@ -65,8 +67,7 @@ namespace Program.Tests
             StartAs("Robin");
             Assert.Contains("Players/Delete: button \"Delete\" (disabled)", Play("click Menu/Players"));
             Assert.Contains("NewPlayer/Ok: button \"OK\" (disabled)", Play("click Players/Add", "type NewPlayer/Name rOBIN"));
-            Play("type NewPlayer/Name Marian", "click NewPlayer/Ok", "click Difficulty/Ok", "click Players/Cancel");
-            string two = Play("click Menu/Players");
+            string two = Play("type NewPlayer/Name Marian", "click NewPlayer/Ok", "click Difficulty/Ok");
             Assert.Contains("Players/Player2: toggle on \"Marian\"", two);
             Assert.Contains("Players/Delete: button \"Delete\"\n", two);
             Assert.Contains("\"Hello, Robin!\"", Play("click Players/Player1", "click Players/Ok"));

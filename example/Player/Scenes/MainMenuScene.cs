@@ -8,6 +8,7 @@ using Belmera.Utils.Singleton;
 using Level;
 using Main;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static RobinHood.Player.Scenes.SceneBuilder;
 
@@ -64,6 +65,8 @@ namespace RobinHood.Player.Scenes
             Set(profiles, "_deletePlayer", Button("Delete", panel, "UI_delete", profiles.DeleteSelectedPlayer));
             Button("Ok", panel, "UI_ok", profiles.ChangeSelectedPlayer);
             Button("Cancel", panel, "UI_cancel", profiles.Close);
+            // a window brought back from under another (after Add) gets no Show: the list is brought up to date when it shows
+            panel.AddComponent<Shown>().Listeners.AddListener(profiles.UpdateUI);
 
             var options = Window<Options>("Options", windows, out panel);
             Set(options, "_soundSlider", Slider("Sound", panel, options.OnSoundChange));
@@ -178,5 +181,13 @@ namespace RobinHood.Player.Scenes
             Button("Close", panel, "UI_close", walkthrough.Close);
             return walkthrough;
         }
+    }
+
+    /// <summary>A scene's event for an object that becomes active.</summary>
+    public class Shown : MonoBehaviour
+    {
+        public UnityEvent Listeners = new UnityEvent();
+
+        private void OnEnable() => Listeners.Invoke();
     }
 }

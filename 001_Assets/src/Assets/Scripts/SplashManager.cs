@@ -80,7 +80,7 @@ public class SplashManager : MonoBehaviour
             splash.Image = Sprite.Create(texture as Texture2D,
                 new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
-        StartCoroutine(ShowNextSplash());
+        _splashCoroutine = StartCoroutine(ShowNextSplash());
     }
 
     public void ClickSplash()
