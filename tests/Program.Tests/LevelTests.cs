@@ -160,6 +160,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Level2_EndsWithItsWinMenuWhenItsChestIsOpened()
+        {
+            StartAs("Robin");
+            // the bridge mended, the chest opened while Ketl sleeps
+            string won = Play("load level_2", "wait 1", "click HeroesSelection/Robin", "click HeroesSelection/John", "click HeroesSelection/Ok", "wait 1", "click Bridge", "wait 12", "click Chest", "wait 7");
+            Assert.Contains("Win/Score: \"Your score: 390\"", won);
+            Assert.Contains("Win/DeveloperScore: \"Developer score: 4200\"", won);
+            Assert.Contains("LevelTooltip/Score: \"Your score: 390\"", Play("click Win/Map", "wait 1", "enter Level2"));
+        }
+
+        [Fact]
         public void Stars_FollowTheStarTimesInEasyMode()
         {
             Heroes("Easy");

@@ -179,6 +179,12 @@ namespace Program.Tests
             Assert.Contains("Walkthrough/Guide: image 1x1", guide);
             Assert.Contains("Walkthrough/Description: \"Level 1: gather food and wood", guide);
             Assert.Contains("Heroes/Hero3: image Tuck", guide);
+            // the last guide viewed is the one shown next time
+            ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_2").Complete = true;
+            Play("click Walkthrough/Close", "click Menu/Walkthrough", "click Walkthrough/Level2", "click Walkthrough/Close");
+            string last = Play("click Menu/Walkthrough");
+            Assert.Contains("Walkthrough/Level2: toggle on \"Level 2\"\n", last);
+            Assert.Contains("Walkthrough/Description: \"Level 2: mend the bridge", last);
         }
     }
 }

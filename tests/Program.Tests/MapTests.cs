@@ -98,6 +98,10 @@ namespace Program.Tests
             Assert.Contains("Achievements/Achievement_hob: image achievement_locked", map);
             Assert.Contains("AchievementTooltip/Description: \"<size=30><color=#0c4e07>Chapter 1</color></size>\\n<color=#45240c>Complete chapter 1</color>\\n<color=#45240c>1/3</color>\"",
                 Play("enter Achievement_chapter1"));
+            // Sharp eye counts the hidden objects found
+            Assert.Contains("<color=#45240c>0/129</color>", Play("exit Achievement_chapter1", "enter Achievement_hob"));
+            Play("load level_1", "wait 2", "click Dialog/Ok", "click HeroesSelection/John", "click HeroesSelection/Robin", "click HeroesSelection/Ok", "click HiddenObject", "load Map", "wait 1");
+            Assert.Contains("<color=#45240c>1/129</color>", Play("enter Achievement_hob"));
         }
 
         [Fact]

@@ -7,26 +7,27 @@ namespace Program.Tests
     /// <summary>Job 12: upgrades on the meta screen, and the rule it rests on.</summary>
     public class MetaTests : PlayerTest
     {
-        private string ToMeta(int gold, int hiddenObjects = 0)
+        private string ToMeta()
         {
-            StartAs("Robin");
-            var profile = ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
-            profile.SavePersistentResourceCount("Persistent_Gold", gold);
-            for (int i = 1; i <= hiddenObjects; i++)
-            {
-                profile.SavePersistentResourceCount("Hob01" + i, 1);
-            }
             return Play("click Menu/Play", "wait 1", "click Menu/Upgrades", "wait 1");
         }
 
         [Fact]
         public void Upgrades_CostGoldRaiseTheLevelAndTheMapIsBackAfterward()
         {
-            string meta = ToMeta(150, 3);
-            Assert.Contains("Meta/Money: \"Your gold: <sprite=\"Gold\" index=0> 150\"", meta);
+            StartAs("Robin");
+            for (int i = 1; i <= 3; i++)
+            {
+                ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().SavePersistentResourceCount("HOB01" + i, 1);
+            }
+            // the bonus level's two chests pay 50 gold each, the player's once it is won
+            string won = Play("load bonus_1", "wait 1", "click HeroesSelection/Robin", "click HeroesSelection/John", "click HeroesSelection/Ok", "wait 2", "click Chest1", "click Chest2", "wait 6");
+            Assert.Contains("Win/Found: \"Gold found: 100/100\"", won);
+            string meta = Play("click Win/Map", "wait 1", "click Menu/Upgrades", "wait 1");
+            Assert.Contains("Meta/Money: \"Your gold: <sprite=\"Gold\" index=0> 100\"", meta);
             Assert.Contains("Robin/Level: \"1/5\"", meta);
             string bought = Play("click Robin/Upgrade");
-            Assert.Contains("Meta/Money: \"Your gold: <sprite=\"Gold\" index=0> 50\"", bought);
+            Assert.Contains("Meta/Money: \"Your gold: <sprite=\"Gold\" index=0> 0\"", bought);
             Assert.Contains("Robin/Level: \"2/5\"", bought);
             Assert.Contains("Robin/Effects: \"Work speed +10%\\nDuration: 12 s\\nCooldown: 55 s\"", bought);
             Assert.Contains("Robin/Cost: \"<sprite=\"Gold\" index=0>200\"", bought);
@@ -42,7 +43,9 @@ namespace Program.Tests
         [Fact]
         public void Upgrade_IsRefusedWhenTheGoldIsShort()
         {
-            Assert.Contains("Robin/Upgrade: button \"Upgrade\" (disabled)", ToMeta(99));
+            StartAs("Robin");
+            ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().SavePersistentResourceCount("Persistent_Gold", 99);
+            Assert.Contains("Robin/Upgrade: button \"Upgrade\" (disabled)", ToMeta());
             string refused = Play("click Robin/Upgrade");
             Assert.Contains("Robin/Level: \"1/5\"", refused);
             Assert.Contains("<sprite=\"Gold\" index=0> 99\"", refused);

@@ -15,6 +15,7 @@ namespace RobinHood.Player.Scenes
             UnityHost.RegisterScene("Meta", MetaScene.Build);
             UnityHost.RegisterScene("level_1", LevelScene.Build);
             UnityHost.RegisterScene("level_2", Level2Scene.Build);
+            UnityHost.RegisterScene("bonus_1", BonusScene.Build);
         }
     }
 }

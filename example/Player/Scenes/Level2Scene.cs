@@ -242,6 +242,7 @@ namespace RobinHood.Player.Scenes
             Text("Title", pausePanel, "UI_options");
             Button("Close", pausePanel, "UI_close", pause.Close);
             Button("Menu", ui, null, pause.Show, Sprite("menu")).gameObject.AddComponent<EscapeButton>();
+            Windows(ui);
 
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.SetActive(false);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Belmera.Common.Triggers;
 using Belmera.Game.Level;
 using Belmera.Game.LevelObject;
+using Belmera.Game.LevelObject.Components.Producer.ResourceValueProducer;
 using Belmera.Game.Resources;
 using Belmera.Utils.Tags;
 using Level;
@@ -43,7 +44,7 @@ namespace RobinHood.Player.Scenes
                     _level2World = _world;
                     _level2 = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
                     _level2.name = "level_2";
-                    Set(_level2, "_resources", new List<ResourceValue> { new ResourceValue { Resource = Resource("Heroes"), Count = 0f }, new ResourceValue { Resource = Resource("Food"), Count = 3f }, new ResourceValue { Resource = Resource("Sword"), Count = 0f } });
+                    Set(_level2, "_resources", new List<ResourceValue> { new ResourceValue { Resource = Resource("Heroes"), Count = 0f }, new ResourceValue { Resource = Resource("Food"), Count = 3f }, new ResourceValue { Resource = Resource("Sword"), Count = 0f }, new ResourceValue { Resource = Resource("Gold"), Count = 0f } });
                     Set(_level2, "_heroTimeOfArrival", new[] { 0f, 0.5f });
                     Set(_level2, "_restrictedHeroes", new GameObject[0]);
                     Set(_level2, "_levelPrefixKey", "UI_level");
@@ -60,13 +61,25 @@ namespace RobinHood.Player.Scenes
                     Set(_level2, "_tutorials", new List<Tutorial>());
                     Set(_level2, "_levelEndTrigger", StateTrigger("Level2End", "Chest", 1, "Opened"));
                     _level2.LevelType = LevelTypes.level;
-                    _level2.HobResource = Resource("Hob");
+                    _level2.HobResource = Resource("HOB");
                 }
                 return _level2;
             }
         }
 
-        /// <summary>A resource by its name (Heroes, Wood, Food, Gold, Hob, Robin_upgrade...), the same object wherever it is used.</summary>
+        private static CountryHeroesLevelConfig _bonus1;
+
+        /// <summary>The config of bonus_1, a looting level: the heroes open the sheriff's two chests for their gold; it ends when both have paid.</summary>
+        public static CountryHeroesLevelConfig Bonus1
+        {
+            get
+            {
+                Fresh();
+                return _bonus1 != null ? _bonus1 : _bonus1 = BuildBonus1();
+            }
+        }
+
+        /// <summary>A resource by its name (Heroes, Wood, Food, Gold, HOB, Robin_upgrade...), the same object wherever it is used.</summary>
         public static Resource Resource(string name)
         {
             Fresh();
@@ -114,8 +127,39 @@ namespace RobinHood.Player.Scenes
             }
             _world = new GameObject("LevelConfigs");
             Object.DontDestroyOnLoad(_world);
-            _level1 = null;
+            _level1 = _bonus1 = null;
             _resources.Clear();
+        }
+
+        private static CountryHeroesLevelConfig BuildBonus1()
+        {
+            var config = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
+            config.name = "bonus_1";
+            Set(config, "_resources", new List<ResourceValue> { new ResourceValue { Resource = Resource("Heroes"), Count = 0f }, new ResourceValue { Resource = Resource("Gold"), Count = 0f } });
+            Set(config, "_heroTimeOfArrival", new[] { 0f, 0.5f });
+            Set(config, "_restrictedHeroes", new GameObject[0]);
+            Set(config, "_levelPrefixKey", "UI_level");
+            Set(config, "_levelNum", "1");
+            Set(config, "_threeStarsTime", 60f);
+            Set(config, "_twoStarsTime", 90f);
+            Set(config, "_oneStarTime", 120f);
+            Set(config, "_bestScore", 2500);
+            Set(config, "_numForHobs", 1);
+            Set(config, "_isBonus", true);
+            config.GoldOnLevel = 100;
+            config.Chapter = 1;
+            config.LevelType = LevelTypes.looting;
+            config.SettingType = SettingTypes.sherwood;
+            Set(config, "_winConditions", new List<LevelGoal>());
+            Set(config, "_dialogs", new List<Dialog>());
+            Set(config, "_tutorials", new List<Tutorial>());
+            var looted = ScriptableObject.CreateInstance<ResourceValueProducerComponentTrigger>();
+            looted.name = "Bonus1End";
+            Set(looted, "_neededCount", 2);
+            Set(looted, "_eventType", ResourceValueProducerComponentEventType.Produced);
+            Set(looted, "_levelObjectTags", Tags("Loot"));
+            Set(config, "_levelEndTrigger", looted);
+            return config;
         }
 
         private static CountryHeroesLevelConfig BuildLevel1()
@@ -142,7 +186,7 @@ namespace RobinHood.Player.Scenes
             config.Chapter = 1;
             config.LevelType = LevelTypes.level;
             config.SettingType = SettingTypes.sherwood;
-            config.HobResource = Resource("Hob");
+            config.HobResource = Resource("HOB");
 
             var goal = new LevelGoal();
             Set(goal, "_trigger", StateTrigger("GoalsDone", "Goal", 2, "Repaired", "Opened"));

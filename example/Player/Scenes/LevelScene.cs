@@ -31,7 +31,7 @@ namespace RobinHood.Player.Scenes
     /// <summary>Level 1: heroes chop the tree for wood and mend the bridge; a field and a bush produce, a chest waits beyond the river.</summary>
     public static class LevelScene
     {
-        private static readonly string[] HeroNames = { "Robin", "John", "Tuck" };
+        public static readonly string[] HeroNames = { "Robin", "John", "Tuck" };
 
         /// <summary>The upgrade levels of an ability, as Meta sells them.</summary>
         private static readonly int[] Levels = { 0, 1, 2, 3, 4 };
@@ -424,7 +424,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>What shows at the end and when something is found: achievements, the win menu, the hidden object's window.</summary>
-        private static void Windows(GameObject ui)
+        public static void Windows(GameObject ui)
         {
             GameObject popup = Child("AchievementPopup", ui);
             popup.transform.localPosition = new Vector3(-200, 0, 0);

@@ -158,21 +158,26 @@ namespace RobinHood.Player.Scenes
             var levels = panel.AddComponent<ToggleGroup>();
             levels.allowSwitchOff = true;
 
-            var level1 = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
-            level1.name = "level_1";
-            Set(level1, "_levelPrefixKey", "UI_level");
-            Set(level1, "_levelNum", "1");
-            Set(level1, "_numForHobs", 1);
-            level1.LevelType = LevelTypes.level;
+            // a guide per level, selectable once its level is complete
+            var guides = new WalkthroughLevel[2];
+            for (int i = 0; i < guides.Length; i++)
+            {
+                var level = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
+                level.name = "level_" + (i + 1);
+                Set(level, "_levelPrefixKey", "UI_level");
+                Set(level, "_levelNum", (i + 1).ToString());
+                Set(level, "_numForHobs", i + 1);
+                level.LevelType = LevelTypes.level;
 
-            Toggle toggle = Toggle("Level1", panel, null, levels, _ => walkthrough.ShowSelectedLevel());
-            Text("Label", toggle.gameObject);
-            var guide = toggle.gameObject.AddComponent<WalkthroughLevel>();
-            Set(guide, "_levelConfig", level1);
-            Set(guide, "_activateAfterLevel", "level_1");
-            guide.Heroes = new List<Heroes> { Heroes.Robin, Heroes.John, Heroes.Tuck };
+                Toggle toggle = Toggle("Level" + (i + 1), panel, null, levels, _ => walkthrough.ShowSelectedLevel());
+                Text("Label", toggle.gameObject);
+                guides[i] = toggle.gameObject.AddComponent<WalkthroughLevel>();
+                Set(guides[i], "_levelConfig", level);
+                Set(guides[i], "_activateAfterLevel", level.name);
+                guides[i].Heroes = new List<Heroes> { Heroes.Robin, Heroes.John, Heroes.Tuck };
+            }
 
-            Set(walkthrough, "_walkthroughLevels", new[] { guide });
+            Set(walkthrough, "_walkthroughLevels", guides);
             Set(walkthrough, "_levelImage", Image("Guide", panel));
             Set(walkthrough, "_levelDescription", Text("Description", panel));
             GameObject heroes = Child("Heroes", panel);

@@ -43,7 +43,7 @@ namespace RobinHood.Player.Scenes
             {
                 LevelButton("Level1", content, LevelConfigs.Level1, "level_1", new Vector3(-600, -300)),
                 LevelButton("Level2", content, LevelConfigs.Level2, "level_1", new Vector3(0, 100)),
-                LevelButton("Bonus1", content, Bonus1(), "level_1", new Vector3(700, 400))
+                LevelButton("Bonus1", content, LevelConfigs.Bonus1, "level_1", new Vector3(700, 400))
             };
             GameObject bonus = buttons[2].gameObject;
             Set(bonus.AddComponent<StarsCheck>(), "_starsToActivate", 5);
@@ -89,28 +89,6 @@ namespace RobinHood.Player.Scenes
                 Image("Hob", go).gameObject.AddComponent<HiddenObjectIcon>();
             }
             return levelButton;
-        }
-
-        private static CountryHeroesLevelConfig Bonus1()
-        {
-            CountryHeroesLevelConfig config = Config("bonus_1", LevelTypes.bonus, "1", 2500);
-            Set(config, "_isBonus", true);
-            config.GoldOnLevel = 100;
-            return config;
-        }
-
-        private static CountryHeroesLevelConfig Config(string name, LevelTypes type, string number, int bestScore)
-        {
-            var config = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
-            config.name = name;
-            Set(config, "_levelPrefixKey", "UI_level");
-            Set(config, "_levelNum", number);
-            Set(config, "_bestScore", bestScore);
-            Set(config, "_numForHobs", int.Parse(number));
-            config.Chapter = 1;
-            config.LevelType = type;
-            config.SettingType = SettingTypes.sherwood;
-            return config;
         }
 
         private static void BuildTooltips(GameObject root)

@@ -28,7 +28,7 @@ namespace RobinHood.Player.Scenes
                 UpgradeField(hero, abilities);
             }
 
-            Resource hob = LevelConfigs.Resource("Hob");
+            Resource hob = LevelConfigs.Resource("HOB");
             var hobCounter = Text("HobCount", root).gameObject.AddComponent<HobCounter>();
             Set(hobCounter, "resource", hob);
             Set(hobCounter, "postfix", "/6");
