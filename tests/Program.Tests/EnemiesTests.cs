@@ -44,6 +44,10 @@ namespace Program.Tests
             Assert.Contains("World/John(Clone): state RunToBase", hit);
             Assert.Contains("World/Tower: state Standing (task queued)", hit);
             Assert.Contains("World/Robin(Clone): state Work", hit);
+            // the tower's only work point is taken: a click says so and draws the way there
+            string busy = Play("click Tower");
+            Assert.Contains("Tooltip/Text: \"There is no path\"", busy);
+            Assert.Contains("BlockedPath/Free(Clone)#3: image path_free", busy);
         }
 
         [Fact]

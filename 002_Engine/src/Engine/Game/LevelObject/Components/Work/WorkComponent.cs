@@ -65,15 +65,25 @@ namespace Belmera.Game.LevelObject.Components.Work
             return _occupiedWorkpoints.Keys.FirstOrDefault() ?? Workpoints.FirstOrDefault();
         }
 
-        /// <summary>The free work point with the shortest path from the given edges, and that path's length.</summary>
+        /// <summary>
+        /// The free work point with the shortest path from the given edges, and that path's length. Ignoring what
+        /// blocks the way (to show it), a work point is given even when all are taken: the nearest one.
+        /// </summary>
         public (NavGraphPoint point, float distance) GetNearestFreeWaypointWithDistance(List<NavGraphEdge> fromEdges,
             bool ignoreBlocked = false, IEnumerable<NavGraphPoint> taken = null)
+        {
+            (NavGraphPoint point, float distance) nearest = GetNearestWaypoint(fromEdges, ignoreBlocked, taken, false);
+            return nearest.point == null && ignoreBlocked ? GetNearestWaypoint(fromEdges, true, taken, true) : nearest;
+        }
+
+        private (NavGraphPoint point, float distance) GetNearestWaypoint(List<NavGraphEdge> fromEdges, bool ignoreBlocked,
+            IEnumerable<NavGraphPoint> taken, bool takenToo)
         {
             (NavGraphPoint point, float distance) nearest = (null, float.MaxValue);
             NavGraph navGraph = SceneSingleton<NavGraph>.Instance;
             foreach (NavGraphPoint workpoint in Workpoints)
             {
-                if (workpoint == null || _occupiedWorkpoints.ContainsKey(workpoint) || (taken != null && taken.Contains(workpoint)))
+                if (workpoint == null || (!takenToo && (_occupiedWorkpoints.ContainsKey(workpoint) || (taken != null && taken.Contains(workpoint)))))
                 {
                     continue;
                 }
