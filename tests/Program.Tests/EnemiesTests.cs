@@ -51,6 +51,31 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Machines_BallistaMangonelAndTrebuchetHitTheirTargets_TheSiegeTowerAlertsTheLookout()
+        {
+            const string lookoutCalm = "Lookout/Alert: sprite alert at (8, 4, 0) rotation (0, 0, 0) scale (1, 1, 1)";
+            Assert.Contains(lookoutCalm, Level2());
+            // the siege tower rolls up (14 s after the load): the lookout's trigger hears it, his alert pulses
+            string rolling = Play("wait 12.4");
+            Assert.Contains("World/SiegeTower: state Processing", rolling);
+            Assert.DoesNotContain(lookoutCalm, rolling);
+
+            // the ballista smashes the sawmill where Robin chops: the chopping stops; then the mangonel breaches the rampart
+            Assert.Contains("World/Sawmill: state Working (task queued)", Play("click Sawmill", "wait 7"));
+            string smashed = Play("wait 4.6");
+            Assert.Contains("World/Sawmill: state Smashed sprite", smashed);
+            Assert.Contains("World/Robin(Clone): state RunToBase", smashed);
+            Assert.Contains("World/Rampart: state Standing", smashed);
+            Assert.Contains("World/Rampart: state Breached", Play("wait 2.6"));
+
+            // both heroes sent to mend, the trebuchet nets one on his way: his task is cancelled, the other's goes on; he is let go later
+            string netted = Play("click Sawmill", "click Rampart", "wait 1.4");
+            Assert.Matches(@"World/(Robin|John)\(Clone\): state Caught", netted);
+            Assert.Single(new[] { "World/Sawmill: state Smashed (task queued)", "World/Rampart: state Breached (task queued)" }, netted.Contains);
+            Assert.DoesNotContain("state Caught", Play("wait 5"));
+        }
+
+        [Fact]
         public void Sentinel_BansOnlyWhatIsInItsViewAndUndoesItWhenItSleeps()
         {
             string watching = Level2();

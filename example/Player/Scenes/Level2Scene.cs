@@ -27,8 +27,9 @@ using Task = Belmera.Game.TaskManagement.Task;
 namespace RobinHood.Player.Scenes
 {
     /// <summary>
-    /// Level 2, under siege: a catapult shoots at the free buildings, a siege tower breaks the gates, a ram moves up;
-    /// four sentinels watch objects (fear, ban, slowdown, Ketl); the level objects carry the game's behaviours.
+    /// Level 2, under siege: a catapult and a ballista shoot at the free buildings, a mangonel breaches the wall, a trebuchet
+    /// nets heroes, a siege tower breaks the gates (a lookout hears it), a ram moves up; four sentinels watch objects (fear,
+    /// ban, slowdown, Ketl); the level objects carry the game's behaviours.
     /// </summary>
     public static class Level2Scene
     {
@@ -207,6 +208,32 @@ namespace RobinHood.Player.Scenes
             Delays(ram, ("Idle", 2f, "Run"));
             OnState(ram, "RunFinished", 0.2f, () => ram.DispatchEvent(LevelObjectEventType.GenericEvent));
 
+            // the ballista shoots at the sawmill (two work points, so free while one hero works there): the work there stops
+            LevelObject sawmill = Thing("Sawmill", world, new Vector2(5, -1), "Sawmill", null, "Working", State("Working", HeroTask("Chop"), "Working"), State("Smashed", mend, "Working"));
+            WorkAt(sawmill, new Vector2(4.5f, -2), ("Working", 8f, null), ("Smashed", 2f, null));
+            Point("Workpoint2", sawmill.gameObject, new Vector2(5.5f, -2));
+            GizbornTarget<GenerationTarget>(sawmill.gameObject, "Smashed", "Working");
+            Machine<GizbornBallista>("Ballista", world, new Vector2(-6, 4), 24f, "Crank", "Sight", "Loose", LevelObjectEventType.OnTrigger3);
+
+            // level 18's catapult, the mangonel, breaches every free wall at once; its crew calls them out as it trains (the animation's event)
+            LevelObject rampart = Thing("Rampart", world, new Vector2(3, -1), "Rampart", null, "Standing", State("Standing"), State("Breached", mend, "Standing"));
+            WorkAt(rampart, new Vector2(3, -2), ("Breached", 3f, null));
+            Set(GizbornTarget<WallEpics_lvl_18_Target>(rampart.gameObject, "Breached", "Standing"), "statesActions", States("Breached"));
+            var mangonel = Machine<CatapultaEpics_lvl_18_Gizborn>("Mangonel", world, new Vector2(9, 4), 28f, "Stow", "Train", "Bombard", null);
+            Set(mangonel, "statesActions", States("Bombard"));
+            OnState(mangonel.GetComponent<LevelObject>(), "Train", 0f, () => typeof(BaseGizborn).GetMethod("CalculateListTargets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mangonel, null));
+
+            // the trebuchet, while two heroes or more are about, nets one of them: his task is cancelled (see Hero2)
+            Machine<GizbornTrebuchet>("Trebuchet", world, new Vector2(-9, 5), 29.5f, "Haul", "Swing", "Hurl", LevelObjectEventType.STATE_END);
+
+            // a lookout on the wall sounds the alarm (its icon pulses) while the siege tower rolls up
+            var siegeRolls = ScriptableObject.CreateInstance<GizbornMechanismTrigger>();
+            siegeRolls.name = "SiegeTowerRolls";
+            Set(siegeRolls, "_eventType", GizbornMechanismEventType.Update);
+            SentinelsBan lookout = Sentinel<SentinelsBan>("Lookout", world, new Vector2(8, 3), 5f);
+            Set(lookout, "triggerBridges", siegeRolls);
+            Set(lookout, "triggerProductionBuilding", siegeRolls);
+
             GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero2(name, prefabs));
             Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", 10f, "Field", 2f);
             Bonus johnBonus = Bonus<Bonus>("JohnWorkBonus", 10f, null);
@@ -286,6 +313,12 @@ namespace RobinHood.Player.Scenes
             Set(particles, "robinParticles", Hidden(Sprite2D("RobinParticles", hero, Vector2.zero, "sparkles_green")));
             Set(particles, "johnParticles", Hidden(Sprite2D("JohnParticles", hero, Vector2.zero, "sparkles_gold")));
             hero.transform.Find("Load").gameObject.AddComponent<SpriteFadeEffect>();
+            // the trebuchet's target while a path leads to his work point (on him); netted, he is let go a while later
+            LevelObject levelObject = hero.GetComponent<LevelObject>();
+            WorkAt(levelObject, Vector2.zero);
+            hero.AddComponent<CircleCollider2D>();
+            GizbornTarget<HeroesTarget>(hero, "Caught", "Idle");
+            Delays(levelObject, ("Caught", 5f, "RunToBase"));
             return hero;
         }
 
@@ -328,6 +361,33 @@ namespace RobinHood.Player.Scenes
             Set(check, "nameState", "Burning");
             Set(check, "tagCollection", LevelConfigs.Tags("Gizborn"));
             return target;
+        }
+
+        /// <summary>A target of a siege machine: hit, it takes the first state; it may be hit again once in the second.</summary>
+        private static T GizbornTarget<T>(GameObject go, string hit, string free) where T : BaseGizbornTarget
+        {
+            var target = go.AddComponent<T>();
+            Set(target, "stateAction", hit);
+            Set(target, "statesCheckChange", States(free));
+            return target;
+        }
+
+        /// <summary>A siege machine: it waits, aims (its danger sign shows while it has a target), shoots and waits again; the shot is its animation's event.</summary>
+        private static T Machine<T>(string name, GameObject parent, Vector2 position, float wait, string load, string aim, string shoot, LevelObjectEventType? shot) where T : BaseGizborn
+        {
+            LevelObject machine = Thing(name, parent, position, name, null, load, State(load), State(aim), State(shoot));
+            var gizborn = machine.gameObject.AddComponent<T>();
+            Set(gizborn, "stateReturn", load);
+            Set(gizborn, "stateCheckTarget", aim);
+            Set(gizborn, "stateFireHeroes", shoot);
+            Set(gizborn, "stateClosedDanger", States(load));
+            Set(gizborn, "dangerSigh", Hidden(Sprite2D("Danger", machine.gameObject, position + Vector2.up, "danger")));
+            Delays(machine, (load, wait, aim), (aim, 1f, shoot), (shoot, 1f, load));
+            if (shot != null)
+            {
+                OnState(machine, shoot, 0.5f, () => machine.DispatchEvent(shot.Value));
+            }
+            return gizborn;
         }
 
         private static LevelObject Gate(string name, GameObject parent, Vector2 position, Task mend)
