@@ -51,14 +51,14 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void Machines_BallistaMangonelAndTrebuchetHitTheirTargets_TheSiegeTowerAlertsTheLookout()
+        public void Machines_BallistaMangonelAndTrebuchetHitTheirTargets_TheSiegeTowerTriggersTheTutorial()
         {
-            const string lookoutCalm = "Lookout/Alert: sprite alert at (8, 4, 0) rotation (0, 0, 0) scale (1, 1, 1)";
-            Assert.Contains(lookoutCalm, Level2());
-            // the siege tower rolls up (14 s after the load): the lookout's trigger hears it, his alert pulses
+            const string hint = "Left/Text: \"The siege tower rolls up! Mend the gates it breaks.\"";
+            Assert.DoesNotContain(hint, Level2());
+            // the siege tower rolls up (14 s after the load): its trigger shows the tutorial's hint at the gates
             string rolling = Play("wait 12.4");
             Assert.Contains("World/SiegeTower: state Processing", rolling);
-            Assert.DoesNotContain(lookoutCalm, rolling);
+            Assert.Contains(hint, rolling);
 
             // the ballista smashes the sawmill where Robin chops: the chopping stops; then the mangonel breaches the rampart
             Assert.Contains("World/Sawmill: state Working (task queued)", Play("click Sawmill", "wait 7"));

@@ -28,7 +28,7 @@ namespace RobinHood.Player.Scenes
 {
     /// <summary>
     /// Level 2, under siege: a catapult and a ballista shoot at the free buildings, a mangonel breaches the wall, a trebuchet
-    /// nets heroes, a siege tower breaks the gates (a lookout hears it), a ram moves up; four sentinels watch objects (fear,
+    /// nets heroes, a siege tower breaks the gates, a ram moves up; four sentinels watch objects (fear,
     /// ban, slowdown, Ketl); the level objects carry the game's behaviours.
     /// </summary>
     public static class Level2Scene
@@ -225,14 +225,6 @@ namespace RobinHood.Player.Scenes
 
             // the trebuchet, while two heroes or more are about, nets one of them: his task is cancelled (see Hero2)
             Machine<GizbornTrebuchet>("Trebuchet", world, new Vector2(-9, 5), 29.5f, "Haul", "Swing", "Hurl", LevelObjectEventType.STATE_END);
-
-            // a lookout on the wall sounds the alarm (its icon pulses) while the siege tower rolls up
-            var siegeRolls = ScriptableObject.CreateInstance<GizbornMechanismTrigger>();
-            siegeRolls.name = "SiegeTowerRolls";
-            Set(siegeRolls, "_eventType", GizbornMechanismEventType.Update);
-            SentinelsBan lookout = Sentinel<SentinelsBan>("Lookout", world, new Vector2(8, 3), 5f);
-            Set(lookout, "triggerBridges", siegeRolls);
-            Set(lookout, "triggerProductionBuilding", siegeRolls);
 
             GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero2(name, prefabs));
             Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", 10f, "Field", 2f);

@@ -7,6 +7,7 @@ using Belmera.Game.Resources;
 using Belmera.Utils.Tags;
 using Level;
 using Level.Dialogs;
+using Level.Gizborn;
 using Level.Tutorial;
 using UnityEngine;
 using static RobinHood.Player.Scenes.SceneBuilder;
@@ -58,7 +59,15 @@ namespace RobinHood.Player.Scenes
                     _level2.SettingType = SettingTypes.sherwood;
                     Set(_level2, "_winConditions", new List<LevelGoal>());
                     Set(_level2, "_dialogs", new List<Dialog>());
-                    Set(_level2, "_tutorials", new List<Tutorial>());
+                    // as the siege tower rolls up, the tutorial points at the gates it will break
+                    var siegeRolls = ScriptableObject.CreateInstance<GizbornMechanismTrigger>();
+                    siegeRolls.name = "SiegeTowerRolls";
+                    Set(siegeRolls, "_eventType", GizbornMechanismEventType.Processing);
+                    var siegeHint = new Tutorial();
+                    Set(siegeHint, "_trigger", siegeRolls);
+                    Set(siegeHint, "_text", "level_2_siege");
+                    Set(siegeHint, "_tagCollection", Tags("Gate"));
+                    Set(_level2, "_tutorials", new List<Tutorial> { siegeHint });
                     Set(_level2, "_levelEndTrigger", StateTrigger("Level2End", "Chest", 1, "Opened"));
                     _level2.LevelType = LevelTypes.level;
                     _level2.HobResource = Resource("HOB");
