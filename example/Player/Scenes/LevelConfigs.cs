@@ -43,33 +43,13 @@ namespace RobinHood.Player.Scenes
                 if (_level2 == null || _level2World != _world)
                 {
                     _level2World = _world;
-                    _level2 = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
-                    _level2.name = "level_2";
-                    Set(_level2, "_resources", new List<ResourceValue> { new ResourceValue { Resource = Resource("Heroes"), Count = 0f }, new ResourceValue { Resource = Resource("Food"), Count = 3f }, new ResourceValue { Resource = Resource("Sword"), Count = 0f }, new ResourceValue { Resource = Resource("Gold"), Count = 0f } });
-                    Set(_level2, "_heroTimeOfArrival", new[] { 0f, 0.5f });
-                    Set(_level2, "_restrictedHeroes", new GameObject[0]);
-                    Set(_level2, "_levelPrefixKey", "UI_level");
-                    Set(_level2, "_levelNum", "2");
-                    Set(_level2, "_threeStarsTime", 90f);
-                    Set(_level2, "_twoStarsTime", 120f);
-                    Set(_level2, "_oneStarTime", 180f);
-                    Set(_level2, "_bestScore", 4200);
-                    Set(_level2, "_numForHobs", 2);
-                    _level2.Chapter = 1;
-                    _level2.SettingType = SettingTypes.sherwood;
-                    Set(_level2, "_winConditions", new List<LevelGoal>());
-                    Set(_level2, "_dialogs", new List<Dialog>());
+                    _level2 = Config("level_2", "2", 2, LevelTypes.level, new[] { 0f, 0.5f }, new[] { 90f, 120f, 180f }, 4200, ("Heroes", 0f), ("Food", 3f), ("Sword", 0f), ("Gold", 0f));
                     // as the siege tower rolls up, the tutorial points at the gates it will break
                     var siegeRolls = ScriptableObject.CreateInstance<GizbornMechanismTrigger>();
                     siegeRolls.name = "SiegeTowerRolls";
                     Set(siegeRolls, "_eventType", GizbornMechanismEventType.Processing);
-                    var siegeHint = new Tutorial();
-                    Set(siegeHint, "_trigger", siegeRolls);
-                    Set(siegeHint, "_text", "level_2_siege");
-                    Set(siegeHint, "_tagCollection", Tags("Gate"));
-                    Set(_level2, "_tutorials", new List<Tutorial> { siegeHint });
+                    Set(_level2, "_tutorials", new List<Tutorial> { Hint(siegeRolls, "level_2_siege", "Gate") });
                     Set(_level2, "_levelEndTrigger", StateTrigger("Level2End", "Chest", 1, "Opened"));
-                    _level2.LevelType = LevelTypes.level;
                     _level2.HobResource = Resource("HOB");
                 }
                 return _level2;
@@ -140,28 +120,35 @@ namespace RobinHood.Player.Scenes
             _resources.Clear();
         }
 
-        private static CountryHeroesLevelConfig BuildBonus1()
+        /// <summary>A level's config as its asset starts: its number, hidden objects' number, type, heroes' arrival times, star times, developer score and resources; no goals, dialogs or tutorials.</summary>
+        private static CountryHeroesLevelConfig Config(string name, string number, int hobs, LevelTypes type, float[] arrivals, float[] starTimes, int bestScore, params (string name, float count)[] resources)
         {
             var config = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
-            config.name = "bonus_1";
-            Set(config, "_resources", new List<ResourceValue> { new ResourceValue { Resource = Resource("Heroes"), Count = 0f }, new ResourceValue { Resource = Resource("Gold"), Count = 0f } });
-            Set(config, "_heroTimeOfArrival", new[] { 0f, 0.5f });
+            config.name = name;
+            Set(config, "_resources", new List<ResourceValue>(System.Array.ConvertAll(resources, resource => new ResourceValue { Resource = Resource(resource.name), Count = resource.count })));
+            Set(config, "_heroTimeOfArrival", arrivals);
             Set(config, "_restrictedHeroes", new GameObject[0]);
             Set(config, "_levelPrefixKey", "UI_level");
-            Set(config, "_levelNum", "1");
-            Set(config, "_threeStarsTime", 60f);
-            Set(config, "_twoStarsTime", 90f);
-            Set(config, "_oneStarTime", 120f);
-            Set(config, "_bestScore", 2500);
-            Set(config, "_numForHobs", 1);
-            Set(config, "_isBonus", true);
-            config.GoldOnLevel = 100;
-            config.Chapter = 1;
-            config.LevelType = LevelTypes.looting;
-            config.SettingType = SettingTypes.sherwood;
+            Set(config, "_levelNum", number);
+            Set(config, "_threeStarsTime", starTimes[0]);
+            Set(config, "_twoStarsTime", starTimes[1]);
+            Set(config, "_oneStarTime", starTimes[2]);
+            Set(config, "_bestScore", bestScore);
+            Set(config, "_numForHobs", hobs);
             Set(config, "_winConditions", new List<LevelGoal>());
             Set(config, "_dialogs", new List<Dialog>());
             Set(config, "_tutorials", new List<Tutorial>());
+            config.Chapter = 1;
+            config.LevelType = type;
+            config.SettingType = SettingTypes.sherwood;
+            return config;
+        }
+
+        private static CountryHeroesLevelConfig BuildBonus1()
+        {
+            CountryHeroesLevelConfig config = Config("bonus_1", "1", 1, LevelTypes.looting, new[] { 0f, 0.5f }, new[] { 60f, 90f, 120f }, 2500, ("Heroes", 0f), ("Gold", 0f));
+            Set(config, "_isBonus", true);
+            config.GoldOnLevel = 100;
             var looted = ScriptableObject.CreateInstance<ResourceValueProducerComponentTrigger>();
             looted.name = "Bonus1End";
             Set(looted, "_neededCount", 2);
@@ -173,28 +160,8 @@ namespace RobinHood.Player.Scenes
 
         private static CountryHeroesLevelConfig BuildLevel1()
         {
-            var config = ScriptableObject.CreateInstance<CountryHeroesLevelConfig>();
-            config.name = "level_1";
-            Set(config, "_resources", new List<ResourceValue>
-            {
-                new ResourceValue { Resource = Resource("Heroes"), Count = 0f },
-                new ResourceValue { Resource = Resource("Wood"), Count = 0f },
-                new ResourceValue { Resource = Resource("Food"), Count = 0f },
-                new ResourceValue { Resource = Resource("Gold"), Count = 0f }
-            });
-            Set(config, "_heroTimeOfArrival", new[] { 0f, 3f });
-            Set(config, "_restrictedHeroes", new GameObject[0]);
-            Set(config, "_levelPrefixKey", "UI_level");
-            Set(config, "_levelNum", "1");
-            Set(config, "_threeStarsTime", 60f);
-            Set(config, "_twoStarsTime", 90f);
-            Set(config, "_oneStarTime", 120f);
-            Set(config, "_bestScore", 3000);
+            CountryHeroesLevelConfig config = Config("level_1", "1", 1, LevelTypes.level, new[] { 0f, 3f }, new[] { 60f, 90f, 120f }, 3000, ("Heroes", 0f), ("Wood", 0f), ("Food", 0f), ("Gold", 0f));
             Set(config, "maxValueGoodDeeds", 10f);
-            Set(config, "_numForHobs", 1);
-            config.Chapter = 1;
-            config.LevelType = LevelTypes.level;
-            config.SettingType = SettingTypes.sherwood;
             config.HobResource = Resource("HOB");
 
             var goal = new LevelGoal();
@@ -218,12 +185,18 @@ namespace RobinHood.Player.Scenes
             var dialogClosed = ScriptableObject.CreateInstance<DialogTrigger>();
             dialogClosed.name = "Dialog0Hidden";
             Set(dialogClosed, "_eventType", DialogEventType.Hide);
-            var tutorial = new Tutorial();
-            Set(tutorial, "_trigger", dialogClosed);
-            Set(tutorial, "_text", "level_1_tutorial");
-            Set(tutorial, "_tagCollection", Tags("Tree"));
-            Set(config, "_tutorials", new List<Tutorial> { tutorial });
+            Set(config, "_tutorials", new List<Tutorial> { Hint(dialogClosed, "level_1_tutorial", "Tree") });
             return config;
+        }
+
+        /// <summary>A tutorial hint: when the trigger fires, its text and arrows at the tagged objects.</summary>
+        private static Tutorial Hint(BaseTrigger trigger, string text, string tag)
+        {
+            var tutorial = new Tutorial();
+            Set(tutorial, "_trigger", trigger);
+            Set(tutorial, "_text", text);
+            Set(tutorial, "_tagCollection", Tags(tag));
+            return tutorial;
         }
     }
 }
