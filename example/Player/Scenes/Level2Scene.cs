@@ -134,16 +134,8 @@ namespace RobinHood.Player.Scenes
             Set(well.gameObject.AddComponent<SoundForTask>(), "task", draw);
             Set(well.GetComponent<SoundForTask>(), "audioData", Sound("well_bucket"));
 
-            LevelObject catapult = Thing("Catapult", world, new Vector2(0, 4), "Gizborn", null, "Load", State("Load"), State("Aim"), State("Shoot"));
-            var gizborn = catapult.gameObject.AddComponent<GizbornCatapulta>();
-            Set(gizborn, "stateFireHeroes", "Shoot");
-            Set(gizborn, "stateCheckTarget", "Aim");
-            Set(gizborn, "stateReturn", "Load");
-            Set(gizborn, "stateClosedDanger", States("Load"));
-            Set(gizborn, "dangerSigh", Hidden(Sprite2D("Danger", catapult.gameObject, new Vector2(0, 5), "danger")));
-            Delays(catapult, ("Load", 8f, "Aim"), ("Aim", 1f, "Shoot"), ("Shoot", 1f, "Load"));
             // the stone leaves the catapult half-way through the shot (the animation's event)
-            OnState(catapult, "Shoot", 0.5f, () => catapult.DispatchEvent(LevelObjectEventType.OnTrigger3));
+            LevelObject catapult = Machine<GizbornCatapulta>("Catapult", "Gizborn", world, new Vector2(0, 4), 8f, "Load", "Aim", "Shoot", LevelObjectEventType.OnTrigger3).GetComponent<LevelObject>();
             Set(catapult.gameObject.AddComponent<HighlightCommunication>(), "communicationHighlight", CommunicationHighlight.Catapulta);
             Set(catapult.GetComponent<HighlightCommunication>(), "_highlightMaterial", new Material((Shader)null));
 
@@ -213,18 +205,18 @@ namespace RobinHood.Player.Scenes
             WorkAt(sawmill, new Vector2(4.5f, -2), ("Working", 8f, null), ("Smashed", 2f, null));
             Point("Workpoint2", sawmill.gameObject, new Vector2(5.5f, -2));
             GizbornTarget<GenerationTarget>(sawmill.gameObject, "Smashed", "Working");
-            Machine<GizbornBallista>("Ballista", world, new Vector2(-6, 4), 24f, "Crank", "Sight", "Loose", LevelObjectEventType.OnTrigger3);
+            Machine<GizbornBallista>("Ballista", "Ballista", world, new Vector2(-6, 4), 24f, "Crank", "Sight", "Loose", LevelObjectEventType.OnTrigger3);
 
             // level 18's catapult, the mangonel, breaches every free wall at once; its crew calls them out as it trains (the animation's event)
             LevelObject rampart = Thing("Rampart", world, new Vector2(3, -1), "Rampart", null, "Standing", State("Standing"), State("Breached", mend, "Standing"));
             WorkAt(rampart, new Vector2(3, -2), ("Breached", 3f, null));
             Set(GizbornTarget<WallEpics_lvl_18_Target>(rampart.gameObject, "Breached", "Standing"), "statesActions", States("Breached"));
-            var mangonel = Machine<CatapultaEpics_lvl_18_Gizborn>("Mangonel", world, new Vector2(9, 4), 28f, "Stow", "Train", "Bombard", null);
+            var mangonel = Machine<CatapultaEpics_lvl_18_Gizborn>("Mangonel", "Mangonel", world, new Vector2(9, 4), 28f, "Stow", "Train", "Bombard", null);
             Set(mangonel, "statesActions", States("Bombard"));
             OnState(mangonel.GetComponent<LevelObject>(), "Train", 0f, () => typeof(BaseGizborn).GetMethod("CalculateListTargets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mangonel, null));
 
             // the trebuchet, while two heroes or more are about, nets one of them: his task is cancelled (see Hero2)
-            Machine<GizbornTrebuchet>("Trebuchet", world, new Vector2(-9, 5), 29.5f, "Haul", "Swing", "Hurl", LevelObjectEventType.STATE_END);
+            Machine<GizbornTrebuchet>("Trebuchet", "Trebuchet", world, new Vector2(-9, 5), 29.5f, "Haul", "Swing", "Hurl", LevelObjectEventType.STATE_END);
 
             GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero2(name, prefabs));
             Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", 10f, "Field", 2f);
@@ -366,9 +358,9 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>A siege machine: it waits, aims (its danger sign shows while it has a target), shoots and waits again; the shot is its animation's event.</summary>
-        private static T Machine<T>(string name, GameObject parent, Vector2 position, float wait, string load, string aim, string shoot, LevelObjectEventType? shot) where T : BaseGizborn
+        private static T Machine<T>(string name, string tags, GameObject parent, Vector2 position, float wait, string load, string aim, string shoot, LevelObjectEventType? shot) where T : BaseGizborn
         {
-            LevelObject machine = Thing(name, parent, position, name, null, load, State(load), State(aim), State(shoot));
+            LevelObject machine = Thing(name, parent, position, tags, null, load, State(load), State(aim), State(shoot));
             var gizborn = machine.gameObject.AddComponent<T>();
             Set(gizborn, "stateReturn", load);
             Set(gizborn, "stateCheckTarget", aim);
