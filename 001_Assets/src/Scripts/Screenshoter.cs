@@ -48,7 +48,14 @@ public class Screenshoter : MonoBehaviour
         texture2D.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture2D.Apply();
         var bytes = texture2D.EncodeToPNG();
-        File.WriteAllBytes(f, bytes);
-        canvas.enabled = true;
+        Destroy(texture2D);
+        try
+        {
+            File.WriteAllBytes(f, bytes);
+        }
+        finally
+        {
+            canvas.enabled = true;
+        }
     }
 }

@@ -34,7 +34,7 @@ namespace RobinHood.Player.Scenes
             GameObject world = Root("World");
             Point("HeroesStart", world, new Vector2(-8, -2)).tag = "HeroesStart";
             Point("Base", world, new Vector2(-5, -2)).tag = "HeroesFlag";
-            Task open = Task("Open", "task_open", (heroes, 1f));
+            Task open = LevelScene.Task("Open", "task_open", (heroes, 1f));
             foreach ((string name, float x) in new[] { ("Chest1", 0f), ("Chest2", 5f) })
             {
                 LevelObject chest = Thing(name, world, new Vector2(x, -1), "Loot", new Vector2(0f, -1f), "Closed", State("Closed", open, "Looted"), State("Looted"));

@@ -270,7 +270,7 @@ namespace RobinHood.Player.Scenes
             return list;
         }
 
-        private static Task HeroTask(string name) => Task(name, "task_" + name.ToLowerInvariant(), (LevelConfigs.Resource("Heroes"), 1f));
+        private static Task HeroTask(string name) => LevelScene.Task(name, "task_" + name.ToLowerInvariant(), (LevelConfigs.Resource("Heroes"), 1f));
 
         private static GameObject Hidden(GameObject go)
         {

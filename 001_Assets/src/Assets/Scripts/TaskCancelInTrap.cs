@@ -39,6 +39,14 @@ public class TaskCancelInTrap : MonoBehaviour
         }
     }
 
+    private void OnEnable()
+    {
+        if (workComponent != null)
+        {
+            SceneSingleton<EventManager>.Instance.AddEventListener<WorkerComponentEvent>(OnWorkerEvent);
+        }
+    }
+
     private void OnDisable()
     {
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<WorkerComponentEvent>(OnWorkerEvent);

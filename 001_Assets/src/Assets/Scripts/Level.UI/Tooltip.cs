@@ -31,6 +31,7 @@ namespace Level
 		private LevelObject _levelObject;
 		private Task _task;
 		private Transform _targetTransform;
+		private bool _isNoResources;
 		private Coroutine showing;
 
 		protected override void Init()
@@ -195,6 +196,11 @@ namespace Level
 			{
 				return;
 			}
+			if (_isNoResources)
+			{
+				Show(_levelObject, _task, true, _targetTransform, true);
+				return;
+			}
 			Show(_levelObject, _task, _targetTransform, true);
 		}
 
@@ -260,6 +266,7 @@ namespace Level
 			_levelObject = levelObject;
 			_task = task;
 			_targetTransform = targetTransform;
+			_isNoResources = false;
 			string resourceString = "";
 			if (string.IsNullOrEmpty(task.TaskDescription))
 			{
@@ -301,6 +308,7 @@ namespace Level
 			_levelObject = levelObject;
 			_task = task;
 			_targetTransform = targetTransform;
+			_isNoResources = isNoResources;
 			string resourceString = "";
 			if (string.IsNullOrEmpty(task.TaskDescription))
 			{

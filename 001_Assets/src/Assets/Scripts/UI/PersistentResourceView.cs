@@ -28,6 +28,10 @@ public class PersistentResourceView : MonoBehaviour,IPointerEnterHandler, IPoint
 
     public void OnPointerEnter(PointerEventData eventData)
     {
+        if (upgradeResource == null)
+        {
+            return;
+        }
         string title = SceneSingleton<LocalizationManager>.Instance.GetString(titleKey);
         if (!upgradeResource.name.Contains("Ivan"))
         {

@@ -33,7 +33,7 @@ namespace Level
             RectTransform rect = GetComponent<RectTransform>();
             Vector3 pos = rect.position;
 
-            pos += new Vector3(delta.x, delta.y, transform.position.z);
+            pos += new Vector3(delta.x, delta.y, 0f);
 
             rect.position = pos;
 

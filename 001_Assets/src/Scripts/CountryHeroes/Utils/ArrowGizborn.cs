@@ -7,6 +7,7 @@ public class ArrowGizborn : MonoBehaviour
 
     public void StartAnimation()
     {
+        StopAllCoroutines();
         StartCoroutine(AnimationArrow());
         transform.localScale = new Vector3(2f, 2f, 2f);
     }
