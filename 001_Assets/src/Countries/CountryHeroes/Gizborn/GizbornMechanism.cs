@@ -35,6 +35,10 @@ namespace Level.Gizborn
             _currentStateTime = 0;
             _state = GizbornMechanismState.Idle;
             _gizborn = GetComponent<LevelObject>();
+        }
+
+        private void OnEnable()
+        {
             EventManager.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
         }
 
@@ -55,7 +59,7 @@ namespace Level.Gizborn
                 targets = GameObject.FindGameObjectsWithTag(_targetTag)
                     .Select(go => go.GetComponent<LevelObject>())
                     .Where(lo => lo != null).ToArray();
-                _currentTargetIndex = Random.Range(0, targets.Length - 1);
+                _currentTargetIndex = Random.Range(0, targets.Length);
             }
 
             if (_gizborn.CurrentStateName == "Processing" &&
@@ -82,6 +86,10 @@ namespace Level.Gizborn
             if (_gizborn.CurrentStateName == "Fired")
             {
                 _gizborn.CurrentStateName = "Idle";
+                if (targets.Length == 0)
+                {
+                    return;
+                }
                 var targetIndex = _currentTargetIndex;
                 while (!_targetAcceptableStateNames.Contains(targets[targetIndex].CurrentStateName))
                 {
