@@ -23,6 +23,10 @@ public class Window : MonoBehaviour {
     }
 
     protected virtual void OnDestroy() {
+        if (CurrentWindow != this && _windowsStack?.Contains(this) != true) {
+            return;
+        }
+
         _windowsStack?.Clear();
         CurrentWindow = null;
     }
@@ -51,6 +55,7 @@ public class Window : MonoBehaviour {
     }
 
     private void AnimatedHide(bool nextFromStack) {
+        _animationComplete = false;
         Sequence sequence = DOTween.Sequence();
         sequence.Append(_window.transform.DOScale(0, 0.1f));
         sequence.AppendCallback(() => {
