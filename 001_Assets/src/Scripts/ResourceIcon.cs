@@ -15,7 +15,7 @@ public class ResourceIcon : MonoBehaviour
     private WorkerComponent worker;
     private LevelObject levelObject;
 
-    private void Start()
+    private void OnEnable()
     {
         worker = GetComponent<WorkerComponent>();
         levelObject = GetComponent<LevelObject>();

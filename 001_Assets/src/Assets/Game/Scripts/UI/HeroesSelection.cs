@@ -111,6 +111,12 @@ namespace Level
             }
         }
         
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            SceneSingleton<EventManager>.Instance?.RemoveEventListener<TriggerHandlerEvent>(OnTriggerHandlerEvent);
+        }
+
         private void OnTriggerHandlerEvent(TriggerHandlerEvent triggerHandlerEvent)
         {
             if (triggerHandlerEvent.EventSubtype != TriggerHandlerEventType.Action) {return;}
