@@ -212,6 +212,8 @@ namespace Level.Tutorial
                 return;
 
             _currentTutorial = tutorial;
+            _triggerHandler?.Stop();
+            _triggerHandler = null;
 
             _window.gameObject.SetActive(true);
             _restrictedTasks = _currentTutorial.RestrictedTasks;

@@ -60,9 +60,13 @@ namespace Level
 		{
 			if (_existingIndocators.ContainsKey(levelObject))
 				yield break;
+			_existingIndocators.Add(levelObject, null);
 
 			// Wait for UNSHOW animation of previous task to finish
 			yield return new WaitForEndOfFrame();
+
+			if (!_existingIndocators.TryGetValue(levelObject, out GameObject pending) || pending != null)
+				yield break;
 
 			GameObject gameObject = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(_iconCachable);
 			UpgradeIndicator upgradeIndicator = gameObject.GetComponent<UpgradeIndicator>();
@@ -90,7 +94,7 @@ namespace Level
 				gameObject.transform.localScale = elementPosition.ElementScale;
 			}
 
-			_existingIndocators.Add(levelObject, gameObject);
+			_existingIndocators[levelObject] = gameObject;
 		}
 
 		private void HideIndicator(LevelObject levelObject)
@@ -99,7 +103,7 @@ namespace Level
 				return;
 
 			SceneSingleton<PrefabsCache>.Instance?
-				.FreeCachedInstance(_existingIndocators[levelObject].GetComponent<CachablePrefab>());
+				.FreeCachedInstance(_existingIndocators[levelObject]?.GetComponent<CachablePrefab>());
 
 			_existingIndocators.Remove(levelObject);
 		}
