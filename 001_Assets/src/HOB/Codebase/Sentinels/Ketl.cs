@@ -42,6 +42,7 @@ namespace Sentinels {
 			}
 
 			if (this.levelObjectStateToWork.Contains(levelObjectEvent.Target.CurrentStateName)) {
+				this.StopAllCoroutines();
 				this.StartCoroutine(this.CheckZone());
 				return;
 			}
