@@ -24,7 +24,11 @@ namespace Main {
 
 		public Sprite Screenshot {
 			get {
-				return this.GetSprite();
+				if (this._screenshot == null) {
+					this._screenshot = this.GetSprite();
+				}
+
+				return this._screenshot;
 			}
 		}
 
@@ -73,5 +77,7 @@ namespace Main {
 		}
 
 		private Toggle _toggle;
+
+		private Sprite _screenshot;
 	}
 }

@@ -37,6 +37,7 @@ namespace Main {
 				Texture2D tt = new Texture2D(1, 1, TextureFormat.RGB24, false);
 				// load texture into it
 				www.LoadImageIntoTexture(tt);
+				www.Dispose();
 				Sprite spr = Sprite.Create(tt, new Rect(0,0,tt.width,tt.height), Vector2.zero);
 				this._wallpapers[i] = spr;
 				SceneSingleton<EventManager>.Instance.DispatchEvent(new LocalizationEvent(LocalizationEventType.CHANGED));
