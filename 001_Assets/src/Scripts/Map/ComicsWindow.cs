@@ -69,6 +69,7 @@ namespace Map
 
             if (string.IsNullOrEmpty(comicsFrame.LocalizationKey))
             {
+                _text.text = string.Empty;
                 return;
             }
 

@@ -9,6 +9,6 @@ public class AnimationSetter : MonoBehaviour
 
     void Awake()
     {
-        this.GetComponent<Animator>().SetInteger("Animation", id);
+        this.GetComponent<Animator>().SetInteger(key, id);
     }
 }

@@ -25,7 +25,7 @@ namespace Level
             {
                 Camera.main.orthographicSize = 5.4f; 
             }
-            else if(ScreenRatio < 1.5f)
+            else if(ScreenRatio <= 1.5f)
             {
                 Camera.main.orthographicSize = 6.4f;
             }

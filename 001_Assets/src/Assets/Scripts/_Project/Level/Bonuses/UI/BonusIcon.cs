@@ -151,7 +151,7 @@ namespace Level.Bonuses
                 return;
             }
 
-            _currentCooldown += Time.deltaTime * Time.timeScale;
+            _currentCooldown += Time.deltaTime;
             
             if (_bonusActive)
             {
