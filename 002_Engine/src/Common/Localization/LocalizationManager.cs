@@ -22,6 +22,10 @@ namespace Belmera.Common.Localization
         {
             Tuple<string, Locale> tuple = LoadLocale();
             _currentLocale = tuple.Item2;
+            if (Application.isPlaying)
+            {
+                SceneSingleton<EventManager>.Instance.DispatchEvent(new LocalizationEvent(LocalizationEventType.StringsLoaded));
+            }
             StartCoroutine(LoadImages(Directory.GetFiles(tuple.Item1, "*.*").Where(delegate (string file)
             {
                 string text = file.ToLower();
@@ -56,7 +60,7 @@ namespace Belmera.Common.Localization
             string text = Path.Combine(item, "locale.csv");
             if (!File.Exists(text))
             {
-                return null;
+                return new Tuple<string, Locale>(item, new Locale(language, new Dictionary<string, string>()));
             }
             string[] array = File.ReadAllLines(text);
 
@@ -85,11 +89,6 @@ namespace Belmera.Common.Localization
             if (text2.Length > 0)
             {
                 Debug.LogError(("Duplicates found: " + text2));
-            }
-
-            if (Application.isPlaying)
-            {
-                SceneSingleton<EventManager>.Instance.DispatchEvent(new LocalizationEvent(LocalizationEventType.StringsLoaded));
             }
 
             return new Tuple<string, Locale>(item, new Locale(language, dictionary));
@@ -160,7 +159,9 @@ namespace Belmera.Common.Localization
                 {
                     string locale = loadedLocale.Language == SystemLanguage.Unknown ? "Default" : loadedLocale.Language.ToString();
                     var uri = Path.Combine(Application.streamingAssetsPath, LocalizationPath, locale, imageName);
-                    var texture = new WWW("file://" + uri).texture;
+                    var request = new WWW("file://" + uri);
+                    var texture = request.texture;
+                    request.Dispose();
                     var sprite = Sprite.Create(texture as Texture2D, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
 
                     if (!loadedLocale.Images.ContainsKey(imageName))
@@ -185,6 +186,7 @@ namespace Belmera.Common.Localization
 
                     Texture2D texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                     localFile.LoadImageIntoTexture(texture);
+                    localFile.Dispose();
                     Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
                     if (!_currentLocale.Images.ContainsKey(imageName))
                     {
