@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Belmera.Common.Profiles;
 using Profile;
@@ -48,6 +49,8 @@ namespace Program.Tests
             string greeted = Play("type NewPlayer/Name Robin", "click NewPlayer/Ok");
             Assert.Contains("PlayerName: \"Hello, Robin!\"", greeted);
             Assert.Contains("Difficulty/Normal: toggle on", greeted);
+            // the named player is on disk at once: a crash now loses nothing
+            Assert.True(File.Exists(Path.Combine(Profiles, "Robin.profile")));
         }
 
         [Fact]
@@ -131,6 +134,22 @@ namespace Program.Tests
             string german = Play("wait 9");
             Assert.Contains("Menu/Play: button \"Spielen\"", german);
             Assert.Contains("Menu/Options: button \"UI_options\"", german);
+            // without its locale.csv the language's folder gives the keys, and the game starts without an error
+            Player.Quit();
+            File.Delete(Path.Combine(assets, "Localization", "German", "locale.csv"));
+            var errors = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(errors);
+            try
+            {
+                Start(SystemLanguage.German, assets);
+                Assert.Contains("Menu/Play: button \"UI_play\"", Play("wait 9"));
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.DoesNotContain("Exception", errors.ToString());
         }
 
         [Fact]

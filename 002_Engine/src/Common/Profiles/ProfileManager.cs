@@ -90,6 +90,8 @@ namespace Belmera.Common.Profiles
             _profileCollection.ProfileNames[_profileCollection.ProfileNames.IndexOf(_activeProfile.PlayerName)] = profileName;
             _activeProfile.PlayerName = profileName;
             _profileCollection.ActiveProfileName = profileName;
+            SaveActiveProfile();
+            SaveProfileCollection();
         }
 
         public void DeleteProfile<TPlayerProfile>(string profileName) where TPlayerProfile : PlayerProfile, new()
@@ -97,7 +99,7 @@ namespace Belmera.Common.Profiles
             _profileCollection.ProfileNames.Remove(profileName);
             if (_profileCollection.ActiveProfileName == profileName)
             {
-                SetActiveProfile<TPlayerProfile>(_profileCollection.ProfileNames[0]);
+                SetActiveProfile<TPlayerProfile>(_profileCollection.ProfileNames.Count > 0 ? _profileCollection.ProfileNames[0] : "");
             }
             File.Delete(Path.Combine(_profilesPath, profileName + ".profile"));
         }
@@ -135,16 +137,19 @@ namespace Belmera.Common.Profiles
 
         private void SaveProfileCollection()
         {
+            Stream stream = null;
             try
             {
-                Stream stream = File.Open(_profileCollectionPath, FileMode.Create);
+                stream = File.Open(_profileCollectionPath, FileMode.Create);
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
                 binaryFormatter.Binder = new VersionDeserializationBinder();
                 binaryFormatter.Serialize(stream, _profileCollection);
                 stream.Close();
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                stream?.Close();
+                UnityEngine.Debug.LogException(exception);
             }
         }
 
