@@ -3,6 +3,7 @@ namespace Belmera.Game.LevelObject.Components.TaskCostModifierArea
     using Common.Areas;
     using Belmera.Utils.Singleton;
     using TaskCostModifier;
+    using TaskManagement;
 
     public class TaskCostModifierAreaComponent : AbstractAreaComponent<TaskCostModifierAreaComponentState, TaskCostModifierComponent>
     {
@@ -24,7 +25,10 @@ namespace Belmera.Game.LevelObject.Components.TaskCostModifierArea
 
             foreach (TaskCostModifierComponent modifierComponent in AffectedComponents)
             {
-                modifierComponent.Clear();
+                foreach (TaskCost additionalCost in CurrentState.AdditionalCosts)
+                {
+                    modifierComponent.AdditionalTaskCosts.Remove(additionalCost);
+                }
             }
         }
     }
