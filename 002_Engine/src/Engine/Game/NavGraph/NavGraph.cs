@@ -109,6 +109,10 @@ namespace Belmera.Game.NavGraph
             }
             foreach (NavGraphEdge edge in from)
             {
+                if (edge.Blocked && !ignoreBlocked)
+                {
+                    continue;
+                }
                 foreach (int node in new[] { edge.From, edge.To })
                 {
                     float d = fromPosition.HasValue ? Vector2.Distance(fromPosition.Value, GetPoint(node)) : 0f;
@@ -151,6 +155,10 @@ namespace Belmera.Game.NavGraph
             int bestNode = -1;
             foreach (NavGraphEdge edge in to)
             {
+                if (edge.Blocked && !ignoreBlocked)
+                {
+                    continue;
+                }
                 foreach (int node in new[] { edge.From, edge.To })
                 {
                     if (distance[node] >= float.MaxValue)
@@ -167,7 +175,7 @@ namespace Belmera.Game.NavGraph
             }
             foreach (NavGraphEdge edge in from)
             {
-                if (!to.Contains(edge))
+                if (!to.Contains(edge) || (edge.Blocked && !ignoreBlocked))
                 {
                     continue;
                 }
