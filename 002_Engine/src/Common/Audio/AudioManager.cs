@@ -21,6 +21,8 @@ namespace Belmera.Common.Audio
 
         private float _profileSoundVolume;
 
+        private Coroutine _switchMusicCoroutine;
+
         protected override void Init()
         {
             _profileMusicVolume = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<PlayerProfile>().MusicVolume;
@@ -53,7 +55,11 @@ namespace Belmera.Common.Audio
         {
             if (_musicAudioSource == null || _musicAudioSource.clip != music)
             {
-                StartCoroutine(SwitchMusic(music, musicSwitchType, volume));
+                if (_switchMusicCoroutine != null)
+                {
+                    StopCoroutine(_switchMusicCoroutine);
+                }
+                _switchMusicCoroutine = StartCoroutine(SwitchMusic(music, musicSwitchType, volume));
             }
         }
 

@@ -69,10 +69,10 @@ namespace Belmera.Common.Effects
                     color = _effectRenderer.color;
                     color.a = 1f - _transitionProgress;
                     _effectRenderer.color = color;
-                    if (!needToReset && _transitionProgress >= 1f)
-                    {
-                        _effectRenderer.gameObject.SetActive(value: false);
-                    }
+                }
+                if (!needToReset && _transitionProgress >= 1f)
+                {
+                    _effectRenderer.gameObject.SetActive(value: false);
                 }
             }
         }

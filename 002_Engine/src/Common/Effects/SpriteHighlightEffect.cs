@@ -42,6 +42,11 @@ namespace Belmera.Common.Effects
             StopCoroutine(_effectCoroutine);
         }
 
+        private void OnDestroy()
+        {
+            Destroy(_material);
+        }
+
         private IEnumerator UpdateEffect()
         {
             while (true)

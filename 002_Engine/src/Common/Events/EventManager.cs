@@ -32,10 +32,13 @@ namespace Belmera.Common.Events
                 _delegates.Add(typeFromHandle, null);
             }
 
-            _actions[eventDelegate] = delegate (BaseEvent y)
+            if (!_actions.ContainsKey(eventDelegate))
             {
-                eventDelegate.Invoke(y as T);
-            };
+                _actions[eventDelegate] = delegate (BaseEvent y)
+                {
+                    eventDelegate.Invoke(y as T);
+                };
+            }
 
             Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
             Type key = typeFromHandle;
@@ -58,6 +61,10 @@ namespace Belmera.Common.Events
             Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
             Type key = typeFromHandle;
             dictionary[key] = (Action<BaseEvent>)Delegate.Remove(dictionary[key], _actions[eventDelegate]);
+            if (dictionary[key] == null || Array.IndexOf(dictionary[key].GetInvocationList(), _actions[eventDelegate]) < 0)
+            {
+                _actions.Remove(eventDelegate);
+            }
         }
 
         /// <summary>

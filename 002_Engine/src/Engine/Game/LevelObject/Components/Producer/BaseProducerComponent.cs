@@ -82,9 +82,9 @@ namespace Belmera.Game.LevelObject.Components.Producer
 
         protected virtual void RefreshResultSpeedBonus()
         {
-            if (!string.IsNullOrEmpty(_animatorSpeedBonusParameter))
+            if (_animator != null && !string.IsNullOrEmpty(_animatorSpeedBonusParameter))
             {
-                LevelObject.GetComponent<Animator>().SetFloat(AnimatorStringsHashesCache.GetStringHash(_animatorSpeedBonusParameter), _speedModifier);
+                _animator.SetFloat(AnimatorStringsHashesCache.GetStringHash(_animatorSpeedBonusParameter), _speedModifier);
             }
         }
 

@@ -72,7 +72,7 @@ namespace Belmera.Game.LevelObject.Components.Producer.ObjectProducer
         protected override void DeactivateCurrentState()
         {
             base.DeactivateCurrentState();
-            SceneSingleton<EventManager>.Instance.DispatchEvent(new ObjectProducerEvent(ObjectProducerEventType.Disable, this));
+            SceneSingleton<EventManager>.Instance?.DispatchEvent(new ObjectProducerEvent(ObjectProducerEventType.Disable, this));
 
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<BonusEvent>(OnBonusEvent);
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelObjectEvent>(OnLevelObjectEvent);
@@ -119,7 +119,7 @@ namespace Belmera.Game.LevelObject.Components.Producer.ObjectProducer
         protected override void Produce()
         {
             int positionIdx = 0;
-            if (_outPosition != null)
+            if (_outPosition != null && _basePosition != null)
             {
                 float path = SceneSingleton<NavGraph>.Instance.GetPath(_outPosition.AffectedEdges, _basePosition.AffectedEdges);
                 if (path >= float.MaxValue)
