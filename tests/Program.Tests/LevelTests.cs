@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Belmera.Common.Profiles;
 using Profile;
 using Xunit;
@@ -84,7 +86,19 @@ namespace Program.Tests
         public void Producers_AddFoodAndBerriesOverTime()
         {
             Heroes();
-            string produced = Play("wait 3.5");
+            // the bush has no work: hovering it shows its production's progress, and no error
+            TextWriter stderr = Console.Error, log = new StringWriter();
+            Console.SetError(log);
+            try
+            {
+                Assert.Contains("WorkProgress/Bar: image work_bar fill 0.", Play("enter Bush"));
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.DoesNotContain("Exception", log.ToString());
+            string produced = Play("exit Bush", "wait 3.5");
             Assert.Contains("Food 1", produced);
             Assert.Contains("World/Berries(Clone): state Ripe sprite berries at (-0.5, 2.5, 0)", produced);
         }
@@ -178,6 +192,17 @@ namespace Program.Tests
             Assert.Contains("Stars/Star2: image star", slow);
             Assert.DoesNotContain("Stars/Star3: image star", slow);
             Assert.Equal(2, ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_1").StarsCount);
+        }
+
+        [Fact]
+        public void Score_InTheOneStarTimeIsWhatIsLeftOfIt()
+        {
+            Heroes("Easy");
+            string won = Play("wait 80", "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
+            Assert.Contains("level time 100.", won);
+            Assert.Contains("Stars/Star1Score: \"+ 20\"", won);
+            Assert.Contains("Win/Score: \"Your score: 20\"", won);
+            Assert.Contains("LevelTooltip/Score: \"Your score: 20\"", Play("click Win/Map", "wait 1", "enter Level1"));
         }
 
         [Fact]

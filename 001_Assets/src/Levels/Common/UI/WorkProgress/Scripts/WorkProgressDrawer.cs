@@ -40,7 +40,7 @@ namespace Level
 			{
                 SceneSingleton<Belmera.Game.Level.Level>.Instance.StartCoroutine(DelayedTaskShow(taskInQueueEvent.Target));
 			}
-			else if (taskInQueueEvent.EventSubtype == TaskManagerEventType.TaskFinished)
+			else if (taskInQueueEvent.EventSubtype == TaskManagerEventType.TaskFinished && taskInQueueEvent.Target.Target == _currentLevelObject)
 			{
 				Hide();
 			}
@@ -141,10 +141,13 @@ namespace Level
 			gameObject.SetActive(true);
 			_currentLevelObject = levelObject;
 
-			NavGraphPoint workpoint = levelObject.GetComponent<WorkComponent>().GetWorkpoint();
+			WorkComponent workComponent = levelObject.GetComponent<WorkComponent>();
+			NavGraphPoint workpoint = workComponent != null ? workComponent.GetWorkpoint() : null;
+			// a producer without work is shown at the object itself
+			Vector3 position = workpoint != null ? workpoint.transform.position + new Vector3(workpoint.Center.x, workpoint.Center.y) : levelObject.transform.position;
 
-			Debug.Log(workpoint.transform.position);
-			transform.position = Camera.main.WorldToScreenPoint(workpoint.transform.position + new Vector3(workpoint.Center.x, workpoint.Center.y) + Vector3.down * 0.4f);
+			Debug.Log(position);
+			transform.position = Camera.main.WorldToScreenPoint(position + Vector3.down * 0.4f);
 
 			// constrain progress bar on screen
 			RectTransform progressTransform = transform as RectTransform;

@@ -129,7 +129,7 @@ namespace Level
             else if (time > t2)
             {
                 _t1 = (int)(t1 - time);
-                _score = (int)t1;
+                _score = (int)(t1 - time);
             }
             else if (time > t3)
             {
