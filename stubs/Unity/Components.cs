@@ -345,7 +345,7 @@ namespace UnityEngine
     #endregion
 
     // Reads a local file path or file:// URL at once; done when yielded.
-    public sealed class WWW : CustomYieldInstruction
+    public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         public byte[] bytes { get; }
         public string error { get; }
@@ -360,5 +360,6 @@ namespace UnityEngine
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
+        public void Dispose() { }
     }
 }

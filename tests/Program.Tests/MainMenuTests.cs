@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Belmera.Common.Profiles;
 using Profile;
@@ -23,6 +24,30 @@ namespace Program.Tests
             string menu = Play("wait 4");
             Assert.Contains("scene MainMenu", menu);
             Assert.Contains("AudioManager: playing main_theme", menu);
+        }
+
+        [Fact]
+        public void Splashes_KeepTheirDurationsWhereTheDecimalSeparatorIsAComma()
+        {
+            string assets = Path.Combine(Home, "StreamingAssets"), source = new RobinHood.Player.Player().StreamingAssets;
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(assets, Path.GetRelativePath(source, file))));
+                File.Copy(file, Path.Combine(assets, Path.GetRelativePath(source, file)));
+            }
+            File.WriteAllText(Path.Combine(assets, "Splash", "config.csv"), "publisher.png;1.5;false\ndeveloper.png;1.5;true\n");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Start(streamingAssets: assets);
+                Assert.Contains("Splash/Logo: image 2x1", Play("wait 3"));
+                Assert.Contains("scene MainMenu", Play("wait 3"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

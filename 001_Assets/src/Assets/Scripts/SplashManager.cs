@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using DG.Tweening;
 using Belmera.Common;
@@ -58,7 +59,7 @@ public class SplashManager : MonoBehaviour
             SplashImage splash = new SplashImage
             {
                 ImageName = splashData[0],
-                Duration = float.Parse(splashData[1]),
+                Duration = float.Parse(splashData[1], CultureInfo.InvariantCulture),
                 Stretch =  bool.Parse(splashData[2]),
             };
             _splashes.Enqueue(splash);
@@ -79,6 +80,7 @@ public class SplashManager : MonoBehaviour
             Texture texture = localFile.texture;
             splash.Image = Sprite.Create(texture as Texture2D,
                 new Rect(0, 0, texture.width, texture.height), Vector2.zero);
+            localFile.Dispose();
         }
         _splashCoroutine = StartCoroutine(ShowNextSplash());
     }
