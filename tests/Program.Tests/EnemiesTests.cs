@@ -76,6 +76,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ResourceSound_PlaysForAGainAfterASpending()
+        {
+            Level2();
+            // helping the villager in the mud costs a food; the field's next one is a gain, though the count is only back where it was
+            Assert.Contains("Food 2,", Play("click Villager"));
+            string regained = Play("wait 6.8");
+            Assert.Contains("Food 3,", regained);
+            Assert.Contains("playing food_up", regained);
+        }
+
+        [Fact]
         public void Sentinel_BansOnlyWhatIsInItsViewAndUndoesItWhenItSleeps()
         {
             string watching = Level2();

@@ -27,6 +27,12 @@ public class ResourcesSoundPlayer : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResources);
     }
 
+    private void OnEnable()
+    {
+        if (resourceCount != null)
+            SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResources);
+    }
+
     private void OnDisable()
     {
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResources);
@@ -46,6 +52,10 @@ public class ResourcesSoundPlayer : MonoBehaviour
             {
                 resourceCount[res] = currentResources;
                 SceneSingleton<AudioManager>.Instance.PlaySound(null,sounds[res]);
+            }
+            else if (resourceCount.ContainsKey(res))
+            {
+                resourceCount[res] = currentResources;
             }
         }
         
