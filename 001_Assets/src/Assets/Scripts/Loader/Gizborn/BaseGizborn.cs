@@ -27,7 +27,7 @@ namespace Level.Gizborn
         protected BaseGizbornTarget[] _arrayHeroes;
         protected List<BaseGizbornTarget> _listTrabushetTarget;
         
-        private LevelObject _levelObject;
+        protected LevelObject _levelObject;
         
         protected virtual void Start()
         {

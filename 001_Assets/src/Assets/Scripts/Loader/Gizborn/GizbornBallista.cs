@@ -8,6 +8,7 @@ namespace Level.Gizborn
         protected override void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
         {
             base.CurrentLevelObject(levelObjectEvent);
+            if (levelObjectEvent.Target != _levelObject) return;
             if (levelObjectEvent.Target.CurrentStateName == stateCheckTarget)
             {
                 CalculateListTargets();

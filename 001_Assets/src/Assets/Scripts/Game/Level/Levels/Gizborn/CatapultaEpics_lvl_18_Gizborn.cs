@@ -11,6 +11,7 @@ public class CatapultaEpics_lvl_18_Gizborn : BaseGizborn
     protected override void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
     {
         base.CurrentLevelObject(levelObjectEvent);
+        if (levelObjectEvent.Target != _levelObject) return;
 
         if (statesActions.Contains(levelObjectEvent.Target.CurrentStateName))
         {
