@@ -161,7 +161,13 @@ namespace Level.Dialogs
 			_dialogsQueue.Dequeue();
 			if (_dialogsQueue.Count > 0)
 			{
-				ShowDialog(_dialogsQueue.Dequeue());
+				// the waiting dialogs queue up again in their order, the first one shows
+				Dialog[] waiting = _dialogsQueue.ToArray();
+				_dialogsQueue.Clear();
+				foreach (Dialog dialog in waiting)
+				{
+					ShowDialog(dialog);
+				}
 			}
 			else
 			{
