@@ -72,8 +72,9 @@ namespace Sentinels
 				        }
 				        newBonuses.Remove(newBonuses[j]);
 			        }
-			        else
+			        else if (i == _levelObjectsEntersZone.Length - 1)
 			        {
+				        // no object in the zone matches this bonus
 				        newBonuses[j].Deactivate();
 			        }
 		        }
