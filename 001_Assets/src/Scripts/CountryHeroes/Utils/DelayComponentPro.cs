@@ -37,7 +37,7 @@ public class DelayComponentPro : MonoBehaviour
         }
     }
 
-    private void Awake()
+    private void OnEnable()
     {
         levelObject = GetComponent<LevelObject>();
         SceneSingleton<Belmera.Common.Events.EventManager>.Instance.AddEventListener<LevelObjectEvent>(
