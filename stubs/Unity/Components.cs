@@ -345,7 +345,7 @@ namespace UnityEngine
     #endregion
 
     // Reads a local file path or file:// URL at once; done when yielded.
-    public sealed class WWW : CustomYieldInstruction
+    public sealed class WWW : CustomYieldInstruction, IDisposable
     {
         public byte[] bytes { get; }
         public string error { get; }
