@@ -15,13 +15,7 @@ namespace Program.Tests
         /// </summary>
         private string Level2(bool cheater, params string[] commands)
         {
-            string data = Path.Combine(Home, "StreamingAssets"), source = new RobinHood.Player.Player().StreamingAssets;
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            string data = CopyOfStreamingAssets();
             if (cheater)
             {
                 File.WriteAllText(Path.Combine(data, "SamIsADirtyCheater"), "");

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Belmera.Common.Profiles;
 using Profile;
 using Xunit;
@@ -87,17 +85,7 @@ namespace Program.Tests
         {
             Heroes();
             // the bush has no work: hovering it shows its production's progress, and no error
-            TextWriter stderr = Console.Error, log = new StringWriter();
-            Console.SetError(log);
-            try
-            {
-                Assert.Contains("WorkProgress/Bar: image work_bar fill 0.", Play("enter Bush"));
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            Assert.DoesNotContain("Exception", log.ToString());
+            Assert.Contains("WorkProgress/Bar: image work_bar fill 0.", WithoutException(() => Play("enter Bush")));
             string produced = Play("exit Bush", "wait 3.5");
             Assert.Contains("Food 1", produced);
             Assert.Contains("World/Berries(Clone): state Ripe sprite berries at (-0.5, 2.5, 0)", produced);

@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using System.IO;
 using Belmera.Common.Profiles;
@@ -30,12 +29,7 @@ namespace Program.Tests
         [Fact]
         public void Splashes_KeepTheirDurationsWhereTheDecimalSeparatorIsAComma()
         {
-            string assets = Path.Combine(Home, "StreamingAssets"), source = new RobinHood.Player.Player().StreamingAssets;
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(assets, Path.GetRelativePath(source, file))));
-                File.Copy(file, Path.Combine(assets, Path.GetRelativePath(source, file)));
-            }
+            string assets = CopyOfStreamingAssets();
             File.WriteAllText(Path.Combine(assets, "Splash", "config.csv"), "publisher.png;1.5;false\ndeveloper.png;1.5;true\n");
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -145,14 +139,7 @@ namespace Program.Tests
         [Fact]
         public void Texts_ComeFromTheSystemLanguageAndAnUnknownKeyShowsItself()
         {
-            string original = new RobinHood.Player.Player().StreamingAssets;
-            string assets = Path.Combine(Home, "StreamingAssets");
-            foreach (string file in Directory.GetFiles(original, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(assets, Path.GetRelativePath(original, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            string assets = CopyOfStreamingAssets();
             Directory.CreateDirectory(Path.Combine(assets, "Localization", "German"));
             File.WriteAllText(Path.Combine(assets, "Localization", "German", "locale.csv"), "UI_play;Spielen\n");
             Start(SystemLanguage.German, assets);
@@ -162,19 +149,11 @@ namespace Program.Tests
             // without its locale.csv the language's folder gives the keys, and the game starts without an error
             Player.Quit();
             File.Delete(Path.Combine(assets, "Localization", "German", "locale.csv"));
-            var errors = new StringWriter();
-            TextWriter stderr = Console.Error;
-            Console.SetError(errors);
-            try
+            Assert.Contains("Menu/Play: button \"UI_play\"", WithoutException(() =>
             {
                 Start(SystemLanguage.German, assets);
-                Assert.Contains("Menu/Play: button \"UI_play\"", Play("wait 9"));
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            Assert.DoesNotContain("Exception", errors.ToString());
+                return Play("wait 9");
+            }));
         }
 
         [Fact]

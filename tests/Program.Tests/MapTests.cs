@@ -109,13 +109,7 @@ namespace Program.Tests
         {
             Assert.DoesNotContain("Unlock next level", ToMap());
             Player.Quit();
-            string original = Player.StreamingAssets;
-            string assets = Path.Combine(Home, "StreamingAssets");
-            foreach (string file in Directory.GetFiles(original, "*", SearchOption.AllDirectories))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(assets, Path.GetRelativePath(original, file))));
-                File.Copy(file, Path.Combine(assets, Path.GetRelativePath(original, file)));
-            }
+            string assets = CopyOfStreamingAssets();
             File.WriteAllText(Path.Combine(assets, "SamIsADirtyCheater"), "");
             Start(streamingAssets: assets);
             Assert.Contains("GUI: button \"Unlock next level\"", Play("wait 9", "click Menu/Play", "wait 1"));

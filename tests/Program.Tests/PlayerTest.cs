@@ -47,6 +47,35 @@ namespace Program.Tests
             return Play("wait 8", "type NewPlayer/Name " + name, "click NewPlayer/Ok", "click Difficulty/Ok");
         }
 
+        /// <summary>Copies the game's data to the home, for a test that changes it, and returns the copy's folder.</summary>
+        protected string CopyOfStreamingAssets()
+        {
+            string assets = Path.Combine(Home, "StreamingAssets"), source = new RobinHood.Player.Player().StreamingAssets;
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(assets, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            return assets;
+        }
+
+        /// <summary>Runs the steps and returns what they show; the game logs no exception meanwhile (Unity's log goes to the error output).</summary>
+        protected string WithoutException(Func<string> steps)
+        {
+            TextWriter stderr = Console.Error, log = new StringWriter();
+            Console.SetError(log);
+            try
+            {
+                return steps();
+            }
+            finally
+            {
+                Console.SetError(stderr);
+                Assert.DoesNotContain("Exception", log.ToString());
+            }
+        }
+
         protected void Restart()
         {
             Player.Quit();
