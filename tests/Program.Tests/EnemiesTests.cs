@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Jobs 19 and 20 in level_2, and the rules the enemies rest on.</summary>
+    /// <summary>The enemies in level_2 (siege machines and sentinels) and the level objects they act on, and the rules they rest on.</summary>
     public class EnemiesTests : PlayerTest
     {
         /// <summary>A new player in level_2 with Robin (first to arrive, first sent) and John at base; the catapult aims 8 s after the load.</summary>

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Job 22: the tween examples move, rotate and scale their targets.</summary>
+    /// <summary>The tween examples move, rotate and scale their targets.</summary>
     public class ExamplesTests : PlayerTest
     {
         [Fact]

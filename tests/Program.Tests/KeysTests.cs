@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Job 21 in level_2: Escape, and the screenshot keys that only cheats (the SamIsADirtyCheater file) turn on.</summary>
+    /// <summary>The keys in level_2: Escape, and the screenshot keys that only cheats (the SamIsADirtyCheater file) turn on.</summary>
     public class KeysTests : PlayerTest
     {
         private string Screenshots => Path.Combine(Home, "StreamingAssets", "Screenshots");

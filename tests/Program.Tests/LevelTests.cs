@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Jobs 13-18 in level_1, and the rules they rest on.</summary>
+    /// <summary>Playing level_1 (heroes, tasks, producers, abilities, good deeds, dialogs, winning, hidden objects) and level_2's end, and the rules they rest on.</summary>
     public class LevelTests : PlayerTest
     {
         private const string JohnsAbility = "BonusButton(Clone)/Button#1";

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Jobs 1-8 of the start and the main menu, and the rules they rest on.</summary>
+    /// <summary>The start and the main menu, and the rules they rest on.</summary>
     public class MainMenuTests : PlayerTest
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Jobs 9-11 on the map, its part of job 21, and the rules they rest on.</summary>
+    /// <summary>The map: levels, comics, the map tutorial, achievements and the cheat button, and the rules they rest on.</summary>
     public class MapTests : PlayerTest
     {
         private static CountryHeroesPlayerProfile Profile => ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>Job 12: upgrades on the meta screen, and the rule it rests on.</summary>
+    /// <summary>Upgrades on the meta screen, and the rule they rest on.</summary>
     public class MetaTests : PlayerTest
     {
         private string ToMeta()
