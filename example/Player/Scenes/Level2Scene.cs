@@ -215,10 +215,10 @@ namespace RobinHood.Player.Scenes
             Set(mangonel, "statesActions", States("Bombard"));
             OnState(mangonel.GetComponent<LevelObject>(), "Train", 0f, () => typeof(BaseGizborn).GetMethod("CalculateListTargets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mangonel, null));
 
-            // the trebuchet, while two heroes or more are about, nets one of them: his task is cancelled (see Hero2)
+            // the trebuchet, while two heroes or more are about, nets one of them: his task is cancelled (see SiegeHero)
             Machine<GizbornTrebuchet>("Trebuchet", "Trebuchet", world, new Vector2(-9, 5), 29.5f, "Haul", "Swing", "Hurl", LevelObjectEventType.STATE_END);
 
-            GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => Hero2(name, prefabs));
+            GameObject[] heroPrefabs = Array.ConvertAll(HeroNames, name => SiegeHero(name, prefabs));
             Bonus robinBonus = Bonus<ResourceValueProducerSpeedBonus>("RobinFieldBonus", 10f, "Field", 2f);
             Bonus johnBonus = Bonus<Bonus>("JohnWorkBonus", 10f, null);
 
@@ -285,7 +285,7 @@ namespace RobinHood.Player.Scenes
         }
 
         /// <summary>level_1's hero, seen through its body (hidden when it works or is in bushes), sparkling with an ability.</summary>
-        private static GameObject Hero2(string name, GameObject prefabs)
+        private static GameObject SiegeHero(string name, GameObject prefabs)
         {
             GameObject hero = Hero(name, prefabs);
             hero.GetComponent<SpriteRenderer>().enabled = false;
