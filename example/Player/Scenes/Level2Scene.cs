@@ -33,8 +33,6 @@ namespace RobinHood.Player.Scenes
     /// </summary>
     public static class Level2Scene
     {
-        private static readonly string[] HeroNames = { "Robin", "John", "Tuck" };
-
         public static void Build()
         {
             CountryHeroesLevelConfig config = LevelConfigs.Level2;
