@@ -84,9 +84,9 @@ namespace RobinHood.Player.Scenes
             Set(field, "moneyResource", LevelConfigs.Resource("Persistent_Gold"));
             Set(field, "upgradeInfo", Enumerable.Range(0, 5).Select(lvl => new UpgradeBonusInfo { Multiplier = 10 * lvl, Duration = 10 + 2 * lvl, Cooldown = 60 - 5 * lvl }).ToArray());
             Set(field, "frameImage", Image("Frame", go));
-            foreach ((string name, string text) in new[] { ("levelText", "Level"), ("titleText", "Title"), ("descriptionText", "Description"), ("effectsText", "Effects"), ("costText", "Cost") })
+            foreach ((string textField, string name) in new[] { ("levelText", "Level"), ("titleText", "Title"), ("descriptionText", "Description"), ("effectsText", "Effects"), ("costText", "Cost") })
             {
-                Set(field, name, Text(text, go));
+                Set(field, textField, Text(name, go));
             }
             Button("Upgrade", go, "UI_upgrade", null);
         }
