@@ -94,8 +94,7 @@ namespace UnityEngine.EventSystems
             if (go.transform is RectTransform) return go.transform.position;
             Collider2D col = go.GetComponent<Collider2D>();
             Camera cam = Camera.main;
-            Vector3 p = cam != null ? cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position) : go.transform.position;
-            return p;
+            return cam != null ? cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position) : go.transform.position;
         }
 
         static PointerEventData Data(GameObject go)
