@@ -189,16 +189,16 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); more = false; }
             if (co.Done) return;
             if (!more) { Finish(co); return; }
-            object y = co.Routine.Current;
+            object yielded = co.Routine.Current;
             co.SetFrame = Time.frameCount;
-            co.Wait = y;
-            switch (y)
+            co.Wait = yielded;
+            switch (yielded)
             {
                 case WaitForSeconds w: co.ResumeAt = Time.time + w.Seconds; break;
                 case Coroutine child:
                     if (child.Done) co.Wait = null; else child.Waiters.Add(co);
                     break;
-                case IEnumerator e when !(y is CustomYieldInstruction):
+                case IEnumerator e when !(yielded is CustomYieldInstruction):
                     Coroutine nested = StartCoroutine(co.Owner, e);
                     co.Wait = nested;
                     if (nested.Done) co.Wait = null; else nested.Waiters.Add(co);
