@@ -205,18 +205,18 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener V3(Transform tr, Func<Vector3> get, Action<Vector3> set, Vector3 end, float d)
+        static Tweener VectorTween(Transform tr, Func<Vector3> get, Action<Vector3> set, Vector3 end, float d)
             => DOTween.Make(get, set, end, d, Vector3.LerpUnclamped, (a, b) => a + b, tr);
-        static Tweener F(Transform tr, Func<float> get, Action<float> set, float end, float d)
+        static Tweener FloatTween(Transform tr, Func<float> get, Action<float> set, float end, float d)
             => DOTween.Make(get, set, end, d, (a, b, t) => a + (b - a) * t, (a, b) => a + b, tr);
 
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) => V3(t, () => t.position, v => t.position = v, endValue, duration);
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration) => F(t, () => t.position.x, v => { Vector3 p = t.position; p.x = v; t.position = p; }, endValue, duration);
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration) => F(t, () => t.position.y, v => { Vector3 p = t.position; p.y = v; t.position = p; }, endValue, duration);
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration) => V3(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
-        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) => V3(t, () => t.localScale, v => t.localScale = v, endValue, duration);
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) => VectorTween(t, () => t.position, v => t.position = v, endValue, duration);
+        public static Tweener DOMoveX(this Transform t, float endValue, float duration) => FloatTween(t, () => t.position.x, v => { Vector3 p = t.position; p.x = v; t.position = p; }, endValue, duration);
+        public static Tweener DOMoveY(this Transform t, float endValue, float duration) => FloatTween(t, () => t.position.y, v => { Vector3 p = t.position; p.y = v; t.position = p; }, endValue, duration);
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration) => VectorTween(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
+        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) => VectorTween(t, () => t.localScale, v => t.localScale = v, endValue, duration);
         public static Tweener DOScale(this Transform t, float endValue, float duration) => DOScale(t, new Vector3(endValue, endValue, endValue), duration);
-        public static Tweener DOScaleY(this Transform t, float endValue, float duration) => F(t, () => t.localScale.y, v => { Vector3 s = t.localScale; s.y = v; t.localScale = s; }, endValue, duration);
+        public static Tweener DOScaleY(this Transform t, float endValue, float duration) => FloatTween(t, () => t.localScale.y, v => { Vector3 s = t.localScale; s.y = v; t.localScale = s; }, endValue, duration);
 
         // Euler angles, each axis along the shortest way (DOTween's RotateMode.Fast).
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration)
