@@ -40,33 +40,33 @@ namespace Main {
 		public void ShowFromLevel() {
 			this.isShowedFromLevel = true;
 			base.Show();
-			this.UpdateToggles((Level.CountryHeroesLevelConfig)(object)Belmera.Utils.Singleton.SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig);
+			this.UpdateToggles((Level.CountryHeroesLevelConfig)Belmera.Utils.Singleton.SceneSingleton<Belmera.Game.Level.Level>.Instance.LevelConfig);
 			this.ShowSelectedLevel();
 		}
 
 		private void UpdateToggles(Level.CountryHeroesLevelConfig levelConfig = null) {
-			WalkthroughLevel walkThroughLevelConfig = null;
-			foreach (WalkthroughLevel walkThroughLevelConfig2 in this._walkthroughLevels) {
-				if(string.IsNullOrEmpty(walkThroughLevelConfig2.ActivateAfterLevel) || SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(walkThroughLevelConfig2.ActivateAfterLevel).Complete) {
-					walkThroughLevelConfig2.Toggle.interactable = true;
-					if ((levelConfig == null) || levelConfig == walkThroughLevelConfig2.LevelConfig) {
-						walkThroughLevelConfig = walkThroughLevelConfig2;
+			WalkthroughLevel levelToSelect = null;
+			foreach (WalkthroughLevel walkthroughLevel in this._walkthroughLevels) {
+				if(string.IsNullOrEmpty(walkthroughLevel.ActivateAfterLevel) || SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(walkthroughLevel.ActivateAfterLevel).Complete) {
+					walkthroughLevel.Toggle.interactable = true;
+					if ((levelConfig == null) || levelConfig == walkthroughLevel.LevelConfig) {
+						levelToSelect = walkthroughLevel;
 					}
 				}
 				else {
-					walkThroughLevelConfig2.Toggle.interactable = false;
+					walkthroughLevel.Toggle.interactable = false;
 				}
 
-				walkThroughLevelConfig2.Toggle.isOn = false;
+				walkthroughLevel.Toggle.isOn = false;
 			}
 
-			if (walkThroughLevelConfig != null) {
+			if (levelToSelect != null) {
 				if (!isShowedFromLevel) {
 					int value = ResourceMarket.GetPersistentResource("Walkthrough");
 					_walkthroughLevels[value].Toggle.isOn = true;
 				}
 				else {
-					walkThroughLevelConfig.Toggle.isOn = true;
+					levelToSelect.Toggle.isOn = true;
 				}
 			}
 		}
@@ -75,19 +75,19 @@ namespace Main {
 			this._levelImage.sprite = null;
 			this._levelImage.color = Color.clear;
 			this._levelDescription.text = "";
-			foreach (WalkthroughLevel walkThroughLevelConfig in this._walkthroughLevels) {
-				if (walkThroughLevelConfig.Toggle.isOn) {
-					this._levelImage.sprite = walkThroughLevelConfig.Screenshot;
+			foreach (WalkthroughLevel walkthroughLevel in this._walkthroughLevels) {
+				if (walkthroughLevel.Toggle.isOn) {
+					this._levelImage.sprite = walkthroughLevel.Screenshot;
 					this._levelImage.color = Color.white;
-					this._levelDescription.text = Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Localization.LocalizationManager>.Instance.GetString(walkThroughLevelConfig.Description);
+					this._levelDescription.text = Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Localization.LocalizationManager>.Instance.GetString(walkthroughLevel.Description);
 					_levelDescription.text = _levelDescription.text.Replace("\\n", "\n");
 					foreach (var item in heroesIcons) {
 						item.gameObject.SetActive(false);
 					}
 
-					selectedLevel = _walkthroughLevels.ToList().IndexOf(walkThroughLevelConfig);
+					selectedLevel = _walkthroughLevels.ToList().IndexOf(walkthroughLevel);
 					int i = 0;
-					foreach (var hero in walkThroughLevelConfig.Heroes) {
+					foreach (var hero in walkthroughLevel.Heroes) {
 						heroesIcons[i].sprite = heroesHeads[(int)hero];
 						heroesIcons[i].gameObject.SetActive(true);
 						i++;
