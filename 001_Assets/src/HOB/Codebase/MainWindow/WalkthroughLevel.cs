@@ -34,8 +34,7 @@ namespace Main {
 
 		public string Description {
 			get {
-				int num = LevelConfig.NumForHobsInt;
-				return "Walkthrough_" + num.ToString();
+				return "Walkthrough_" + LevelConfig.NumForHobsInt.ToString();
 			}
 		}
 
@@ -57,23 +56,23 @@ namespace Main {
 
 
 		private void Awake() {
-			int num = LevelConfig.NumForHobsInt;
+			int levelNumber = LevelConfig.NumForHobsInt;
 			if (LevelConfig.LevelType == LevelTypes.bonus) {
-				num -= 32;
+				levelNumber -= 32;
 			}
 			if (LevelConfig.LevelType == LevelTypes.looting) {
-				num -= 43;
+				levelNumber -= 43;
 			}
 
 			this.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Localization.LocalizationManager>.Instance.GetString(LevelConfig.LevelPrefixKey)
-				+ " " + num.ToString();
+				+ " " + levelNumber.ToString();
 		}
 
 		private Sprite GetSprite() {
 			byte[] data = File.ReadAllBytes(Application.streamingAssetsPath + "/Guides/" + Description + ".jpg");
 			Texture2D texture2D = new Texture2D(2, 2);
 			texture2D.LoadImage(data);
-			return Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 100f);
+			return Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), 100f);
 		}
 
 		private Toggle _toggle;
