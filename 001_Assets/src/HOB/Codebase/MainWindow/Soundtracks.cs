@@ -57,9 +57,9 @@ namespace Main {
 			}
 
 			string folderName = Application.productName;
-			char[] array = folderName.ToCharArray();
-			for (int i = array.Length - 1; i >= 0; i--) {
-				if (!char.IsLetterOrDigit(array[i]) && !char.IsWhiteSpace(array[i])) {
+			char[] chars = folderName.ToCharArray();
+			for (int i = chars.Length - 1; i >= 0; i--) {
+				if (!char.IsLetterOrDigit(chars[i]) && !char.IsWhiteSpace(chars[i])) {
 					folderName = folderName.Remove(i, 1);
 				}
 			}

@@ -34,12 +34,12 @@ namespace Main {
 				string path = this._wallpapersNames[i];
 				WWW www = new WWW("file://" + path);
 				yield return www;
-				Texture2D tt = new Texture2D(1, 1, TextureFormat.RGB24, false);
+				Texture2D texture = new Texture2D(1, 1, TextureFormat.RGB24, false);
 				// load texture into it
-				www.LoadImageIntoTexture(tt);
+				www.LoadImageIntoTexture(texture);
 				www.Dispose();
-				Sprite spr = Sprite.Create(tt, new Rect(0,0,tt.width,tt.height), Vector2.zero);
-				this._wallpapers[i] = spr;
+				Sprite sprite = Sprite.Create(texture, new Rect(0,0,texture.width,texture.height), Vector2.zero);
+				this._wallpapers[i] = sprite;
 				SceneSingleton<EventManager>.Instance.DispatchEvent(new LocalizationEvent(LocalizationEventType.CHANGED));
 			}
 		}
@@ -68,10 +68,10 @@ namespace Main {
 			}
 
 			string folderName = Application.productName;
-			char[] array = folderName.ToCharArray();
+			char[] chars = folderName.ToCharArray();
 
-			for (int i = array.Length - 1; i >= 0; i--) {
-				if (!char.IsLetterOrDigit(array[i]) && !char.IsWhiteSpace(array[i])) {
+			for (int i = chars.Length - 1; i >= 0; i--) {
+				if (!char.IsLetterOrDigit(chars[i]) && !char.IsWhiteSpace(chars[i])) {
 					folderName = folderName.Remove(i, 1);
 				}
 			}
