@@ -59,9 +59,9 @@ namespace Level
         private GameObject _leftNote;
 
         private int _score;
-        private int _t1;
-        private int _t2;
-        private int _t3;
+        private int _starPoints1;
+        private int _starPoints2;
+        private int _starPoints3;
 
         public override void Show()
         {
@@ -104,11 +104,11 @@ namespace Level
 
             ComputeScore();
 
-            LevelResult lvlResTemp = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(SceneManager.GetActiveScene().name);
-            lvlResTemp.Complete = true;
+            LevelResult levelResult = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(SceneManager.GetActiveScene().name);
+            levelResult.Complete = true;
             
-            if (lvlResTemp.StarsCount < stars)
-                lvlResTemp.StarsCount = stars;
+            if (levelResult.StarsCount < stars)
+                levelResult.StarsCount = stars;
             
             SceneSingleton<ProfileManager>.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().PlayerName);
         }
@@ -120,34 +120,34 @@ namespace Level
                 ? 0 
                 : SceneSingleton<Belmera.Game.Level.Level>.Instance.CurrentLevelTime);
 
-            var t1 = config.OneStarTime;
-            var t2 = config.TwoStarsTime;
-            var t3 = config.ThreeStarsTime;
+            var oneStarTime = config.OneStarTime;
+            var twoStarsTime = config.TwoStarsTime;
+            var threeStarsTime = config.ThreeStarsTime;
 
-            if (time > t1)
+            if (time > oneStarTime)
                 _score = 0;
-            else if (time > t2)
+            else if (time > twoStarsTime)
             {
-                _t1 = (int)(t1 - time);
-                _score = (int)(t1 - time);
+                _starPoints1 = (int)(oneStarTime - time);
+                _score = (int)(oneStarTime - time);
             }
-            else if (time > t3)
+            else if (time > threeStarsTime)
             {
-                _t1 = (int)(t1 - t2);
-                _t2 = (int)(t2 - time) * 2;
-                _score = (int)(t1 + t2 - 2 * time);
+                _starPoints1 = (int)(oneStarTime - twoStarsTime);
+                _starPoints2 = (int)(twoStarsTime - time) * 2;
+                _score = (int)(oneStarTime + twoStarsTime - 2 * time);
             }
-            else if (time < t1)
+            else if (time < oneStarTime)
             {
-                _t1 = (int)(t1 - t2);
-                _t2 = (int)(t2 - t3) * 2;
-                _t3 = (int)(t3 - time) * 3;
-                _score = (int)(t1 + t2 + t3 - 3 * time);
+                _starPoints1 = (int)(oneStarTime - twoStarsTime);
+                _starPoints2 = (int)(twoStarsTime - threeStarsTime) * 2;
+                _starPoints3 = (int)(threeStarsTime - time) * 3;
+                _score = (int)(oneStarTime + twoStarsTime + threeStarsTime - 3 * time);
             }
 
-            _starText1.SetText("+ " + _t1);
-            _starText2.SetText("+ " + _t2);
-            _starText3.SetText("+ " + _t3);
+            _starText1.SetText("+ " + _starPoints1);
+            _starText2.SetText("+ " + _starPoints2);
+            _starText3.SetText("+ " + _starPoints3);
 
             SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(SceneManager.GetActiveScene().name).Score = _score;
 
@@ -164,7 +164,7 @@ namespace Level
             if (isLoot)
             {
                 _hobGoldText.SetText(SceneSingleton<LocalizationManager>.Instance.GetString("UI_gold_found") + " " + gold + "/" + config.GoldOnLevel);
-                var isTimeOver = time >= t1;
+                var isTimeOver = time >= oneStarTime;
                 _titles[0].SetActive(!isTimeOver);
                 _titles[1].SetActive(isTimeOver);
             }
