@@ -19,13 +19,13 @@ namespace Level
         protected override void Init()
         {
             base.Init();
-            float ScreenRatio = (float)Screen.width / (float)Screen.height;
+            float screenRatio = (float)Screen.width / Screen.height;
 
-            if (ScreenRatio > 1.5f)
+            if (screenRatio > 1.5f)
             {
                 Camera.main.orthographicSize = 5.4f; 
             }
-            else if(ScreenRatio <= 1.5f)
+            else if(screenRatio <= 1.5f)
             {
                 Camera.main.orthographicSize = 6.4f;
             }
