@@ -44,8 +44,8 @@ public class ScreensizeManager : ApplicationSingleton<ScreensizeManager>
     public void CheckScreenSize() => StartCoroutine(DoCheckScreenSize());
     public static void SetPosition(int x, int y, int resX = 0, int resY = 0)
     {
-        IntPtr ptr = FindWindow(null, windowName);
-        SetWindowPos(ptr, 0, x, y, resX, resY, resX * resY != 0 ? 0 : 1);
+        IntPtr window = FindWindow(null, windowName);
+        SetWindowPos(window, 0, x, y, resX, resY, resX * resY != 0 ? 0 : 1);
     }
 
     public static void SetWindowTitle(string title)
@@ -61,7 +61,7 @@ public class ScreensizeManager : ApplicationSingleton<ScreensizeManager>
         {
             Screen.fullScreen = true;
             Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
-            FactAspectRatio = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+            FactAspectRatio = (float)Screen.currentResolution.width / Screen.currentResolution.height;
             TargetAspectRatio = Mathf.Clamp(FactAspectRatio, 4f / 3f, 16f / 9f);
             Screen.SetResolution((int)(Screen.currentResolution.height * TargetAspectRatio),
                 Screen.currentResolution.height, 
@@ -72,7 +72,7 @@ public class ScreensizeManager : ApplicationSingleton<ScreensizeManager>
             Screen.fullScreen = false;
             Screen.fullScreenMode = FullScreenMode.Windowed;
             windowHeight = Screen.currentResolution.height - 200;
-            FactAspectRatio = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+            FactAspectRatio = (float)Screen.currentResolution.width / Screen.currentResolution.height;
             TargetAspectRatio = Mathf.Clamp(FactAspectRatio, 4f / 3f, 16f / 9f);
             FactAspectRatio = TargetAspectRatio;
             windowWidth = (int)(windowHeight * TargetAspectRatio);
