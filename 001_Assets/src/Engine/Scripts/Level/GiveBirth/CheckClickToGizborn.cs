@@ -32,9 +32,9 @@ namespace Level
         {
             if (levelMouseEvent.EventSubtype == LevelMouseEventType.MouseClick)
             {
-                LevelObject obj = levelMouseEvent.Target as LevelObject;
+                LevelObject clickedObject = levelMouseEvent.Target as LevelObject;
                 
-                if (obj != _levelObject)
+                if (clickedObject != _levelObject)
                     return;
 
                 LevelObject gizbornObj = SceneSingleton<Belmera.Game.Level.Level>.Instance.GetLevelObjectByTags(tagCollection);
