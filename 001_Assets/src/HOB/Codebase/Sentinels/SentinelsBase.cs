@@ -40,8 +40,8 @@ namespace Sentinels {
 		}
 
 		protected bool IsOverview(Transform other) {
-			double cos = Math.Acos(Vector2.Dot(GetLook(look), (other.position - transform.position).normalized));
-			double angle = cos * (180f / Mathf.PI);
+			double radians = Math.Acos(Vector2.Dot(GetLook(look), (other.position - transform.position).normalized));
+			double angle = radians * (180f / Mathf.PI);
 			return angle <= angleArc;
 		}
 		protected LevelObject[] GetLevelObjectsEntryZone() {
@@ -50,15 +50,15 @@ namespace Sentinels {
 			
 			for (int i = 0; i < hits.Length; i++) {
 				if (IsOverview(hits[i].transform)) {
-					LevelObject _target = hits[i].GetComponent<LevelObject>();
-					if (_target == null)
+					LevelObject target = hits[i].GetComponent<LevelObject>();
+					if (target == null)
 						continue;
-					if (!IsCheckLevelObject(_target))
+					if (!IsCheckLevelObject(target))
 						continue;
 					
 					if (levelObject[levelObject.Length - 1] != null)
 						Array.Resize(ref levelObject, levelObject.Length + 1);
-					levelObject[levelObject.Length - 1] = _target;
+					levelObject[levelObject.Length - 1] = target;
 				}
 			}
 
