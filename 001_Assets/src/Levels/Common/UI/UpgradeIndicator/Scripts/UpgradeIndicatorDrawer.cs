@@ -21,12 +21,12 @@ namespace Level
 		[SerializeField]
 		private Task[] _tasks;
 
-		private Dictionary<LevelObject, GameObject> _existingIndocators;
+		private Dictionary<LevelObject, GameObject> _existingIndicators;
 
 		private void Start()
 		{
 			_iconCachable = _icon.GetComponent<CachablePrefab>();
-			_existingIndocators = new Dictionary<LevelObject, GameObject>();
+			_existingIndicators = new Dictionary<LevelObject, GameObject>();
 
 			SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
 		}
@@ -58,21 +58,21 @@ namespace Level
 
 		private IEnumerator ShowIndicator(LevelObject levelObject)
 		{
-			if (_existingIndocators.ContainsKey(levelObject))
+			if (_existingIndicators.ContainsKey(levelObject))
 				yield break;
-			_existingIndocators.Add(levelObject, null);
+			_existingIndicators.Add(levelObject, null);
 
 			// Wait for UNSHOW animation of previous task to finish
 			yield return new WaitForEndOfFrame();
 
-			if (!_existingIndocators.TryGetValue(levelObject, out GameObject pending) || pending != null)
+			if (!_existingIndicators.TryGetValue(levelObject, out GameObject pending) || pending != null)
 				yield break;
 
-			GameObject gameObject = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(_iconCachable);
-			UpgradeIndicator upgradeIndicator = gameObject.GetComponent<UpgradeIndicator>();
+			GameObject indicator = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(_iconCachable);
+			UpgradeIndicator upgradeIndicator = indicator.GetComponent<UpgradeIndicator>();
 			upgradeIndicator.SetLevelObject(levelObject);
 
-			gameObject.transform.SetParent(transform, false);
+			indicator.transform.SetParent(transform, false);
 
 			UIElementPosition elementPosition = null;
 
@@ -85,27 +85,27 @@ namespace Level
 
 			if (elementPosition == null)
 			{
-				gameObject.transform.position = Camera.main.WorldToScreenPoint(objectTransform.position + Vector3.up + Vector3.right);
-				gameObject.transform.localScale = Vector3.one;
+				indicator.transform.position = Camera.main.WorldToScreenPoint(objectTransform.position + Vector3.up + Vector3.right);
+				indicator.transform.localScale = Vector3.one;
 			}
 			else
 			{
-				gameObject.transform.position = Camera.main.WorldToScreenPoint(objectTransform.rotation * elementPosition.ElementPosition * objectTransform.localScale.x + objectTransform.position);
-				gameObject.transform.localScale = elementPosition.ElementScale;
+				indicator.transform.position = Camera.main.WorldToScreenPoint(objectTransform.rotation * elementPosition.ElementPosition * objectTransform.localScale.x + objectTransform.position);
+				indicator.transform.localScale = elementPosition.ElementScale;
 			}
 
-			_existingIndocators[levelObject] = gameObject;
+			_existingIndicators[levelObject] = indicator;
 		}
 
 		private void HideIndicator(LevelObject levelObject)
 		{
-			if (!_existingIndocators.ContainsKey(levelObject))
+			if (!_existingIndicators.ContainsKey(levelObject))
 				return;
 
 			SceneSingleton<PrefabsCache>.Instance?
-				.FreeCachedInstance(_existingIndocators[levelObject]?.GetComponent<CachablePrefab>());
+				.FreeCachedInstance(_existingIndicators[levelObject]?.GetComponent<CachablePrefab>());
 
-			_existingIndocators.Remove(levelObject);
+			_existingIndicators.Remove(levelObject);
 		}
 	}
 }
