@@ -53,16 +53,16 @@ public class ResourceMarket : MonoBehaviour
         return count;
     }
 
-    public static int GetPersistentResources(string resourceNane)
+    public static int GetPersistentResources(string resourceName)
     {
         return SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
-            .GetPersistentResourcesCount(resourceNane);
+            .GetPersistentResourcesCount(resourceName);
     }
 
-    public static int GetPersistentResource(string resourceNane)
+    public static int GetPersistentResource(string resourceName)
     {
         return (int) SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
-            .GetPersistentResourceCount(resourceNane);
+            .GetPersistentResourceCount(resourceName);
     }
 
     public static int GetResourceInGame(Resource resource)
