@@ -43,7 +43,7 @@ namespace Map
 
         protected string ActiveAfterLevel => _activeAfterLevel;
 
-        protected string DiactivateAfterLevel => _diactivateAfterLevel;
+        protected string DeactivateAfterLevel => _diactivateAfterLevel;
 
         int currentStep = 0;
         bool isActive;
@@ -69,9 +69,9 @@ namespace Map
 
             show |= isNotTutorial;
 
-            if (!string.IsNullOrEmpty(DiactivateAfterLevel))
+            if (!string.IsNullOrEmpty(DeactivateAfterLevel))
             {
-                show &= !SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(DiactivateAfterLevel).Complete;
+                show &= !SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult(DeactivateAfterLevel).Complete;
             }
 
             if (show)
