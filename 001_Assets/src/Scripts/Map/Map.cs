@@ -83,9 +83,9 @@ namespace Map
                 return;
             }
 
-            Vector2 vector2 = new Vector2(levelButton.transform.localPosition.x, levelButton.transform.localPosition.y);
+            Vector2 buttonPosition = new Vector2(levelButton.transform.localPosition.x, levelButton.transform.localPosition.y);
 
-            _scrollRect.normalizedPosition = (vector2 + (_scrollRect.transform as RectTransform).rect.size / 2) / (_scrollRect.transform as RectTransform).rect.size;
+            _scrollRect.normalizedPosition = (buttonPosition + (_scrollRect.transform as RectTransform).rect.size / 2) / (_scrollRect.transform as RectTransform).rect.size;
         }
 
         private void OnGUI()
