@@ -56,9 +56,9 @@ public class Options : Window
     public void OnFullscreenChange()
     {
         SceneSingleton<ProfileManager>.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().PlayerName);
-        bool result = !(SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().Fullscreen == _fullscreenToggle.isOn);
+        bool fullscreenChanged = !(SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().Fullscreen == _fullscreenToggle.isOn);
         SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().Fullscreen = _fullscreenToggle.isOn;
-        if (!result)
+        if (!fullscreenChanged)
         {
             return;
         }
