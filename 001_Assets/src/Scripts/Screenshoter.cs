@@ -43,7 +43,7 @@ public class Screenshoter : MonoBehaviour
     {
         canvas.enabled = false;
         yield return new WaitForEndOfFrame();
-        string f = $"{Application.streamingAssetsPath}/Screenshots/{SceneManager.GetActiveScene().name}_{Screen.width}x{Screen.height}.png";
+        string path = $"{Application.streamingAssetsPath}/Screenshots/{SceneManager.GetActiveScene().name}_{Screen.width}x{Screen.height}.png";
         Texture2D texture2D = new Texture2D(Screen.width, Screen.height);
         texture2D.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture2D.Apply();
@@ -51,7 +51,7 @@ public class Screenshoter : MonoBehaviour
         Destroy(texture2D);
         try
         {
-            File.WriteAllBytes(f, bytes);
+            File.WriteAllBytes(path, bytes);
         }
         finally
         {
