@@ -29,7 +29,7 @@ public class HiddenObject : MonoBehaviour
 
         ResourceMarket.SavePersistentResource(fullName, 1);
 
-        var part = Instantiate(particles, transform.position, Quaternion.identity);
+        Instantiate(particles, transform.position, Quaternion.identity);
         HiddenObjectFoundHandler?.Invoke(objectResource);
         Destroy(gameObject);
     }
