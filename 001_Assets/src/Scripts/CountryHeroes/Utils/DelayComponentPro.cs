@@ -26,14 +26,14 @@ public class DelayComponentPro : MonoBehaviour
         [Header("after that will be switched to:")]
         public string State2;
 
-        public static bool operator ==(StateDelay s1, StateDelay s2)
+        public static bool operator ==(StateDelay left, StateDelay right)
         {
-            return s1.Delay == s2.Delay && s1.State1 == s2.State1 && s1.State2 == s2.State2;
+            return left.Delay == right.Delay && left.State1 == right.State1 && left.State2 == right.State2;
         }
 
-        public static bool operator !=(StateDelay s1, StateDelay s2)
+        public static bool operator !=(StateDelay left, StateDelay right)
         {
-            return s1.Delay != s2.Delay || s1.State1 != s2.State1 || s1.State2 != s2.State2;
+            return left.Delay != right.Delay || left.State1 != right.State1 || left.State2 != right.State2;
         }
     }
 
@@ -44,9 +44,9 @@ public class DelayComponentPro : MonoBehaviour
             OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == this.levelObject && obj.EventSubtype == LevelObjectEventType.StateChanged)
+        if (levelObjectEvent.Target == this.levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.StateChanged)
         {
             for (int i = 0; i < stateDelays.Count; i++)
             {
