@@ -10,9 +10,9 @@ public class ActionOnState : TriggeredLevelObject
     [SerializeField] private float delay;
     [SerializeField] private string targetState;
 
-    protected override void TriggeredEvent(LevelObjectEvent obj)
+    protected override void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
-        base.TriggeredEvent(obj);
+        base.TriggeredEvent(levelObjectEvent);
 
         if (this.levelObject.CurrentStateName == targetState)
         {

@@ -9,9 +9,9 @@ public class AssignTask : TriggeredLevelObject
     [SerializeField] private Task task;
     [SerializeField] private LevelObject taskInitiator;
 
-    protected override void TriggeredEvent(LevelObjectEvent obj)
+    protected override void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target.CurrentStateName == this.targetState)
+        if (levelObjectEvent.Target.CurrentStateName == this.targetState)
         {
             SceneSingleton<TaskManager>.Instance.AddTask(this.taskInitiator, task);
         }

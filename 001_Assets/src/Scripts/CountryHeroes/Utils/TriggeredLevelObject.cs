@@ -12,15 +12,15 @@ public class TriggeredLevelObject : MonoBehaviour
         SceneSingleton<Belmera.Common.Events.EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    protected virtual void OnLevelObjectEvent(LevelObjectEvent obj)
+    protected virtual void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == this.levelObject && obj.EventSubtype == LevelObjectEventType.StateChanged)
+        if (levelObjectEvent.Target == this.levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.StateChanged)
         {
-            TriggeredEvent(obj);
+            TriggeredEvent(levelObjectEvent);
         }
     }
 
-    protected virtual void TriggeredEvent(LevelObjectEvent obj)
+    protected virtual void TriggeredEvent(LevelObjectEvent levelObjectEvent)
     {
     }
 
