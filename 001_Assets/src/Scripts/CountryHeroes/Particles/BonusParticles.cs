@@ -23,38 +23,38 @@ public class BonusParticles : MonoBehaviour
         workerComponent = GetComponent<WorkerComponent>();
     }
 
-    private void OnWorkerEvent(Belmera.Game.LevelObject.Components.Worker.WorkerComponentEvent obj)
+    private void OnWorkerEvent(Belmera.Game.LevelObject.Components.Worker.WorkerComponentEvent workerEvent)
     {
-        if (obj.Target != this.workerComponent)
+        if (workerEvent.Target != this.workerComponent)
             return;
 
-        if (this.isWorkBonus && obj.EventSubtype == WorkerComponentEventType.WorkerBusy)
+        if (this.isWorkBonus && workerEvent.EventSubtype == WorkerComponentEventType.WorkerBusy)
         {
             this.johnParticles.SetActive(true);
         }
 
-        if (obj.EventSubtype == WorkerComponentEventType.WorkerFree)
+        if (workerEvent.EventSubtype == WorkerComponentEventType.WorkerFree)
         {
             this.johnParticles.SetActive(false);
         }
     }
 
-    private void OnBonusEvent(BonusEvent obj)
+    private void OnBonusEvent(BonusEvent bonusEvent)
     {
-        if (obj.EventSubtype == BonusEventType.Begin)
+        if (bonusEvent.EventSubtype == BonusEventType.Begin)
             return;
 
-        if (obj.EventSubtype == BonusEventType.Start && obj.Target.name.Contains("Robin"))
+        if (bonusEvent.EventSubtype == BonusEventType.Start && bonusEvent.Target.name.Contains("Robin"))
         {
             robinParticles.SetActive(true);
         }
 
-        if (obj.EventSubtype == BonusEventType.Finish && obj.Target.name.Contains("Robin"))
+        if (bonusEvent.EventSubtype == BonusEventType.Finish && bonusEvent.Target.name.Contains("Robin"))
         {
             robinParticles.SetActive(false);
         }
 
-        if (obj.EventSubtype == BonusEventType.Start && obj.Target.name.Contains("John"))
+        if (bonusEvent.EventSubtype == BonusEventType.Start && bonusEvent.Target.name.Contains("John"))
         {
             this.isWorkBonus = true;
             var task = workerComponent.CurrentTask;
@@ -67,7 +67,7 @@ public class BonusParticles : MonoBehaviour
             }
         }
 
-        if (obj.EventSubtype == BonusEventType.Finish && obj.Target.name.Contains("John"))
+        if (bonusEvent.EventSubtype == BonusEventType.Finish && bonusEvent.Target.name.Contains("John"))
         {
             this.isWorkBonus = false;
             this.johnParticles.SetActive(false);

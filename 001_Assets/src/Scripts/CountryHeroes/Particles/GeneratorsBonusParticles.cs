@@ -27,10 +27,10 @@ public class GeneratorsBonusParticles : MonoBehaviour
         Belmera.Utils.Singleton.SceneSingleton<Belmera.Common.Events.EventManager>.Instance?.RemoveEventListener<Belmera.Game.Bonuses.BonusEvent>(OnBonusEvent);
     }
 
-    private void OnBonusEvent(BonusEvent obj)
+    private void OnBonusEvent(BonusEvent bonusEvent)
     {
        
-        switch (obj.EventSubtype)
+        switch (bonusEvent.EventSubtype)
 		{
 
 			case BonusEventType.Begin:
