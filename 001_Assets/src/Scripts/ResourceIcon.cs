@@ -36,13 +36,13 @@ public class ResourceIcon : MonoBehaviour
             && workComponentEvent.EventSubtype == WorkComponentEventType.WorkSpendingStart
             && workComponentEvent.Target.HasResorcesForWorker())
         {
-            var objs = workComponentEvent.Target
+            var resources = workComponentEvent.Target
                 .GetResourcesForWorker(workComponentEvent.Target.LevelObject.CurrentStateName).ToArray();
-            if (objs != null && objs.Length > 0)
+            if (resources != null && resources.Length > 0)
             {
                 try
                 {
-                    spriteRenderer.sprite = objs[0].Resource.Sprite[0];
+                    spriteRenderer.sprite = resources[0].Resource.Sprite[0];
                     spriteRenderer.enabled = true;
                 }
                 catch
@@ -54,9 +54,9 @@ public class ResourceIcon : MonoBehaviour
         }
     }
 
-    private void OnAddResource(RunnerBackpackEvent obj)
+    private void OnAddResource(RunnerBackpackEvent runnerBackpackEvent)
     {
-        if (obj.Target.LevelObject == levelObject)
+        if (runnerBackpackEvent.Target.LevelObject == levelObject)
         {
             spriteRenderer.enabled = false;
         }

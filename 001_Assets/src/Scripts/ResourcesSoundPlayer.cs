@@ -38,11 +38,11 @@ public class ResourcesSoundPlayer : MonoBehaviour
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResources);
     }
 
-    private void OnResources(ResourceValueEvent obj)
+    private void OnResources(ResourceValueEvent resourceValueEvent)
     {
-        if (obj.EventSubtype == ResourceValueEventType.valueChanged)
+        if (resourceValueEvent.EventSubtype == ResourceValueEventType.valueChanged)
         {
-            var res = obj.Target.Resource;
+            var res = resourceValueEvent.Target.Resource;
             if (SceneSingleton<global::Belmera.Game.Level.Level>.Instance == null)
                 return;
 
