@@ -35,8 +35,7 @@ namespace Sentinels {
 		protected virtual void UndoAction() { }
 
 		protected void GetLevelObject() {
-			LevelObject[] levelObjects = GetLevelObjectsEntryZone();
-			this._levelObjectsEntersZone = levelObjects;
+			this._levelObjectsEntersZone = GetLevelObjectsEntryZone();
 		}
 
 		protected bool IsOverview(Transform other) {
