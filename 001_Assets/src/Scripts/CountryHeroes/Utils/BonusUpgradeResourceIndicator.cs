@@ -21,9 +21,7 @@ public class BonusUpgradeResourceIndicator : MonoBehaviour
 
     public void UpdateResource()
     {
-        int countRes = 0;
-
-        countRes = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount(this.resource.name);
+        int countRes = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetPersistentResourceCount(this.resource.name);
 
         this.text.text = countRes.ToString();
 

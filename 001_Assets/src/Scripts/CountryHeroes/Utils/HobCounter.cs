@@ -22,9 +22,7 @@ public class HobCounter : MonoBehaviour
 
 	private void UpdateResources()
 	{
-		int count = 0;
-
-		count = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
+		int count = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
 				.GetPersistentResourcesCount(resource.name);
 
 		text.SetText(count + postfix);
