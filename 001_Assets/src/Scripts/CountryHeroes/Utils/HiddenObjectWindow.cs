@@ -60,7 +60,7 @@ public class HiddenObjectWindow : MonoBehaviour
 
 	private IEnumerator Hide()
 	{
-		while (rectTransform.anchoredPosition.x > 200 * -1)
+		while (rectTransform.anchoredPosition.x > -200)
 		{
 			rectTransform.anchoredPosition -= Vector2.right * speed * Time.deltaTime;
 			yield return null;
