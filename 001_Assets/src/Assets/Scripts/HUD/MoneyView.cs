@@ -17,7 +17,7 @@ public class MoneyView : MonoBehaviour
     void Start()
     {
         textField = GetComponent<TextMeshProUGUI>();
-        UpgradeField.UpradeHandler += UpdateView;
+        UpgradeField.UpgradeHandler += UpdateView;
         UpdateView();
     }
 
@@ -29,6 +29,6 @@ public class MoneyView : MonoBehaviour
 
     private void OnDestroy()
     {
-        UpgradeField.UpradeHandler -= UpdateView;
+        UpgradeField.UpgradeHandler -= UpdateView;
     }
 }

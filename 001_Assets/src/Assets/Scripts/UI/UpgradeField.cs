@@ -31,10 +31,10 @@ public class UpgradeField : MonoBehaviour {
     private int money;
     private Button btn;
 
-    public static event Action UpradeHandler;
+    public static event Action UpgradeHandler;
 
     private void Start() {
-        UpradeHandler += OnUpgrade;
+        UpgradeHandler += OnUpgrade;
         btn = GetComponentInChildren<Button>();
 
         if (bonusLevel < costs.Length - SE_FLAG) {
@@ -45,7 +45,7 @@ public class UpgradeField : MonoBehaviour {
     }
 
     private void OnDestroy() {
-        UpradeHandler -= OnUpgrade;
+        UpgradeHandler -= OnUpgrade;
     }
 
     private void OnUpgrade() {
@@ -92,6 +92,6 @@ public class UpgradeField : MonoBehaviour {
         ResourceMarket.Convert(moneyResource, costs[bonusLevel], upgradeResource, 1);
         UpdateView();
 
-        UpradeHandler?.Invoke();
+        UpgradeHandler?.Invoke();
     }
 }
