@@ -133,8 +133,8 @@ public class AchievementCounter : MonoBehaviour
 
         SceneSingleton<ProfileManager>.Instance.SetActiveProfile<CountryHeroesPlayerProfile>(SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().PlayerName);
 
-        var achievementsWindowContoller = FindObjectOfType<AchievementWindowsController>();
-        achievementsWindowContoller.ShowAchievements(this.completedAchievements, starsCount);
+        var achievementWindowsController = FindObjectOfType<AchievementWindowsController>();
+        achievementWindowsController.ShowAchievements(this.completedAchievements, starsCount);
     }
 
     private void CheckLootingLevels()

@@ -9,11 +9,11 @@ public class SwordResourceIcon : MonoBehaviour
 
     private void Start()
     {
-        SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceChanded);
-        OnResourceChanded();
+        SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceChanged);
+        OnResourceChanged();
     }
 
-    private void OnResourceChanded(ResourceValueEvent obj = null)
+    private void OnResourceChanged(ResourceValueEvent obj = null)
     {
         if (obj != null)
         {
@@ -27,6 +27,6 @@ public class SwordResourceIcon : MonoBehaviour
 
     private void OnDestroy()
     {
-        SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceChanded);
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceChanged);
     }
 }

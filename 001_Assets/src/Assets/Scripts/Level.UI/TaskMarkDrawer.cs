@@ -24,7 +24,7 @@ namespace Level
         {
             SceneSingleton<EventManager>.Instance.AddEventListener<TaskInQueueEvent>(OnTaskManagerEvent);
             _dictionaryLevelObjectImage = new Dictionary<LevelObject, Image>();
-            FillingArrayTackMarks(1);
+            FillingArrayTaskMarks(1);
         }
 
         private void OnDestroy()
@@ -32,15 +32,15 @@ namespace Level
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<TaskInQueueEvent>(OnTaskManagerEvent);
         }
 
-        private void FillingArrayTackMarks(int countTackMark)
+        private void FillingArrayTaskMarks(int countTaskMarks)
         {
             if (_arrayPoolImageCheckMark == null)
             {
-                _arrayPoolImageCheckMark = new Image[countTackMark];
+                _arrayPoolImageCheckMark = new Image[countTaskMarks];
             }
             else
             {
-                Array.Resize(ref _arrayPoolImageCheckMark, countTackMark);
+                Array.Resize(ref _arrayPoolImageCheckMark, countTaskMarks);
             }
 
             for (int i = 0; i < _arrayPoolImageCheckMark.Length; i++)
@@ -72,7 +72,7 @@ namespace Level
 
                 if (imageFromPool  == null)
                 {
-                    FillingArrayTackMarks(_arrayPoolImageCheckMark.Length + 1);
+                    FillingArrayTaskMarks(_arrayPoolImageCheckMark.Length + 1);
                     imageFromPool  = _arrayPoolImageCheckMark[_arrayPoolImageCheckMark.Length - 1];
                 }
                 

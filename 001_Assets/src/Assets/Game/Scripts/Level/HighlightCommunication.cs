@@ -16,13 +16,13 @@ namespace Level
         protected override void Awake()
         {
             base.Awake();
-            SceneSingleton<EventManager>.Instance.AddEventListener<HighlightEvent>(OnHighlighEvent);
+            SceneSingleton<EventManager>.Instance.AddEventListener<HighlightEvent>(OnHighlightEvent);
         }
         
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            SceneSingleton<EventManager>.Instance?.RemoveEventListener<HighlightEvent>(OnHighlighEvent);
+            SceneSingleton<EventManager>.Instance?.RemoveEventListener<HighlightEvent>(OnHighlightEvent);
         }
 
         protected override bool NeedsHighlight(LevelObject targetLevelObject)
@@ -42,7 +42,7 @@ namespace Level
             SceneSingleton<EventManager>.Instance.DispatchEvent(new HighlightEvent(HighlightEventType.Deactiv, communicationHighlight));
         }
         
-        private void OnHighlighEvent(HighlightEvent highlightEvent)
+        private void OnHighlightEvent(HighlightEvent highlightEvent)
         {
             if (highlightEvent.EventSubtype == HighlightEventType.Activ && !_isStartHighlight && 
                 highlightEvent.Target == communicationHighlight)
