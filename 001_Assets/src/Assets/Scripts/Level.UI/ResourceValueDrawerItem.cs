@@ -38,14 +38,14 @@ namespace Level
             string plusMinus;
             switch (color)
             {
-                case "C81200":
+                case Tooltip.RED_COLOR:
                     plusMinus = "-";
                     if (useOverColor)
                     {
                         _text.color = red;
                     }
                     break;
-                case "2B8E05":
+                case Tooltip.GREEN_COLOR:
                     plusMinus = "+";
                     if (useOverColor)
                     {
