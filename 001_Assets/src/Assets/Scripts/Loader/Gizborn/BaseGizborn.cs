@@ -24,7 +24,7 @@ namespace Level.Gizborn
         private LevelObjectStatesList stateClosedDanger;
         [SerializeField] protected GameObject dangerSigh;
             
-        protected BaseGizbornTarget[] _arrayHeroes;
+        protected BaseGizbornTarget[] _arrayTargets;
         protected List<BaseGizbornTarget> _listTrabushetTarget;
         
         protected LevelObject _levelObject;
@@ -32,7 +32,7 @@ namespace Level.Gizborn
         protected virtual void Start()
         {
             EventManager.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelObject);
-            OnUpdateTargets += UpgradeTarget;
+            OnUpdateTargets += UpdateTargets;
             
             _levelObject = GetComponent<LevelObject>();
             _listTrabushetTarget = new List<BaseGizbornTarget>();
@@ -43,7 +43,7 @@ namespace Level.Gizborn
         protected virtual void OnDestroy()
         {
             EventManager.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelObject);
-            OnUpdateTargets -= UpgradeTarget;
+            OnUpdateTargets -= UpdateTargets;
         }
         
         protected virtual void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
@@ -57,12 +57,12 @@ namespace Level.Gizborn
         
         protected virtual void FindTarget<T>() where T : BaseGizbornTarget
         {
-            var tempT = FindObjectsOfType<T>();
-            _arrayHeroes = new BaseGizbornTarget[tempT.Length];
+            var foundTargets = FindObjectsOfType<T>();
+            _arrayTargets = new BaseGizbornTarget[foundTargets.Length];
             
-            for (var i = 0; i < _arrayHeroes.Length; i++)
+            for (var i = 0; i < _arrayTargets.Length; i++)
             {
-                _arrayHeroes[i] = tempT[i];
+                _arrayTargets[i] = foundTargets[i];
             }
         }
 
@@ -74,7 +74,7 @@ namespace Level.Gizborn
         protected void CalculateListTargets()
         {
             _listTrabushetTarget.Clear();
-            _listTrabushetTarget.AddRange(_arrayHeroes);
+            _listTrabushetTarget.AddRange(_arrayTargets);
             for (var i = _listTrabushetTarget.Count - 1; i >= 0; i--)
             {
                 if (_listTrabushetTarget[i].IsCalculateBusy())
@@ -84,7 +84,7 @@ namespace Level.Gizborn
             }
         }
         
-        private void UpgradeTarget()
+        private void UpdateTargets()
         {
             FindTarget<BaseGizbornTarget>();
         }
