@@ -25,7 +25,7 @@ namespace Level.Gizborn
         [SerializeField] protected GameObject dangerSigh;
             
         protected BaseGizbornTarget[] _arrayTargets;
-        protected List<BaseGizbornTarget> _listTrabushetTarget;
+        protected List<BaseGizbornTarget> _listTargets;
         
         protected LevelObject _levelObject;
         
@@ -35,7 +35,7 @@ namespace Level.Gizborn
             OnUpdateTargets += UpdateTargets;
             
             _levelObject = GetComponent<LevelObject>();
-            _listTrabushetTarget = new List<BaseGizbornTarget>();
+            _listTargets = new List<BaseGizbornTarget>();
             
             FindTarget<BaseGizbornTarget>();
         }
@@ -73,13 +73,13 @@ namespace Level.Gizborn
 
         protected void CalculateListTargets()
         {
-            _listTrabushetTarget.Clear();
-            _listTrabushetTarget.AddRange(_arrayTargets);
-            for (var i = _listTrabushetTarget.Count - 1; i >= 0; i--)
+            _listTargets.Clear();
+            _listTargets.AddRange(_arrayTargets);
+            for (var i = _listTargets.Count - 1; i >= 0; i--)
             {
-                if (_listTrabushetTarget[i].IsCalculateBusy())
+                if (_listTargets[i].IsCalculateBusy())
                 {
-                    _listTrabushetTarget.RemoveAt(i);
+                    _listTargets.RemoveAt(i);
                 }
             }
         }

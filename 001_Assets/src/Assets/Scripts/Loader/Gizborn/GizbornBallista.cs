@@ -12,7 +12,7 @@ namespace Level.Gizborn
             if (levelObjectEvent.Target.CurrentStateName == stateCheckTarget)
             {
                 CalculateListTargets();
-                if (_listTrabushetTarget.Count != 0)
+                if (_listTargets.Count != 0)
                 {
                     dangerSigh.SetActive(true);
                     return;
@@ -24,7 +24,7 @@ namespace Level.Gizborn
             }
             if (levelObjectEvent.Target.CurrentStateName == stateFireHeroes && levelObjectEvent.EventSubtype == LevelObjectEventType.OnTrigger3)
             {
-                _listTrabushetTarget[Random.Range(0, _listTrabushetTarget.Count)].SelectStateCatched();
+                _listTargets[Random.Range(0, _listTargets.Count)].SelectStateCatched();
                 GizbornShootHandler?.Invoke();
             }
         }

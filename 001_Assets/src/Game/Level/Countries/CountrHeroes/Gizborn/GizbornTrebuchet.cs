@@ -15,7 +15,7 @@ namespace Level.Gizborn
 			if (levelObjectEvent.Target.CurrentStateName == stateCheckTarget)
 			{
 					CalculateListTargets();
-					if (_listTrabushetTarget.Count > 1)
+					if (_listTargets.Count > 1)
 					{
 						dangerSigh.SetActive(true);
 						return;
@@ -29,7 +29,7 @@ namespace Level.Gizborn
 			if (levelObjectEvent.Target.CurrentStateName == stateFireHeroes &&
 			    levelObjectEvent.EventSubtype == LevelObjectEventType.STATE_END)
 			{
-				_listTrabushetTarget[Random.Range(0, _listTrabushetTarget.Count)].SelectStateCatched();
+				_listTargets[Random.Range(0, _listTargets.Count)].SelectStateCatched();
 				GizbornShootHandler?.Invoke();
 			}
 		}

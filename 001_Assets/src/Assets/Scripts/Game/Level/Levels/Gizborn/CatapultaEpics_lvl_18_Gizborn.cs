@@ -15,9 +15,9 @@ public class CatapultaEpics_lvl_18_Gizborn : BaseGizborn
 
         if (statesActions.Contains(levelObjectEvent.Target.CurrentStateName))
         {
-            for (var i = 0; i < _listTrabushetTarget.Count; i++)
+            for (var i = 0; i < _listTargets.Count; i++)
             {
-                _listTrabushetTarget[i].SelectStateCatched();
+                _listTargets[i].SelectStateCatched();
             
                 BaseGizborn.GizbornShootHandler?.Invoke();
             }
