@@ -56,9 +56,9 @@ namespace GoodDeeds
 
             for (int i = 0; i < arrayBonus.Length; i++)
             {
-                var tempImPrefab = Instantiate(prefabsIconBonus, parentIconBonus);
-                arrayBonus[i].CalculateSpriteBonus(tempImPrefab);
-                CalculatePositionSprite(tempImPrefab.rectTransform, arrayBonus[i].Percent);
+                var bonusIcon = Instantiate(prefabsIconBonus, parentIconBonus);
+                arrayBonus[i].CalculateSpriteBonus(bonusIcon);
+                CalculatePositionSprite(bonusIcon.rectTransform, arrayBonus[i].Percent);
             }
 
             goodTasksDictionary = goodTasks.ToDictionary(t => t.Task, t => t.Good);
@@ -68,14 +68,14 @@ namespace GoodDeeds
             iconRectTransform.SetAsLastSibling();
         }
 
-        private void OnTaskEvent(TaskInQueueEvent obj)
+        private void OnTaskEvent(TaskInQueueEvent taskInQueueEvent)
         {
-            if(obj.EventSubtype != TaskManagerEventType.Canceled) return;
-            var task = obj.Target.Task;
+            if(taskInQueueEvent.EventSubtype != TaskManagerEventType.Canceled) return;
+            var task = taskInQueueEvent.Target.Task;
             if (goodTasksDictionary.ContainsKey(task))
             {
                 FillingGoodDeeds(goodTasksDictionary[task]);
-                Instantiate(goodFlyingIcon, obj.Target.Target.gameObject.transform.position, Quaternion.identity);
+                Instantiate(goodFlyingIcon, taskInQueueEvent.Target.Target.gameObject.transform.position, Quaternion.identity);
             }
 
             if (ivanhoeBonus.IsActivate && !exceptedTasksDictionary.ContainsKey(task))
@@ -147,34 +147,34 @@ namespace GoodDeeds
         [SerializeField] private Sprite spriteBonusActivate;
         [SerializeField] private Sprite spriteBonusDisactivate;
 
-        private Image _prefabsBonusIcon;
-        private bool _isActiv;
+        private Image _bonusIcon;
+        private bool _isActive;
 
         public float Percent
         {
             get { return percent * 0.01f; }
         }
 
-        public void CalculateSpriteBonus(Image tempImageSpriteBonus)
+        public void CalculateSpriteBonus(Image bonusIcon)
         {
-            _prefabsBonusIcon = tempImageSpriteBonus;
-            _prefabsBonusIcon.sprite = spriteBonusDisactivate;
-            _prefabsBonusIcon.SetNativeSize();
+            _bonusIcon = bonusIcon;
+            _bonusIcon.sprite = spriteBonusDisactivate;
+            _bonusIcon.SetNativeSize();
         }
 
         public void CalculateBonus(float normalize, GameObject particles, AudioData audio)
         {
-            if (_isActiv) return;
+            if (_isActive) return;
 
             if (Percent <= normalize)
             {
                 bonus.Activate();
-                _isActiv = true;
-                Vector3 iconPosition = Camera.main.ScreenToWorldPoint(_prefabsBonusIcon.rectTransform.position + Vector3.left * 50);
+                _isActive = true;
+                Vector3 iconPosition = Camera.main.ScreenToWorldPoint(_bonusIcon.rectTransform.position + Vector3.left * 50);
                 iconPosition.z = 0;
                 UnityEngine.Object.Instantiate(particles, iconPosition, Quaternion.Euler(new Vector3(0,0,90)));
                 SceneSingleton<AudioManager>.Instance.PlaySound(null, audio);
-                _prefabsBonusIcon.sprite = spriteBonusActivate;
+                _bonusIcon.sprite = spriteBonusActivate;
             }
         }
     }
