@@ -185,10 +185,8 @@ namespace Level.Tutorial
 
             foreach (RectTransform arrow in _arrows)
             {
-                Component rt = arrow;
-                
-                rt.transform.eulerAngles = Vector3.zero;
-                rt.gameObject.SetActive(false);
+                arrow.eulerAngles = Vector3.zero;
+                arrow.gameObject.SetActive(false);
             }
             
             _arrowGoodDeeds1.SetActive(false);
@@ -260,10 +258,10 @@ namespace Level.Tutorial
                 _arrowAbil1.SetActive(true);
             } else if (tutorial.TagCollection.Contains(IEnumerableExt.Yield("Ability2")))
             {
-                var bonus = GameObject.FindObjectsOfType<BonusButton>();
+                var bonusButtons = GameObject.FindObjectsOfType<BonusButton>();
                 var position = default(Vector3);
 
-                position = bonus[0].gameObject.transform.position;
+                position = bonusButtons[0].gameObject.transform.position;
 
                 RectTransform arrow = _arrows[0];
                 
@@ -271,29 +269,29 @@ namespace Level.Tutorial
                 arrow.eulerAngles = new Vector3(0f, 0f, 180f);
                 arrow.gameObject.SetActive(true);
             } else if (tutorial.TagCollection.Contains(IEnumerableExt.Yield("Goals"))) {
-                var obj = GameObject.FindObjectOfType<LevelGoalsContainer>();
+                var goalsContainer = GameObject.FindObjectOfType<LevelGoalsContainer>();
                 var position = default(Vector3);
 
-                position = obj.gameObject.transform.position;
+                position = goalsContainer.gameObject.transform.position;
                 
                 RectTransform arrow = _arrows[0];
 
                 arrow.position = position - new Vector3(0f, -120f);
                 arrow.gameObject.SetActive(true);
             }else if (tutorial.TagCollection.Contains(IEnumerableExt.Yield("Good1"))){
-                _arrowGoodDeeds1.SetActive(true);;
+                _arrowGoodDeeds1.SetActive(true);
             }else if (tutorial.TagCollection.Contains(IEnumerableExt.Yield("Good2"))){
-                _arrowGoodDeeds2.SetActive(true);;
+                _arrowGoodDeeds2.SetActive(true);
             } else if (tutorial.TagCollection.Contains(IEnumerableExt.Yield("Fire")))
             {
-                var objs = FindObjectsOfType<LevelObject>();
+                var levelObjects = FindObjectsOfType<LevelObject>();
                 var position = default(Vector3);
 
-                foreach (var obj in objs)
+                foreach (var levelObject in levelObjects)
                 {
-                    if (obj.CurrentStateName == "Fire")
+                    if (levelObject.CurrentStateName == "Fire")
                     {
-                        position = obj.gameObject.transform.position;
+                        position = levelObject.gameObject.transform.position;
                         break;
                     }
                 }
