@@ -18,9 +18,9 @@ public class SoundForTask : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<TaskInQueueEvent>(OnTaskEvent);
     }
 
-    private void OnTaskEvent(TaskInQueueEvent obj)
+    private void OnTaskEvent(TaskInQueueEvent taskInQueueEvent)
     {
-        if (obj.EventSubtype == eventType && obj.Target.Task == task)
+        if (taskInQueueEvent.EventSubtype == eventType && taskInQueueEvent.Target.Task == task)
         {
             SceneSingleton<AudioManager>.Instance.PlaySound(null, audioData);
         }

@@ -39,9 +39,9 @@ public class SwitcherComponent : MonoBehaviour
         }
     }
 
-    private void TurnOff(TaskInQueue obj)
+    private void TurnOff(TaskInQueue taskInQueue)
     {
-        if (obj.Target.gameObject == gameObject)
+        if (taskInQueue.Target.gameObject == gameObject)
         {
             targetObject.CurrentStateName = state;
         }

@@ -24,11 +24,11 @@ public class TaskCancelInTrap : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<WorkerComponentEvent>(OnWorkerEvent);
     }
 
-    private void OnWorkerEvent(WorkerComponentEvent obj)
+    private void OnWorkerEvent(WorkerComponentEvent workerComponentEvent)
     {
-        if (obj.EventSubtype == WorkerComponentEventType.WorkTargetStarted || obj.EventSubtype == WorkerComponentEventType.WorkTargetFinished)
+        if (workerComponentEvent.EventSubtype == WorkerComponentEventType.WorkTargetStarted || workerComponentEvent.EventSubtype == WorkerComponentEventType.WorkTargetFinished)
         {
-            if (obj.Target.CurrentTask.Task == targetTask)
+            if (workerComponentEvent.Target.CurrentTask.Task == targetTask)
             {
                 GetComponent<PolygonCollider2D>().enabled = false;
                 if (workComponent != null && workComponent.CurrentTask != null)

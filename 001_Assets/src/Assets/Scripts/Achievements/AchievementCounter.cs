@@ -74,7 +74,7 @@ public class AchievementCounter : MonoBehaviour
         this.CompleteAchievement(Achievements.UI_achiv_gooddeeds);
     }
 
-    private void OnLevelEvent(LevelEvent obj)
+    private void OnLevelEvent(LevelEvent levelEvent)
     {
         string lvl = levelConfig.LevelNum;
     }
@@ -185,12 +185,12 @@ public class AchievementCounter : MonoBehaviour
         }
     }
 
-    private void OnTaskEvent(TaskInQueueEvent obj)
+    private void OnTaskEvent(TaskInQueueEvent taskInQueueEvent)
     {
-        if (obj.EventSubtype != TaskManagerEventType.Completed)
+        if (taskInQueueEvent.EventSubtype != TaskManagerEventType.Completed)
             return;
 
-        if (gizbornTasks.Contains(obj.Target.Task))
+        if (gizbornTasks.Contains(taskInQueueEvent.Target.Task))
         {
             profile = SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>();
             profile.AttackGizbornCount++;

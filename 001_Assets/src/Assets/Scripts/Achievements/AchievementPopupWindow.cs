@@ -44,10 +44,10 @@ public class AchievementPopupWindow : MonoBehaviour
 
     }
 
-    private void OnAchievementCompleted(Achievements obj)
+    private void OnAchievementCompleted(Achievements achievement)
     {
-        msgText.SetText(SceneSingleton<LocalizationManager>.Instance.GetString(obj.ToString()));
-        icon.sprite = sprites[(int)obj - 1];
+        msgText.SetText(SceneSingleton<LocalizationManager>.Instance.GetString(achievement.ToString()));
+        icon.sprite = sprites[(int)achievement - 1];
 
         StopAllCoroutines();
         StartCoroutine(Show());

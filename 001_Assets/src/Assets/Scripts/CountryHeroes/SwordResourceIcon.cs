@@ -13,12 +13,12 @@ public class SwordResourceIcon : MonoBehaviour
         OnResourceChanged();
     }
 
-    private void OnResourceChanged(ResourceValueEvent obj = null)
+    private void OnResourceChanged(ResourceValueEvent resourceValueEvent = null)
     {
-        if (obj != null)
+        if (resourceValueEvent != null)
         {
-            if (obj.EventSubtype != ResourceValueEventType.ValueChanged) return;
-            if(obj.Target.Resource != resouce) return;
+            if (resourceValueEvent.EventSubtype != ResourceValueEventType.ValueChanged) return;
+            if(resourceValueEvent.Target.Resource != resouce) return;
         }
         
         var haveResource = ResourceMarket.HaveResource(resouce, 1);

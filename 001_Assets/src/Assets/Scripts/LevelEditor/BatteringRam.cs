@@ -29,9 +29,9 @@ public class BatteringRam : MonoBehaviour
         SceneSingleton<EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == levelObject && obj.EventSubtype == LevelObjectEventType.GenericEvent
+        if (levelObjectEvent.Target == levelObject && levelObjectEvent.EventSubtype == LevelObjectEventType.GenericEvent
             && levelObject.CurrentStateName == "RunFinished")
         {
             Destroy(waypointsQueue.Dequeue());

@@ -28,9 +28,9 @@ public class MetaObject : MonoBehaviour
         SceneSingleton<Belmera.Common.Events.EventManager>.Instance.AddEventListener<LevelObjectEvent>(OnLevelObjectEvent);
     }
 
-    private void OnLevelObjectEvent(LevelObjectEvent obj)
+    private void OnLevelObjectEvent(LevelObjectEvent levelObjectEvent)
     {
-        if (obj.Target == levelObject)
+        if (levelObjectEvent.Target == levelObject)
         {
             if (levelObject.CurrentStateName == "AddResource")
             {

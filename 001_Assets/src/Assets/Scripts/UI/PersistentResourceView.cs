@@ -63,7 +63,7 @@ public class PersistentResourceView : MonoBehaviour,IPointerEnterHandler, IPoint
         SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResources);
     }
 
-    private void OnResources(ResourceValueEvent obj)
+    private void OnResources(ResourceValueEvent resourceValueEvent)
     {
         UpdateResources();
     }

@@ -286,9 +286,9 @@ namespace Level
         private IEnumerator SpawnHero(float time, GameObject heroPrefab)
         {
             yield return new WaitForSeconds(time);
-            var obj = Instantiate(heroPrefab, _heroesStart.transform.parent).GetComponent<LevelObject>();
-            obj.transform.position = _heroesStart.transform.position;
-            obj.CurrentStateName = "RunToBase";
+            var hero = Instantiate(heroPrefab, _heroesStart.transform.parent).GetComponent<LevelObject>();
+            hero.transform.position = _heroesStart.transform.position;
+            hero.CurrentStateName = "RunToBase";
             _bonusesContainer.ShowBonus(heroPrefab);
         }
 
