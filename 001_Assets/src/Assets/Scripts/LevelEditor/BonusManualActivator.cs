@@ -18,10 +18,10 @@ namespace Level.Bonuses
         private IEnumerator CheckStartLvl()
         {
             yield return new WaitUntil(() => Belmera.Utils.Singleton.SceneSingleton<Belmera.Game.Level.Level>.Instance.Started);
-            BonusesContainer bs = FindObjectOfType<BonusesContainer>();
+            BonusesContainer bonusesContainer = FindObjectOfType<BonusesContainer>();
             foreach(var hero in heroes)
             {
-                bs.ShowBonus(hero);
+                bonusesContainer.ShowBonus(hero);
             }
         }
     }

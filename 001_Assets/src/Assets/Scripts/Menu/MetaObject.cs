@@ -50,13 +50,13 @@ public class MetaObject : MonoBehaviour
         levelNum = int.Parse((Belmera.Utils.Singleton.SceneSingleton<
             Belmera.Game.Level.Level>.Instance.LevelConfig as Level.CountryHeroesLevelConfig).LevelNum);
 
-        var num = 0;
+        var resourceLevelNum = 0;
 
         foreach (var metaResource in metaResources)
         {
-            num = int.Parse(metaResource.name.Replace(resourceName, string.Empty));
+            resourceLevelNum = int.Parse(metaResource.name.Replace(resourceName, string.Empty));
 
-            if (levelNum == num)
+            if (levelNum == resourceLevelNum)
             {
                 objectResource = metaResource;
                 break;

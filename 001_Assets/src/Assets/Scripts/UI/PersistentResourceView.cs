@@ -35,10 +35,10 @@ public class PersistentResourceView : MonoBehaviour,IPointerEnterHandler, IPoint
         string title = SceneSingleton<LocalizationManager>.Instance.GetString(titleKey);
         if (!upgradeResource.name.Contains("Ivan"))
         {
-            int rc = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
+            int upgradeLevel = (int)SceneSingleton<ProfileManager>.Instance.GetActiveProfile<CountryHeroesPlayerProfile>()
                 .GetPersistentResourceCount(upgradeResource.name);
             SceneSingleton<HiddenObjectTooltip>.Instance.Show(transform.position + Vector3.down * 2,
-                title, upgradeResource.Sprite, rc);
+                title, upgradeResource.Sprite, upgradeLevel);
         }
         else
         {
