@@ -86,7 +86,7 @@ namespace  Profile {
         }
 
         public CountryHeroesPlayerProfile() {
-            _gameMode = 1;
+            _gameMode = E_GameMode.NormalMode;
             _starsConsumed = 0;
             Achievements = new List<string>();
             _attackGizbornCount = 0;
