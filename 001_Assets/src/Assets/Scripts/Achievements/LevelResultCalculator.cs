@@ -56,9 +56,9 @@ public class LevelResultCalculator
             if (result.Gold < savedGold)
             {
                 
-                int curPersRes = ResourceMarket.GetPersistentResource("Persistent_Gold");
+                int persistentGold = ResourceMarket.GetPersistentResource("Persistent_Gold");
 
-                int sum = Mathf.Clamp(savedGold - result.Gold, 0, 1000) + curPersRes;
+                int sum = Mathf.Clamp(savedGold - result.Gold, 0, 1000) + persistentGold;
                 ResourceMarket.SavePersistentResource("Persistent_Gold", sum);
 
                 result.Gold = savedGold;
