@@ -9,16 +9,16 @@ public class SwordResourceIcon : MonoBehaviour
 
     private void Start()
     {
-        SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceChanded);
-        OnResourceChanded();
+        SceneSingleton<EventManager>.Instance.AddEventListener<ResourceValueEvent>(OnResourceChanged);
+        OnResourceChanged();
     }
 
-    private void OnResourceChanded(ResourceValueEvent obj = null)
+    private void OnResourceChanged(ResourceValueEvent resourceValueEvent = null)
     {
-        if (obj != null)
+        if (resourceValueEvent != null)
         {
-            if (obj.EventSubtype != ResourceValueEventType.ValueChanged) return;
-            if(obj.Target.Resource != resouce) return;
+            if (resourceValueEvent.EventSubtype != ResourceValueEventType.ValueChanged) return;
+            if(resourceValueEvent.Target.Resource != resouce) return;
         }
         
         var haveResource = ResourceMarket.HaveResource(resouce, 1);
@@ -27,6 +27,6 @@ public class SwordResourceIcon : MonoBehaviour
 
     private void OnDestroy()
     {
-        SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceChanded);
+        SceneSingleton<EventManager>.Instance?.RemoveEventListener<ResourceValueEvent>(OnResourceChanged);
     }
 }

@@ -24,18 +24,18 @@ namespace Level.Gizborn
         private LevelObjectStatesList stateClosedDanger;
         [SerializeField] protected GameObject dangerSigh;
             
-        protected BaseGizbornTarget[] _arrayHeroes;
-        protected List<BaseGizbornTarget> _listTrabushetTarget;
+        protected BaseGizbornTarget[] _arrayTargets;
+        protected List<BaseGizbornTarget> _listTargets;
         
         protected LevelObject _levelObject;
         
         protected virtual void Start()
         {
             EventManager.Instance.AddEventListener<LevelObjectEvent>(CurrentLevelObject);
-            OnUpdateTargets += UpgradeTarget;
+            OnUpdateTargets += UpdateTargets;
             
             _levelObject = GetComponent<LevelObject>();
-            _listTrabushetTarget = new List<BaseGizbornTarget>();
+            _listTargets = new List<BaseGizbornTarget>();
             
             FindTarget<BaseGizbornTarget>();
         }
@@ -43,7 +43,7 @@ namespace Level.Gizborn
         protected virtual void OnDestroy()
         {
             EventManager.Instance?.RemoveEventListener<LevelObjectEvent>(CurrentLevelObject);
-            OnUpdateTargets -= UpgradeTarget;
+            OnUpdateTargets -= UpdateTargets;
         }
         
         protected virtual void CurrentLevelObject(LevelObjectEvent levelObjectEvent)
@@ -57,12 +57,12 @@ namespace Level.Gizborn
         
         protected virtual void FindTarget<T>() where T : BaseGizbornTarget
         {
-            var tempT = FindObjectsOfType<T>();
-            _arrayHeroes = new BaseGizbornTarget[tempT.Length];
+            var foundTargets = FindObjectsOfType<T>();
+            _arrayTargets = new BaseGizbornTarget[foundTargets.Length];
             
-            for (var i = 0; i < _arrayHeroes.Length; i++)
+            for (var i = 0; i < _arrayTargets.Length; i++)
             {
-                _arrayHeroes[i] = tempT[i];
+                _arrayTargets[i] = foundTargets[i];
             }
         }
 
@@ -73,18 +73,18 @@ namespace Level.Gizborn
 
         protected void CalculateListTargets()
         {
-            _listTrabushetTarget.Clear();
-            _listTrabushetTarget.AddRange(_arrayHeroes);
-            for (var i = _listTrabushetTarget.Count - 1; i >= 0; i--)
+            _listTargets.Clear();
+            _listTargets.AddRange(_arrayTargets);
+            for (var i = _listTargets.Count - 1; i >= 0; i--)
             {
-                if (_listTrabushetTarget[i].IsCalculateBusy())
+                if (_listTargets[i].IsCalculateBusy())
                 {
-                    _listTrabushetTarget.RemoveAt(i);
+                    _listTargets.RemoveAt(i);
                 }
             }
         }
         
-        private void UpgradeTarget()
+        private void UpdateTargets()
         {
             FindTarget<BaseGizbornTarget>();
         }
