@@ -38,60 +38,59 @@ namespace Belmera.Common.Localization
             // Directory: Localization/<system language>, Localization/English or Localization/Default
             SystemLanguage systemLanguage = Application.systemLanguage;
             string locales = Path.Combine(Application.streamingAssetsPath, LocalizationPath);
-            string item;
+            string directory;
             SystemLanguage language;
             if (Directory.Exists(Path.Combine(locales, systemLanguage.ToString())))
             {
-                item = Path.Combine(locales, systemLanguage.ToString());
+                directory = Path.Combine(locales, systemLanguage.ToString());
                 language = systemLanguage;
             }
             else if (Directory.Exists(Path.Combine(locales, SystemLanguage.English.ToString())))
             {
-                item = Path.Combine(locales, SystemLanguage.English.ToString());
+                directory = Path.Combine(locales, SystemLanguage.English.ToString());
                 language = SystemLanguage.English;
             }
             else
             {
-                item = Path.Combine(locales, "Default");
+                directory = Path.Combine(locales, "Default");
                 language = SystemLanguage.Unknown;
             }
 
             // Locale file: <directory>/locale.csv
-            string text = Path.Combine(item, "locale.csv");
-            if (!File.Exists(text))
+            string localeFile = Path.Combine(directory, "locale.csv");
+            if (!File.Exists(localeFile))
             {
-                return new Tuple<string, Locale>(item, new Locale(language, new Dictionary<string, string>()));
+                return new Tuple<string, Locale>(directory, new Locale(language, new Dictionary<string, string>()));
             }
-            string[] array = File.ReadAllLines(text);
+            string[] lines = File.ReadAllLines(localeFile);
 
-            string text2 = "";
-            var dictionary = new Dictionary<string, string>();
+            string duplicates = "";
+            var strings = new Dictionary<string, string>();
 
             // One csv line
-            string[] array3 = array;
-            foreach (string array2 in array3)
+            foreach (string line in lines)
             {
                 // One localization entry
-                string[] array4 = array2.Split(';');
-                if (array4.Length <= 1 || array4[0] == "")
+                string[] entry = line.Split(';');
+                if (entry.Length <= 1 || entry[0] == "")
                 {
                     continue;
                 }
-                if (dictionary.ContainsKey(array4[0]))
+                if (strings.ContainsKey(entry[0]))
                 {
-                    text2 += array4[0];
-                    text2 += "; ";
+                    duplicates += entry[0];
+                    duplicates += "; ";
                     continue;
                 }
-                dictionary.Add(array4[0], array4[1]);
+                strings.Add(entry[0], entry[1]);
             }
 
-            if (text2.Length > 0)
+            if (duplicates.Length > 0)
             {
-                Debug.LogError(("Duplicates found: " + text2));
+                Debug.LogError("Duplicates found: " + duplicates);
             }
 
-            return new Tuple<string, Locale>(item, new Locale(language, dictionary));
+            return new Tuple<string, Locale>(directory, new Locale(language, strings));
         }
 
         public static List<string> GetKeysList(string partOfKey)
