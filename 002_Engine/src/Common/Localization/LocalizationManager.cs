@@ -161,7 +161,7 @@ namespace Belmera.Common.Localization
                     var request = new WWW("file://" + uri);
                     var texture = request.texture;
                     request.Dispose();
-                    var sprite = Sprite.Create(texture as Texture2D, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
+                    var sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
 
                     if (!loadedLocale.Images.ContainsKey(imageName))
                     {
@@ -198,7 +198,7 @@ namespace Belmera.Common.Localization
 
         public Sprite GetImage(string imageName)
         {
-            if ((object)_currentLocale != null && _currentLocale.Images.ContainsKey(imageName))
+            if (_currentLocale != null && _currentLocale.Images.ContainsKey(imageName))
             {
                 return _currentLocale.Images[imageName];
             }
@@ -207,7 +207,7 @@ namespace Belmera.Common.Localization
 
         public string GetString(string key)
         {
-            if ((object)_currentLocale == null || string.IsNullOrEmpty(key) || !_currentLocale.Strings.ContainsKey(key))
+            if (_currentLocale == null || string.IsNullOrEmpty(key) || !_currentLocale.Strings.ContainsKey(key))
             {
                 return key;
             }
