@@ -28,8 +28,8 @@ namespace Belmera.Common.Localization
             }
             StartCoroutine(LoadImages(Directory.GetFiles(tuple.Item1, "*.*").Where(delegate (string file)
             {
-                string text = file.ToLower();
-                return text.EndsWith("png") || text.EndsWith("jpg") || text.EndsWith("jpeg");
+                string lowerCaseFile = file.ToLower();
+                return lowerCaseFile.EndsWith("png") || lowerCaseFile.EndsWith("jpg") || lowerCaseFile.EndsWith("jpeg");
             }).Select(Path.GetFileName).ToList()));
         }
 
@@ -143,8 +143,8 @@ namespace Belmera.Common.Localization
             loadedLocale = tuple.Item2;
             LoadImagesInEditor(Directory.GetFiles(tuple.Item1, "*.*").Where(delegate (string file)
             {
-                string text = file.ToLower();
-                return text.EndsWith("png") || text.EndsWith("jpg") || text.EndsWith("jpeg");
+                string lowerCaseFile = file.ToLower();
+                return lowerCaseFile.EndsWith("png") || lowerCaseFile.EndsWith("jpg") || lowerCaseFile.EndsWith("jpeg");
             }).Select(Path.GetFileName)
                 .ToList());
         }
