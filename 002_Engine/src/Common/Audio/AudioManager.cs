@@ -110,7 +110,7 @@ namespace Belmera.Common.Audio
 
         public void StopSound(AudioSource source)
         {
-            if (!(source == null))
+            if (source != null)
             {
                 source.Stop();
                 source.clip = null;
@@ -120,29 +120,29 @@ namespace Belmera.Common.Audio
 
         private AudioSource GetAudioSource(AudioComponent audioComponent = null)
         {
-            List<AudioSource> list = _audioSources;
+            List<AudioSource> audioSources = _audioSources;
             if (audioComponent != null)
             {
-                list = audioComponent.AudioSources;
+                audioSources = audioComponent.AudioSources;
             }
-            foreach (AudioSource audioSource in list)
+            foreach (AudioSource audioSource in audioSources)
             {
                 if (!audioSource.isPlaying)
                 {
                     return audioSource;
                 }
             }
-            AudioSource audioSource2 = ((!(audioComponent == null)) ? audioComponent.gameObject.AddComponent<AudioSource>() : gameObject.AddComponent<AudioSource>());
+            AudioSource newAudioSource = audioComponent != null ? audioComponent.gameObject.AddComponent<AudioSource>() : gameObject.AddComponent<AudioSource>();
             if (audioComponent == null)
             {
-                audioSource2.ignoreListenerPause = true;
+                newAudioSource.ignoreListenerPause = true;
             }
-            audioSource2.playOnAwake = false;
-            audioSource2.spatialBlend = 1f;
-            list.Add(audioSource2);
-            audioSource2.Stop();
-            _volumesBySounds.Add(audioSource2, 1f);
-            return audioSource2;
+            newAudioSource.playOnAwake = false;
+            newAudioSource.spatialBlend = 1f;
+            audioSources.Add(newAudioSource);
+            newAudioSource.Stop();
+            _volumesBySounds.Add(newAudioSource, 1f);
+            return newAudioSource;
         }
     }
 }
