@@ -67,9 +67,9 @@ namespace Belmera.Common.Profiles
             _profileCollection.ActiveProfileName = profileName;
             if (!_profileCollection.ProfileNames.Contains(profileName))
             {
-                TPlayerProfile val = new TPlayerProfile();
-                val.PlayerName = profileName;
-                _activeProfile = val;
+                TPlayerProfile profile = new TPlayerProfile();
+                profile.PlayerName = profileName;
+                _activeProfile = profile;
                 _profileCollection.ProfileNames.Add(profileName);
             }
             else
@@ -106,8 +106,8 @@ namespace Belmera.Common.Profiles
 
         private void LoadActiveProfile()
         {
-            string text = Path.Combine(_profilesPath, _profileCollection.ActiveProfileName + ".profile");
-            FileStream fileStream = File.Open(text, FileMode.Open);
+            string profilePath = Path.Combine(_profilesPath, _profileCollection.ActiveProfileName + ".profile");
+            FileStream fileStream = File.Open(profilePath, FileMode.Open);
             try
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
@@ -119,7 +119,7 @@ namespace Belmera.Common.Profiles
             {
                 CorruptedProfileName = _profileCollection.ActiveProfileName;
                 fileStream.Close();
-                File.Delete(text);
+                File.Delete(profilePath);
                 _profileCollection.ProfileNames.Remove(_profileCollection.ActiveProfileName);
                 _activeProfile = null;
                 CurrentProfileCorrupted = true;
