@@ -26,10 +26,10 @@ namespace Belmera.Common.Events
         /// <typeparam name="T">The <see cref="T:Belmera.Common.Events.BaseEvent" /> type for the event to listen for.</typeparam>
         public void AddEventListener<T>(Action<T> eventDelegate) where T : BaseEvent
         {
-            Type typeFromHandle = typeof(T);
-            if (!_delegates.ContainsKey(typeFromHandle))
+            Type eventType = typeof(T);
+            if (!_delegates.ContainsKey(eventType))
             {
-                _delegates.Add(typeFromHandle, null);
+                _delegates.Add(eventType, null);
             }
 
             if (!_actions.ContainsKey(eventDelegate))
@@ -40,9 +40,7 @@ namespace Belmera.Common.Events
                 };
             }
 
-            Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
-            Type key = typeFromHandle;
-            dictionary[key] = (Action<BaseEvent>)Delegate.Combine(dictionary[key], _actions[eventDelegate]);
+            _delegates[eventType] = (Action<BaseEvent>)Delegate.Combine(_delegates[eventType], _actions[eventDelegate]);
         }
 
         /// <summary>
@@ -52,16 +50,14 @@ namespace Belmera.Common.Events
         /// <typeparam name="T">The <see cref="T:Belmera.Common.Events.BaseEvent" /> type for the event to listen for.</typeparam>
         public void RemoveEventListener<T>(Action<T> eventDelegate) where T : BaseEvent
         {
-            Type typeFromHandle = typeof(T);
-            if (!_delegates.ContainsKey(typeFromHandle) || !_actions.ContainsKey(eventDelegate))
+            Type eventType = typeof(T);
+            if (!_delegates.ContainsKey(eventType) || !_actions.ContainsKey(eventDelegate))
             {
                 return;
             }
 
-            Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
-            Type key = typeFromHandle;
-            dictionary[key] = (Action<BaseEvent>)Delegate.Remove(dictionary[key], _actions[eventDelegate]);
-            if (dictionary[key] == null || Array.IndexOf(dictionary[key].GetInvocationList(), _actions[eventDelegate]) < 0)
+            _delegates[eventType] = (Action<BaseEvent>)Delegate.Remove(_delegates[eventType], _actions[eventDelegate]);
+            if (_delegates[eventType] == null || Array.IndexOf(_delegates[eventType].GetInvocationList(), _actions[eventDelegate]) < 0)
             {
                 _actions.Remove(eventDelegate);
             }
