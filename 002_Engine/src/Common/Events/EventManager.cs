@@ -10,13 +10,13 @@ namespace Belmera.Common.Events
         private Dictionary<Delegate, Action<BaseEvent>> _actions;
         private Dictionary<Type, Action<BaseEvent>> _delegates;
         private Coroutine _eventsCoroutine;
-        private Queue<BaseEvent> _eventsStack;
+        private Queue<BaseEvent> _eventsQueue;
 
         protected override void Init()
         {
             _actions = new Dictionary<Delegate, Action<BaseEvent>>();
             _delegates = new Dictionary<Type, Action<BaseEvent>>();
-            _eventsStack = new Queue<BaseEvent>();
+            _eventsQueue = new Queue<BaseEvent>();
         }
 
         /// <summary>
@@ -71,13 +71,13 @@ namespace Belmera.Common.Events
         {
             var type = baseEvent.GetType();
             if (_delegates.ContainsKey(type) && _delegates[type] != null)
-                _eventsStack.Enqueue(baseEvent);
-            if (_eventsStack.Count != 1)
+                _eventsQueue.Enqueue(baseEvent);
+            if (_eventsQueue.Count != 1)
                 return;
 
-            while (_eventsStack.Count > 0)
+            while (_eventsQueue.Count > 0)
             {
-                var evt = _eventsStack.Dequeue();
+                var evt = _eventsQueue.Dequeue();
                 _delegates[evt.GetType()](evt);
             }
         }
