@@ -22,11 +22,11 @@ namespace Belmera.Common.Effects
             _animator = GetComponentInParent<Animator>();
             _originalRenderer = GetComponent<SpriteRenderer>();
             _transitionProgress = 1f;
-            GameObject obj = new GameObject("FadeEffect");
-            obj.transform.SetParent(transform, worldPositionStays: false);
-            obj.transform.position = transform.position;
-            obj.SetActive(value: false);
-            _effectRenderer = obj.AddComponent<SpriteRenderer>();
+            GameObject effectObject = new GameObject("FadeEffect");
+            effectObject.transform.SetParent(transform, worldPositionStays: false);
+            effectObject.transform.position = transform.position;
+            effectObject.SetActive(value: false);
+            _effectRenderer = effectObject.AddComponent<SpriteRenderer>();
             _effectRenderer.sortingLayerName = _originalRenderer.sortingLayerName;
             _effectRenderer.sortingOrder = _originalRenderer.sortingOrder;
         }
