@@ -34,7 +34,7 @@ public class ResourceIcon : MonoBehaviour
         if (worker.CurrentTask != null
             && worker.CurrentTask.Initiator == workComponentEvent.Target.LevelObject
             && workComponentEvent.EventSubtype == WorkComponentEventType.WorkSpendingStart
-            && workComponentEvent.Target.HasResorcesForWorker())
+            && workComponentEvent.Target.HasResourcesForWorker())
         {
             var objs = workComponentEvent.Target
                 .GetResourcesForWorker(workComponentEvent.Target.LevelObject.CurrentStateName).ToArray();

@@ -104,7 +104,7 @@ namespace Belmera.Game.LevelObject.Components.Work
             return state?.ResourcesForWorker ?? Enumerable.Empty<ResourceValue>();
         }
 
-        public bool HasResorcesForWorker()
+        public bool HasResourcesForWorker()
         {
             return CurrentState?.ResourcesForWorker != null && CurrentState.ResourcesForWorker.Count > 0;
         }
@@ -159,7 +159,7 @@ namespace Belmera.Game.LevelObject.Components.Work
         /// <summary>The resources of the state reached by the task, handed to the heroes (null when none).</summary>
         internal List<ResourceValue> SpendResourcesForWorkers()
         {
-            if (!HasResorcesForWorker())
+            if (!HasResourcesForWorker())
             {
                 return null;
             }
