@@ -34,9 +34,9 @@ namespace Belmera.Common.Events
 
             if (!_actions.ContainsKey(eventDelegate))
             {
-                _actions[eventDelegate] = delegate (BaseEvent y)
+                _actions[eventDelegate] = delegate (BaseEvent baseEvent)
                 {
-                    eventDelegate.Invoke(y as T);
+                    eventDelegate.Invoke(baseEvent as T);
                 };
             }
 
