@@ -49,7 +49,7 @@ namespace Level
 
         public override IEnumerable<LevelCondition> WinConditions => _winConditions;
 
-        public override IEnumerable<LevelCondition> LooseConditions => new List<LevelCondition>();
+        public override IEnumerable<LevelCondition> LoseConditions => new List<LevelCondition>();
 
         public override IEnumerable<LevelCondition> Dialogs => _dialogs;
         public override IEnumerable<LevelCondition> Tutorials => _tutorials;

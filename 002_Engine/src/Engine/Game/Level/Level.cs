@@ -76,7 +76,7 @@ namespace Belmera.Game.Level
             }
 
             SceneSingleton<EventManager>.Instance.AddEventListener<LevelConditionEvent>(OnLevelConditionEvent);
-            foreach (LevelCondition condition in _levelConfig.WinConditions.Concat(_levelConfig.LooseConditions))
+            foreach (LevelCondition condition in _levelConfig.WinConditions.Concat(_levelConfig.LoseConditions))
             {
                 condition.StartListen();
             }
@@ -96,7 +96,7 @@ namespace Belmera.Game.Level
             SceneSingleton<EventManager>.Instance?.RemoveEventListener<LevelConditionEvent>(OnLevelConditionEvent);
             if (_levelConfig != null)
             {
-                foreach (LevelCondition condition in _levelConfig.WinConditions.Concat(_levelConfig.LooseConditions))
+                foreach (LevelCondition condition in _levelConfig.WinConditions.Concat(_levelConfig.LoseConditions))
                 {
                     condition.StopListen();
                 }
@@ -213,7 +213,7 @@ namespace Belmera.Game.Level
                 return;
             }
 
-            if (_levelConfig.LooseConditions.Contains(levelConditionEvent.Target))
+            if (_levelConfig.LoseConditions.Contains(levelConditionEvent.Target))
             {
                 Finish();
                 return;
