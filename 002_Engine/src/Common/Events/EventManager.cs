@@ -10,13 +10,13 @@ namespace Belmera.Common.Events
         private Dictionary<Delegate, Action<BaseEvent>> _actions;
         private Dictionary<Type, Action<BaseEvent>> _delegates;
         private Coroutine _eventsCoroutine;
-        private Queue<BaseEvent> _eventsStack;
+        private Queue<BaseEvent> _eventsQueue;
 
         protected override void Init()
         {
             _actions = new Dictionary<Delegate, Action<BaseEvent>>();
             _delegates = new Dictionary<Type, Action<BaseEvent>>();
-            _eventsStack = new Queue<BaseEvent>();
+            _eventsQueue = new Queue<BaseEvent>();
         }
 
         /// <summary>
@@ -26,23 +26,21 @@ namespace Belmera.Common.Events
         /// <typeparam name="T">The <see cref="T:Belmera.Common.Events.BaseEvent" /> type for the event to listen for.</typeparam>
         public void AddEventListener<T>(Action<T> eventDelegate) where T : BaseEvent
         {
-            Type typeFromHandle = typeof(T);
-            if (!_delegates.ContainsKey(typeFromHandle))
+            Type eventType = typeof(T);
+            if (!_delegates.ContainsKey(eventType))
             {
-                _delegates.Add(typeFromHandle, null);
+                _delegates.Add(eventType, null);
             }
 
             if (!_actions.ContainsKey(eventDelegate))
             {
-                _actions[eventDelegate] = delegate (BaseEvent y)
+                _actions[eventDelegate] = delegate (BaseEvent baseEvent)
                 {
-                    eventDelegate.Invoke(y as T);
+                    eventDelegate.Invoke(baseEvent as T);
                 };
             }
 
-            Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
-            Type key = typeFromHandle;
-            dictionary[key] = (Action<BaseEvent>)Delegate.Combine(dictionary[key], _actions[eventDelegate]);
+            _delegates[eventType] = (Action<BaseEvent>)Delegate.Combine(_delegates[eventType], _actions[eventDelegate]);
         }
 
         /// <summary>
@@ -52,16 +50,14 @@ namespace Belmera.Common.Events
         /// <typeparam name="T">The <see cref="T:Belmera.Common.Events.BaseEvent" /> type for the event to listen for.</typeparam>
         public void RemoveEventListener<T>(Action<T> eventDelegate) where T : BaseEvent
         {
-            Type typeFromHandle = typeof(T);
-            if (!_delegates.ContainsKey(typeFromHandle) || !_actions.ContainsKey(eventDelegate))
+            Type eventType = typeof(T);
+            if (!_delegates.ContainsKey(eventType) || !_actions.ContainsKey(eventDelegate))
             {
                 return;
             }
 
-            Dictionary<Type, Action<BaseEvent>> dictionary = _delegates;
-            Type key = typeFromHandle;
-            dictionary[key] = (Action<BaseEvent>)Delegate.Remove(dictionary[key], _actions[eventDelegate]);
-            if (dictionary[key] == null || Array.IndexOf(dictionary[key].GetInvocationList(), _actions[eventDelegate]) < 0)
+            _delegates[eventType] = (Action<BaseEvent>)Delegate.Remove(_delegates[eventType], _actions[eventDelegate]);
+            if (_delegates[eventType] == null || Array.IndexOf(_delegates[eventType].GetInvocationList(), _actions[eventDelegate]) < 0)
             {
                 _actions.Remove(eventDelegate);
             }
@@ -75,13 +71,13 @@ namespace Belmera.Common.Events
         {
             var type = baseEvent.GetType();
             if (_delegates.ContainsKey(type) && _delegates[type] != null)
-                _eventsStack.Enqueue(baseEvent);
-            if (_eventsStack.Count != 1)
+                _eventsQueue.Enqueue(baseEvent);
+            if (_eventsQueue.Count != 1)
                 return;
 
-            while (_eventsStack.Count > 0)
+            while (_eventsQueue.Count > 0)
             {
-                var evt = _eventsStack.Dequeue();
+                var evt = _eventsQueue.Dequeue();
                 _delegates[evt.GetType()](evt);
             }
         }

@@ -28,8 +28,8 @@ namespace Belmera.Common.Localization
             }
             StartCoroutine(LoadImages(Directory.GetFiles(tuple.Item1, "*.*").Where(delegate (string file)
             {
-                string text = file.ToLower();
-                return text.EndsWith("png") || text.EndsWith("jpg") || text.EndsWith("jpeg");
+                string lowerCaseFile = file.ToLower();
+                return lowerCaseFile.EndsWith("png") || lowerCaseFile.EndsWith("jpg") || lowerCaseFile.EndsWith("jpeg");
             }).Select(Path.GetFileName).ToList()));
         }
 
@@ -38,60 +38,59 @@ namespace Belmera.Common.Localization
             // Directory: Localization/<system language>, Localization/English or Localization/Default
             SystemLanguage systemLanguage = Application.systemLanguage;
             string locales = Path.Combine(Application.streamingAssetsPath, LocalizationPath);
-            string item;
+            string directory;
             SystemLanguage language;
             if (Directory.Exists(Path.Combine(locales, systemLanguage.ToString())))
             {
-                item = Path.Combine(locales, systemLanguage.ToString());
+                directory = Path.Combine(locales, systemLanguage.ToString());
                 language = systemLanguage;
             }
             else if (Directory.Exists(Path.Combine(locales, SystemLanguage.English.ToString())))
             {
-                item = Path.Combine(locales, SystemLanguage.English.ToString());
+                directory = Path.Combine(locales, SystemLanguage.English.ToString());
                 language = SystemLanguage.English;
             }
             else
             {
-                item = Path.Combine(locales, "Default");
+                directory = Path.Combine(locales, "Default");
                 language = SystemLanguage.Unknown;
             }
 
             // Locale file: <directory>/locale.csv
-            string text = Path.Combine(item, "locale.csv");
-            if (!File.Exists(text))
+            string localeFile = Path.Combine(directory, "locale.csv");
+            if (!File.Exists(localeFile))
             {
-                return new Tuple<string, Locale>(item, new Locale(language, new Dictionary<string, string>()));
+                return new Tuple<string, Locale>(directory, new Locale(language, new Dictionary<string, string>()));
             }
-            string[] array = File.ReadAllLines(text);
+            string[] lines = File.ReadAllLines(localeFile);
 
-            string text2 = "";
-            var dictionary = new Dictionary<string, string>();
+            string duplicates = "";
+            var strings = new Dictionary<string, string>();
 
             // One csv line
-            string[] array3 = array;
-            foreach (string array2 in array3)
+            foreach (string line in lines)
             {
                 // One localization entry
-                string[] array4 = array2.Split(';');
-                if (array4.Length <= 1 || array4[0] == "")
+                string[] entry = line.Split(';');
+                if (entry.Length <= 1 || entry[0] == "")
                 {
                     continue;
                 }
-                if (dictionary.ContainsKey(array4[0]))
+                if (strings.ContainsKey(entry[0]))
                 {
-                    text2 += array4[0];
-                    text2 += "; ";
+                    duplicates += entry[0];
+                    duplicates += "; ";
                     continue;
                 }
-                dictionary.Add(array4[0], array4[1]);
+                strings.Add(entry[0], entry[1]);
             }
 
-            if (text2.Length > 0)
+            if (duplicates.Length > 0)
             {
-                Debug.LogError(("Duplicates found: " + text2));
+                Debug.LogError("Duplicates found: " + duplicates);
             }
 
-            return new Tuple<string, Locale>(item, new Locale(language, dictionary));
+            return new Tuple<string, Locale>(directory, new Locale(language, strings));
         }
 
         public static List<string> GetKeysList(string partOfKey)
@@ -144,8 +143,8 @@ namespace Belmera.Common.Localization
             loadedLocale = tuple.Item2;
             LoadImagesInEditor(Directory.GetFiles(tuple.Item1, "*.*").Where(delegate (string file)
             {
-                string text = file.ToLower();
-                return text.EndsWith("png") || text.EndsWith("jpg") || text.EndsWith("jpeg");
+                string lowerCaseFile = file.ToLower();
+                return lowerCaseFile.EndsWith("png") || lowerCaseFile.EndsWith("jpg") || lowerCaseFile.EndsWith("jpeg");
             }).Select(Path.GetFileName)
                 .ToList());
         }
@@ -162,7 +161,7 @@ namespace Belmera.Common.Localization
                     var request = new WWW("file://" + uri);
                     var texture = request.texture;
                     request.Dispose();
-                    var sprite = Sprite.Create(texture as Texture2D, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
+                    var sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
 
                     if (!loadedLocale.Images.ContainsKey(imageName))
                     {
@@ -199,7 +198,7 @@ namespace Belmera.Common.Localization
 
         public Sprite GetImage(string imageName)
         {
-            if ((object)_currentLocale != null && _currentLocale.Images.ContainsKey(imageName))
+            if (_currentLocale != null && _currentLocale.Images.ContainsKey(imageName))
             {
                 return _currentLocale.Images[imageName];
             }
@@ -208,7 +207,7 @@ namespace Belmera.Common.Localization
 
         public string GetString(string key)
         {
-            if ((object)_currentLocale == null || string.IsNullOrEmpty(key) || !_currentLocale.Strings.ContainsKey(key))
+            if (_currentLocale == null || string.IsNullOrEmpty(key) || !_currentLocale.Strings.ContainsKey(key))
             {
                 return key;
             }
