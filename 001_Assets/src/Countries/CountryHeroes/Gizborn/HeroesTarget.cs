@@ -33,9 +33,9 @@ namespace Level.Gizborn
 			}
 		}
 
-		protected override void ChangeCatherd()
+		protected override void ChangeCatched()
 		{
-			base.ChangeCatherd();
+			base.ChangeCatched();
 			_collider2D.radius = 0.1f;
 		}
 	}

@@ -54,7 +54,7 @@ namespace Level.Gizborn
             _levelObject.CurrentStateName = stateAction;
         }
         
-        protected virtual void ChangeCatherd()
+        protected virtual void ChangeCatched()
         {
         }
         
@@ -64,7 +64,7 @@ namespace Level.Gizborn
             if (statesCheckChange.Contains(levelObjectEvent.Target.CurrentStateName))
             {
                 _isBusy = false;
-                ChangeCatherd();
+                ChangeCatched();
             }
         }
         
