@@ -22,6 +22,12 @@ namespace Program.Tests
             return Play("load level_1", "wait 2", "click Dialog/Ok", "click HeroesSelection/John", "click HeroesSelection/Robin", "click HeroesSelection/Ok", "wait 5");
         }
 
+        /// <summary>Waits the seconds, then wins level_1: the wood, the bridge, the dialog and the chest.</summary>
+        private string WinAfter(int seconds)
+        {
+            return Play("wait " + seconds, "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
+        }
+
         [Fact]
         public void HeroesArrive_InTheChosenSlotsAtTheirTimesAndTheLevelRuns()
         {
@@ -148,7 +154,7 @@ namespace Program.Tests
         {
             Heroes();
             // in normal mode the time does not cost stars
-            string won = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
+            string won = WinAfter(60);
             Assert.Contains("level time 80.", won);
             Assert.Contains(" stopped", won);
             Assert.Contains("AchievementPopup/Text: \"Good soul\"", won);
@@ -176,7 +182,7 @@ namespace Program.Tests
         public void Stars_FollowTheStarTimesInEasyMode()
         {
             Heroes("Easy");
-            string slow = Play("wait 60", "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
+            string slow = WinAfter(60);
             Assert.Contains("Stars/Star2: image star", slow);
             Assert.DoesNotContain("Stars/Star3: image star", slow);
             Assert.Equal(2, ProfileManager.Instance.GetActiveProfile<CountryHeroesPlayerProfile>().GetLevelResult("level_1").StarsCount);
@@ -186,7 +192,7 @@ namespace Program.Tests
         public void Score_InTheOneStarTimeIsWhatIsLeftOfIt()
         {
             Heroes("Easy");
-            string won = Play("wait 80", "click Tree", "wait 6", "click Bridge", "wait 5", "click Dialog/Ok", "click Chest", "wait 4");
+            string won = WinAfter(80);
             Assert.Contains("level time 100.", won);
             Assert.Contains("Stars/Star1Score: \"+ 20\"", won);
             Assert.Contains("Win/Score: \"Your score: 20\"", won);
